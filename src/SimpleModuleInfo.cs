@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SimpleModuleInfo : Phone_Object
+{
+    public Text gold_;
+}
