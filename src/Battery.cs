@@ -543,7 +543,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 
 		//delay
 		if(null != MonoSingleton<Board_Manager>.Instance.main_board_.boardimages)
-			MonoSingleton<Board_Manager>.Instance.main_board_.boardimages.SetColor(BoardImages.BOARD_IAMGE_TYPE.None, Color.yellow, 2f);
+			MonoSingleton<Board_Manager>.Instance.main_board_.boardimages.SetColor((int)BoardImages.BOARD_IAMGE_TYPE.None, Color.yellow, 2f);
 	}
 
 	public void UpdateState(Battery_State state)
@@ -706,7 +706,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 				Singleton<CommonValue>.Instance.battery_failure_add_electirc_factor_ = 0f;
 				Singleton<CommonValue>.Instance.signal_cycle_time_ = 5f;
 				if(null != MonoSingleton<Board_Manager>.Instance.main_board_.boardimages)
-					MonoSingleton<Board_Manager>.Instance.main_board_.boardimages.SetColor(BoardImages.BOARD_IAMGE_TYPE.None, Color.white, 2f);
+					MonoSingleton<Board_Manager>.Instance.main_board_.boardimages.SetColor((int)BoardImages.BOARD_IAMGE_TYPE.None, Color.white, 2f);
 				break;
 			}
 		}

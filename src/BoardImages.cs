@@ -8,6 +8,8 @@ using UnityEngine.UI;
 /// </summary>
 public class BoardImages : MonoBehaviour
 {
+    public enum BOARD_IAMGE_TYPE { None }
+
     public Image board_;       // 빙고 모드 배경 (화면 테두리 + 중앙)
     public Image board_line_;  // 한줄 완료 색상
     public Image board_booster_;  // 부스터 테두리

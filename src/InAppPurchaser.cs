@@ -216,7 +216,7 @@ public class InAppPurchaser : MonoBehaviour, IStoreListener
         BuyProductID(productId1);
     }
 
-    public void UpdateChangeGem (long current_gem_count, string receipt) {
+    public void UpdateChangeGem (long current_gem_count, string receipt = null) {
         if(MonoSingleton<GPGSMgr>.Instance.IsLogin == false) {
             return;
         }

@@ -86,7 +86,7 @@ public class ListView : MonoBehaviour {
         return true;
     }
 
-	public bool AddData(int icon_index, System.String name, System.String gold)
+	public bool AddData(int icon_index, System.String name, System.String gold = null)
     {
         if (null == item_prefab_)
         {

@@ -4,21 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-[Serializable]
-public class LocalizationData
-{
-    public LocalizationItemData[] items_;
-}
-
-[Serializable]
-public  class LocalizationItemData
-{
-    public string key_;
-    public string korea_;
-    public string english_;
-    public string japan_;
-}
-
 /// <summary>
 /// Serves interface text by key in the stored or system language; GetLocalizedValue returns a
 /// fallback string until the data has loaded.

@@ -293,7 +293,7 @@ public class MainBoard : MonoBehaviour {
 		loading_compleate_ = true;
 		// Saving happens only after every step succeeded, so a board that only partly loaded is
 		// never written out.
-		MonoSingleton<Game_Data_Manager>.Instance.SaveGameDataAll();
+		MonoSingleton<Game_Data_Manager>.Instance.SaveGameDataAll(false, false);
 			loading_board_ = false;
 	}
 

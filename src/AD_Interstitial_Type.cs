@@ -1,0 +1,4 @@
+public enum AD_Interstitial_Type
+{
+    Module
+}

@@ -1,0 +1,7 @@
+public enum MainMenu_Button_Value
+{
+    History,
+    Status,
+    Setting,
+    Etc
+}

@@ -1,0 +1,5 @@
+public enum MoveTextDirection
+{
+    Move_Text_Up,
+    Move_Text_Down
+}

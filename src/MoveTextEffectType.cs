@@ -1,0 +1,5 @@
+public enum MoveTextEffectType
+{
+    None,
+    Coin
+}

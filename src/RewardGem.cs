@@ -1,0 +1,5 @@
+public enum RewardGem
+{
+    first,
+    restore
+}

@@ -1,0 +1,36 @@
+// Stand-in for Unity's UnityEngine.SocialPlatforms interfaces (the social API that Play Games plugs into).
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void LoadAchievements(Action<IAchievement[]> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
+    }
+
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+        Texture2D image { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        bool underage { get; }
+    }
+
+    public interface IAchievement
+    {
+        string id { get; }
+        double percentCompleted { get; }
+        bool completed { get; }
+        bool hidden { get; }
+        DateTime lastReportedDate { get; }
+    }
+}

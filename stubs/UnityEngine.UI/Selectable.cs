@@ -1,0 +1,81 @@
+// Stand-in for Unity's UnityEngine.UI Selectable, Button, Toggle, Slider and Scrollbar (uGUI), for the console player.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] bool m_Interactable = true;
+
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        // Whether the control takes taps (the player also checks that it is active).
+        public virtual bool IsInteractable() { return m_Interactable && enabled; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+                return;
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        [SerializeField] bool m_IsOn;
+
+        // Raises onValueChanged only when the value changes.
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value)
+                    return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+                return;
+            isOn = !isOn;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [SerializeField] float m_MinValue;
+        [SerializeField] float m_MaxValue = 1f;
+        [SerializeField] float m_Value;
+
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
+        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [SerializeField] float m_Value;
+        [SerializeField] float m_Size = 0.2f;
+
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
+        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
+    }
+}
