@@ -73,26 +73,6 @@ public static partial class SceneSetup
 		return go.AddComponent<Scrollbar>();
 	}
 
-	/// <summary>
-	/// Stands in for the intro title's animation clip: its end event moves the intro on to the
-	/// prolog.
-	/// </summary>
-	public class IntroClip : MonoBehaviour
-	{
-		public float length_ = 2f;
-		public UnityEngine.Events.UnityEvent on_end_ = new UnityEngine.Events.UnityEvent();
-
-		void OnEnable()
-		{
-			Invoke( "OnClipEnd", length_ );
-		}
-
-		void OnClipEnd()
-		{
-			on_end_.Invoke();
-		}
-	}
-
 	public static void Build()
 	{
 		BuildPrefabs();
@@ -165,7 +145,6 @@ public static partial class SceneSetup
 		intro_state.company_img_.gameObject.SetActive( false );
 		intro_state.game_img_ = Picture( "TitleImage", intro.transform );
 		intro_state.game_img_.gameObject.SetActive( false );
-		intro_state.game_img_.gameObject.AddComponent<IntroClip>().on_end_.AddListener( intro_state.ActiveProlog );
 		intro_state.loding_effect_ = Picture( "LoadingEffect", intro.transform ).gameObject;
 		intro_state.loding_effect_.SetActive( false );
 

@@ -141,7 +141,8 @@ public class SoundManager : MonoSingleton<SoundManager>
     }
 
     /// <summary>
-    /// The app goes to the background: every sound stops; looping ones resume in EnableAudio.
+    /// The app goes to the background: the music and looping sounds stop until EnableAudio; no
+    /// new sound starts meanwhile.
     /// </summary>
     public void DisableAudio()
     {
@@ -149,10 +150,6 @@ public class SoundManager : MonoSingleton<SoundManager>
         if( bgm_source_ )
         {
             bgm_source_.Stop();
-        }
-        foreach( var source in effect_sources_.Values )
-        {
-            source.Stop();
         }
         foreach( var source in loop_sources_.Values )
         {

@@ -311,7 +311,7 @@ namespace Host
                     else if (c is Slider slider)
                         Say(path + ": value=" + Number(slider.value));
                     else if (c is Scrollbar bar)
-                        Say(path + ": value=" + Number(bar.value));
+                        Say(path + ": value=" + Number(bar.value) + " size=" + Number(bar.size));
                 }
             }
         }

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+
+/// <summary>
+/// One game on the console player, built by the game's own scene set-up, with a data folder of its
+/// own. The process keeps one engine world, so each run first clears the game's statics.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly string DataDir;
+    public readonly Player Player = new Player();
+    readonly bool owns_data_;
+
+    public GameRun(string data_dir = null, bool offline = false, int seed = 1, TimeSpan? clock = null)
+    {
+        owns_data_ = data_dir == null;
+        DataDir = data_dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Device.DataDir = DataDir;
+        Device.Fast = true;
+        Device.Offline = offline;
+        Device.Seed = seed;
+        Device.Out = TextWriter.Null;
+        Time_Manager.Offset = clock ?? TimeSpan.Zero;
+        ClearStatic(typeof(Singleton<CommonValue>), "instance");
+        ClearStatic(typeof(InAppPurchaser), "storeController");
+        ClearStatic(typeof(InAppPurchaser), "extensionProvider");
+        typeof(InAppPurchaser).GetProperty("IsReady").SetValue(null, false);
+        Player.Load(SceneSetup.Build);
+    }
+
+    static void ClearStatic(Type type, string name)
+    {
+        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+    }
+
+    /// <summary>Runs the commands and returns all they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        return string.Concat(commands.Select(c => Player.Command(c)));
+    }
+
+    /// <summary>The first line of `show` whose path ends with the given suffix, without the path.</summary>
+    public string Screen(string path_suffix)
+    {
+        string line = Do("show").Split('\n').Select(l => l.TrimEnd('\r'))
+            .FirstOrDefault(l => l.Contains(path_suffix + ": "));
+        return line == null ? null : line.Substring(line.IndexOf(path_suffix + ": ") + path_suffix.Length + 2);
+    }
+
+    /// <summary>Starts from the intro and plays into the board, as a person would on a first run.</summary>
+    public GameRun ToBoard()
+    {
+        Do("wait 5");
+        for (int i = 0; i < 10 && !Do("tap NextButton").StartsWith("refused"); i++) { }
+        Do("wait 12");
+        return this;
+    }
+
+    public void Dispose()
+    {
+        Do("quit");
+        if (owns_data_)
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
