@@ -6,8 +6,9 @@ public class StartTests
     [Fact]
     public void FirstRunPlaysProlog_ThenBoardWithTutorialAndGemGift_SecondRunSkipsThem()
     {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-start-" + System.Guid.NewGuid().ToString("N"));
         string gold;
-        using (GameRun run = new GameRun())
+        using (GameRun run = new GameRun(data))
         {
             run.Do("wait 5");
             Assert.NotNull(GameObject.Find("Page1"));
@@ -28,8 +29,18 @@ public class StartTests
             Assert.Contains("/", run.Screen("Battery/CapacityViewer/CapacityText"));
             Assert.Contains("TutorialWindow/", screen);
             Assert.Contains("5,000", run.Screen("NormalPopup/Content"));
-            run.Do("tap NormalPopup/Ok", "tap TutorialWindow/Close", "wait 30");
+            run.Do("tap NormalPopup/Ok", "wait 20", "pause");
             gold = run.Screen("Hud/GoldText");
         }
+        using (GameRun run = new GameRun(data))
+        {
+            run.Do("wait 5");
+            Assert.Null(GameObject.Find("Page1"));
+            run.Do("wait 10");
+            string screen = run.Do("show");
+            Assert.DoesNotContain("TutorialWindow/", screen);
+            Assert.Equal(gold, run.Screen("Hud/GoldText"));
+        }
+        System.IO.Directory.Delete(data, true);
     }
 }

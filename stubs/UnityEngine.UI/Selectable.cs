@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] bool m_Interactable = true;
 
@@ -12,6 +12,10 @@ namespace UnityEngine.UI
 
         // Whether the control takes taps (the player also checks that it is active).
         public virtual bool IsInteractable() { return m_Interactable && enabled; }
+
+        // A press on a control stays with the control, as in Unity.
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
