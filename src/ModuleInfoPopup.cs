@@ -106,9 +106,9 @@ public class ModuleInfoPopup : MonoBehaviour
 		}
 		else if( extra_gold > 0 )
 		{
-            // The total shown is base plus extra: reward 1,000 with extra_gold 200 formats as
+            // The reward already holds the extra: reward 1,200 with extra_gold 200 formats as
             // 1,200 and 200.
-            Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat (MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("moudle_popup_reward_gold01"), (reward + extra_gold).ToString("#,#"), extra_gold.ToString("#,#"));
+            Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat (MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("moudle_popup_reward_gold01"), reward.ToString("#,#"), extra_gold.ToString("#,#"));
 			current_reward_gold_text_.text = Singleton<CommonValue>.Instance.my_stringbuilder_.ToString ();
 			description_text_.text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("module_popup_tip02");
 		}

@@ -234,6 +234,7 @@ public static partial class SceneSetup
 		battery.boosterbtn_ = press;
 
 		battery.capacity_slider_ = Node( "CapacitySlider", go.transform ).AddComponent<Slider>();
+		battery.capacity_slider_.maxValue = 100f;
 
 		GameObject viewer_go = Node( "CapacityViewer", go.transform );
 		BatteryCapacityViwer viewer = viewer_go.AddComponent<BatteryCapacityViwer>();

@@ -87,11 +87,7 @@ public class UiHud : MonoBehaviour
 
         UpdateBoosterCoolTime();
 
-        if (text_loan_gold_)
-            text_loan_gold_.gameObject.SetActive(false);
-
-        if (button_loan_gold_)
-            button_loan_gold_.gameObject.SetActive(false);
+        UpdateLoanGold(MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_LoanGold);
 
         event_alarm_.SetActive(false);
 
@@ -112,7 +108,14 @@ public class UiHud : MonoBehaviour
 
     public void UpdateLoanGold(long current_gold)
     {
-   
+        if (button_loan_gold_)
+            button_loan_gold_.gameObject.SetActive(true);
+
+        if (null == text_loan_gold_)
+            return;
+
+        text_loan_gold_.gameObject.SetActive(0 < current_gold);
+        text_loan_gold_.text = Welrevan.ConvertGold(current_gold);
     }
 
     /// <summary>
@@ -388,5 +391,6 @@ public class UiHud : MonoBehaviour
 
     public void OnClickAutoGame()
     {
+        Singleton<CommonValue>.Instance.auto_play = !Singleton<CommonValue>.Instance.auto_play;
     }
 }
