@@ -52,19 +52,20 @@ public class EventJobsTests
             long gems = Board.Current_Have_Gem;
             run.Do("tap BoosterGold");
             Assert.Equal(string.Format(L("point_message_04"), 300), run.Screen("NormalPopup/AdText"));
-            run.Do("tap NormalPopup/Yes");
-            Assert.Equal(gems - 300, Board.Current_Have_Gem);
+            run.Do("tap NormalPopup/Yes", "wait 1");
+            Assert.Contains("[server] gem log uid=local-player-1 jewel=" + (gems - 300), string.Join("\n", Host.Device.Lines));   // then a level-up's gems
             Assert.True(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold));
 
-            run.Do("wait 62");
+            run.Do("wait 69");
             Assert.False(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Elec));
             Board.Current_Have_Gem = 299;
             run.Do("tap BoosterSignal");
             Assert.Equal(L("ad_message_04"), run.Screen("NormalPopup/AdText"));
-            Assert.Contains("[ad] rewarded video watched", run.Do("tap NormalPopup/Yes"));
+            run.Do("tap NormalPopup/Yes");
+            Assert.False(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Elec));
+            Assert.Contains("[ad] rewarded video watched", run.Do("wait 30"));
             Assert.Equal(299, Board.Current_Have_Gem);
             Assert.True(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Elec));
-            run.Do("wait 30");
         }
         using (GameRun run = new GameRun(data).ToBoard())
         {
@@ -83,7 +84,7 @@ public class EventJobsTests
             for (int i = 0; i < 40 && GameObject.Find("BonusSwitch") == null; i++)
                 run.Do("wait 1");
             run.Do("tap BonusSwitch");
-            Assert.Equal(string.Format(L("bonus_switch_popup_title"), 1) + "\n" + string.Format(L("bonus_switch_popup_text01"), 10),
+            Assert.Equal(string.Format(L("bonus_switch_popup_title"), 1) + "\\n" + string.Format(L("bonus_switch_popup_text01"), 10),
                 run.Screen("NoticeAutoHidePopup/Content"));
             Assert.Contains("GOLD", run.Screen("BonusList/ScrollView/Items/ListViewTextItem(Clone)/Value"));
             Assert.Equal(10, Events.GetBonusSwitchBuffValue(Buff_Type.add_gold));

@@ -88,7 +88,8 @@ public class MenuJobsTests
         using (GameRun run = new GameRun(data))
         {
             string start = run.Do("wait 15");
-            Assert.DoesNotContain("[audio] play", start);
+            Assert.Contains("[audio] play bgm (loop) (muted)", start);
+            Assert.DoesNotContain("[audio] play module", start);
             Assert.Contains("見習い", run.Screen("Hud/LevelText"));
             Assert.False(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.active_notication_);
             Assert.Equal(1, quality.GetValue(null));
@@ -131,6 +132,7 @@ public class MenuJobsTests
             run.Do("wait 4", "tap Load");
             Assert.Contains("[play-games] saved game grow_phone_info_data read", run.Do("tap NormalPopup/Yes", "wait 1"));
             run.Do("wait 12");
+            Assert.Equal(5000, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gem_);
             Assert.Equal("5,000", run.Screen("Hud/GemText"));
         }
         using (GameRun run = Board(null, true))

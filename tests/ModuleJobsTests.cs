@@ -46,24 +46,24 @@ public class ModuleJobsTests
         using (GameRun run = OnBoard())
         {
             Singleton<CommonValue>.Instance.exp_gold_ = 5;    // tuning: every 5 gold of a gain is one exp
-            Module cpu = Mod(101), ram = Mod(102);
-            int capacity = Board.battery_.Current_Capacity, exp = Board.Current_Exp, cpu_gauge = cpu.Save_module_Data.current_supply_gauge_;
-            long gold = Board.Current_Have_Gold;
+            Module cpu = Mod(101);
+            int capacity = Board.battery_.Current_Capacity, cpu_gauge = cpu.Save_module_Data.current_supply_gauge_;
             run.Do("wait 3");
             Assert.Equal(capacity - Singleton<CommonValue>.Instance.signal_cost_, Board.battery_.Current_Capacity);
             Assert.Equal((cpu_gauge + 1) % 3, cpu.Save_module_Data.current_supply_gauge_);
             Assert.Equal(string.Format("value={0:0.###}", cpu.Save_module_Data.current_supply_gauge_ / 3f), run.Screen("cpu_101/Module/Gauge"));
-            // three signals: each module's 3-step gauge fills once and pays its gold (10 and 12)
-            run.Do("wait 6");
-            Assert.Equal(capacity - 3 * Singleton<CommonValue>.Instance.signal_cost_, Board.battery_.Current_Capacity);
-            Assert.Equal(cpu_gauge, cpu.Save_module_Data.current_supply_gauge_);
-            Assert.Equal(gold + 22, Board.Current_Have_Gold);
-            Assert.Equal((gold + 22).ToString("#,0"), run.Screen("Hud/GoldText"));
-            Assert.Equal(exp + 2 + 2, Board.Current_Exp);
+            long gold = Board.Current_Have_Gold;
+            int exp = Board.Current_Exp;
+            for (int i = 0; i < 100 && Board.Current_Have_Gold == gold; i++)
+                run.Do("wait 0.1");
+            long paid = Board.Current_Have_Gold - gold;
+            Assert.True(paid == 10 || paid == 12);    // cpu or ram at level 1
+            Assert.Contains("Object_MoveText(Clone)/Text: " + paid, run.Do("show"));
+            Assert.Equal((gold + paid).ToString(), run.Screen("Hud/GoldText"));
+            Assert.Equal(exp + 2, Board.Current_Exp);
+            // three signals: each 3-step gauge fills once and pays (10 + 12)
             run.Do("wait 9");
-            string screen = run.Do("show");
-            Assert.True(screen.Contains("Object_MoveText(Clone)/Text: 10") || screen.Contains("Object_MoveText(Clone)/Text: 12"), screen);
-            Assert.Equal(gold + 44, Board.Current_Have_Gold);
+            Assert.Equal(gold + paid + 22, Board.Current_Have_Gold);
         }
     }
 
@@ -143,8 +143,9 @@ public class ModuleJobsTests
             Assert.Equal(10, Board.Current_Have_Tp);
             Assert.Equal("+1", run.Screen("camera_103/Module/Level/Text"));
             Assert.Equal(Color.white, camera.img_.color);
-            run.Do("wait 9");
-            Assert.Contains("Object_MoveText(Clone)/Text: 15", run.Do("wait 0.5", "show"));
+            run.Do("wait 3");
+            Assert.Equal(1, camera.Save_module_Data.current_supply_gauge_);
+            Assert.Equal("value=0.333", run.Screen("camera_103/Module/Gauge"));
         }
     }
 

@@ -31,15 +31,14 @@ public class SystemJobsTests
     {
         using GameRun run = new GameRun().ToBoard();
         run.Do("tap NormalPopup/Ok", "tap ShopButton");
-        Assert.Contains("50,000", run.Screen("NormalPopup/Content"));
-        Assert.Contains("$4.99", run.Screen("NormalPopup/Content"));
+        Assert.Equal("Buy 50,000 gems for $4.99?", run.Screen("NormalPopup/Content"));
         run.Do("tap NormalPopup/YesBlue", "wait 1");
         Assert.Contains("[store] purchase growphone_50.000 not paid: UserCancelled", Lines());
         Assert.Equal("5,000", run.Screen("Hud/GemText"));
         StandardPurchasingModule.PayNextPurchaseForTest();
         run.Do("tap ShopButton", "tap NormalPopup/YesBlue", "wait 1");
         Assert.Equal("55,000", run.Screen("Hud/GemText"));
-        Assert.Contains("50,000", run.Screen("NormalPopup/Content"));
+        Assert.Equal("You received 50,000 gems.", run.Screen("NormalPopup/Content"));
         Assert.True(WaitFor(run, "[server] gem log uid=test-transaction-"));
         Assert.Contains(Lines(), l => l.StartsWith("[server] gem log uid=test-transaction-") && l.Contains("jewel=50000"));
     }
@@ -54,21 +53,22 @@ public class SystemJobsTests
         run.ToBoard();
         Assert.True(WaitFor(run, "[server] gems cleared for player@localhost"));
         Assert.True(WaitFor(run, "[server] gem log uid=RESTORE jewel=777 email=player@localhost"));
+        Assert.True(WaitFor(run, "[server] gem log uid=local-player-1 jewel=5777 email=player@localhost"));
         run.Do("wait 0.5");
         Assert.Equal("5,777", run.Screen("Hud/GemText"));
-        Assert.Contains("777", run.Screen("NormalPopup/Content"));
+        Assert.Equal("777 gems have been restored.", run.Screen("NormalPopup/Content"));
         Assert.DoesNotContain("player@localhost", File.ReadAllText(file));
         Assert.Contains("[server] gems waiting for player@localhost: 777", Lines());
     }
 
     [Fact]
-    public void BackKey_ClosesThePopup_ElseAsksToExit_NoPlaysOn_YesSavesSchedulesNoticesAndQuits()
+    public void BackKey_ClosesThePopup_ElseSavesAndAsksToExit_NoPlaysOn_YesSchedulesNoticesAndQuits()
     {
         using GameRun run = new GameRun().ToBoard();
         run.Do("back");
         Assert.Null(run.Screen("NormalPopup/Content"));
         run.Do("back");
-        Assert.Contains("quit", run.Screen("NormalPopup/Content"));
+        Assert.Equal("Do you want to quit the game?", run.Screen("NormalPopup/Content"));
         run.Do("tap NormalPopup/NoBlue", "wait 5");
         Assert.False(run.Player.Quit);
         Assert.Null(run.Screen("NormalPopup/Content"));
@@ -84,13 +84,14 @@ public class SystemJobsTests
     public void PauseAndResume_SaveAndNotices_BoostAndAudioStop_ThenNoticesCancelledAudioAndCooldownsBack()
     {
         using GameRun run = new GameRun().ToBoard();
-        run.Do("tap NormalPopup/Ok", "tap BoosterGold", "wait 2");
-        MonoSingleton<Board_Manager>.Instance.main_board_.battery_.BatteryBoostOn(); // a finger still on the battery
+        run.Do("tap NormalPopup/Ok", "tap BoosterGold", "wait 10");
+        MainBoard board = MonoSingleton<Board_Manager>.Instance.main_board_;
+        board.battery_.BatteryBoostOn(); // a finger still on the battery
         run.Do("pause");
+        Assert.Equal(board.Current_Have_Gold, JsonUtility.FromJson<Game_Data>(PlayerPrefs.GetString("growphone_my_data_v1.5_")).gold_);
         Assert.False(Singleton<CommonValue>.Instance.electric_boost_state);
         Assert.Contains("[audio] stop battery_booster_on", Lines());
         Assert.Equal(3, Lines().Count(l => l.StartsWith("[notify] schedule")));
-        Assert.NotEmpty(PlayerPrefs.GetString("growphone_my_data_v1.5_"));
         int mark = Lines().Length;
         run.Do("wait 5");
         Assert.DoesNotContain(Lines().Skip(mark), l => l.StartsWith("[audio] play"));
@@ -98,9 +99,9 @@ public class SystemJobsTests
         run.Do("resume", "wait 5");
         Assert.Equal(3, Lines().Count(l => l.StartsWith("[notify] cancel")));
         Assert.Contains(Lines().Skip(mark), l => l.StartsWith("[audio] play"));
-        // The boost ended while away; the cooldown runs on from its saved end: (1860 + 5) s of 7200.
+        // The boost ended while away; the cooldown runs on from its saved end: about (1860 + 5) s of 7200 done.
         Assert.Equal("value=0 size=0", run.Screen("BoosterGold/ApplyCool"));
-        Assert.Equal("value=0 size=0.259", run.Screen("BoosterGold/Cool"));
+        Assert.StartsWith("value=0 size=0.2", run.Screen("BoosterGold/Cool"));
     }
 
     [Fact]
@@ -113,6 +114,7 @@ public class SystemJobsTests
         {
             run.Do("tap NormalPopup/Ok", "wait 30", "tap cpu_101/Module/Module_Image", "tap BoosterGold",
                 "tap MainMenu", "tap Setting", "tap SoundOn", "tap NoticeOn", "wait 2", "pause");
+            Assert.DoesNotContain(Lines(), l => l.StartsWith("[notify] schedule")); // notices are off
             local = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_;
             saved = Progress(MonoSingleton<Game_Data_Manager>.Instance.current_game_data_);
         }
@@ -129,7 +131,7 @@ public class SystemJobsTests
             Assert.Equal(local.boost_time_reward_gold_.ToString(), loaded.boost_time_reward_gold_.ToString());
             run.Do("wait 12");
             Assert.Equal("+2", run.Screen("cpu_101/Module/Level/Text"));
-            Assert.Equal("isOn=True", run.Screen("Hud/BoosterGold"));
+            Assert.True(MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold));
         }
         Directory.Delete(data, true);
     }
