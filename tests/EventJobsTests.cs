@@ -52,8 +52,8 @@ public class EventJobsTests
             long gems = Board.Current_Have_Gem;
             run.Do("tap BoosterGold");
             Assert.Equal(string.Format(L("point_message_04"), 300), run.Screen("NormalPopup/AdText"));
-            run.Do("tap NormalPopup/Yes", "wait 1");
-            Assert.Contains("[server] gem log uid=local-player-1 jewel=" + (gems - 300), string.Join("\n", Host.Device.Lines));   // then a level-up's gems
+            run.Do("tap NormalPopup/Yes");
+            Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=local-player-1 jewel=" + (gems - 300)), 0.1));   // then a level-up's gems
             Assert.True(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold));
 
             run.Do("wait 69");
@@ -76,6 +76,82 @@ public class EventJobsTests
         System.IO.Directory.Delete(data, true);
     }
 
+    static string Line(string key, object value) { return string.Format(L(key), value); }
+
+    [Fact]
+    public void Breakdowns_ModuleFault_RepairPopup_TimedRepairShowsProgressThenPays_BatteryFaultRepairsItselfInTime()
+    {
+        using (GameRun run = OnBoard(seed: 28, breakdowns: true))
+        {
+            Module module = null;
+            Assert.True(run.Until(() => (module = System.Linq.Enumerable.FirstOrDefault(Board.active_module_data_map_.Values, m => m.IsBreakdown())) != null, 5, 120));
+            string name = module.transform.parent.name;
+            Assert.NotNull(GameObject.Find(name + "/Module/IconWarning"));
+            BreakdownType type = module.IsState(ModuleStateValue.BreakDown) ? BreakdownType.Module_Failure
+                : module.IsState(ModuleStateValue.Delay) ? BreakdownType.Module_Delay : BreakdownType.Module_Heating;
+            long normal, ad;
+            MonoSingleton<Module_Manager>.Instance.GetRepairRewardGold(module.Save_module_Data.module_key_, module.Save_module_Data.current_level_, type, out ad, out normal);
+            int repair = MonoSingleton<Module_Manager>.Instance.GetRepairTime(type);
+
+            run.Do("tap " + name + "/Module/Module_Image");
+            string content = run.Screen("WarningPopup/Content");
+            Assert.Contains(Line("auto_repair_time", Welrevan.ConvertTime(Events.GetAutoRepairTime(type))), content);
+            Assert.Contains(Line("repair_time", Welrevan.ConvertTime(repair)), content);
+            Assert.Contains(Line("repair_reward_normal", Welrevan.ConvertGold(normal)) + "\\n" + Line("repair_reward_ad", Welrevan.ConvertGold(ad)), content);
+            run.Do("tap WarningPopup/Cancel", "wait " + repair / 2);
+            Assert.True(module.IsRepair());
+            Assert.NotNull(GameObject.Find(name + "/Module/IconRepair"));
+            Assert.Equal("value=0.5", run.Screen(name + "/Module/Gauge"));
+            string shown = run.Do("wait " + (repair / 2 + 0.5), "show");
+            Assert.False(module.IsBreakdown() || module.IsRepair());
+            Assert.Contains("Object_MoveText(Clone)/Text: " + Welrevan.ConvertGold(normal), shown);
+
+            Battery battery = Board.battery_;
+            Assert.True(run.Until(() => battery.IsBreakdownState(), 5, 180));
+            Assert.NotNull(GameObject.Find("Battery/Buttons/repair_button"));
+            Assert.True(battery.IsState(Battery_State.Battery_State_Heating));
+            Assert.Equal((int)(2 * Board.Signal_Cost), Singleton<CommonValue>.Instance.signal_cost_);   // a hot battery pays double a signal
+            run.Do("wait " + (Events.GetAutoRepairTime(BreakdownType.Battery_Heating) - 6));
+            Assert.True(battery.IsBreakdownState());
+            run.Do("wait 6");
+            Assert.False(battery.IsBreakdownState());
+            Assert.Null(GameObject.Find("Battery/Buttons/repair_button"));
+            Assert.Equal((int)Board.Signal_Cost, Singleton<CommonValue>.Instance.signal_cost_);
+        }
+    }
+
+    [Fact]
+    public void Breakdowns_BoardFault_TimedRepairClearedByAnAd_BatteryFaultAdRepairAtOnceWithTheAdReward()
+    {
+        using (GameRun run = OnBoard(seed: 23, breakdowns: true))
+        {
+            Assert.True(run.Until(() => Board.IsBreakdown(), 5, 120));
+            Assert.True(Board.IsPhoneState(Phone_State.Phone_Screen_Breakage_State));
+            Assert.Contains("blocks no raycasts", run.Do("tap cpu_101/Module/Module_Image"));   // a broken screen takes no taps
+            run.Do("tap BoardBreakdownButton");
+            Assert.Equal(L("breakdown_board_type_002"), run.Screen("WarningPopup/Title"));
+            run.Do("tap WarningPopup/Cancel", "wait 10");
+            Assert.True(Board.IsRepair());
+            Assert.Null(GameObject.Find("BoardBreakdownButton"));
+            long gold = Board.Current_Have_Gold;
+            run.Do("tap BoardRepair");
+            Assert.Equal(L("repair_time_remove"), run.Screen("WarningPopup/Content"));
+            Assert.Contains("[ad] interstitial shown", run.Do("tap WarningPopup/Ok", "wait 2"));
+            Assert.False(Board.IsBreakdown() || Board.IsRepair());
+            Assert.Null(GameObject.Find("BoardRepair"));
+            Assert.True(Board.Current_Have_Gold > gold);
+
+            Battery battery = Board.battery_;
+            Assert.True(run.Until(() => battery.IsBreakdownState(), 5, 180));
+            run.Do("tap Battery/Buttons/repair_button");
+            string content = run.Screen("WarningPopup/Content"), prefix = "\\n" + Line("repair_reward_ad", "");
+            string reward = content.Substring(content.IndexOf(prefix) + prefix.Length);
+            Assert.Contains("[ad] interstitial shown", run.Do("tap WarningPopup/Ok", "wait 1.2"));
+            Assert.False(battery.IsBreakdownState() || battery.IsState(Battery_State.Battery_State_Repair));
+            Assert.Contains("Object_MoveText(Clone)/Text: " + reward, run.Do("show"));     // paid at once: the ad reward
+        }
+    }
+
     [Fact]
     public void BonusSwitch_AppearsEvery30s_TapRaisesTheStepWithItsBuffs_MissedItHidesAndTheStepFalls()
     {
@@ -83,6 +159,7 @@ public class EventJobsTests
         {
             for (int i = 0; i < 40 && GameObject.Find("BonusSwitch") == null; i++)
                 run.Do("wait 1");
+            Vector3 place = GameObject.Find("BonusSwitch").transform.localPosition;
             run.Do("tap BonusSwitch");
             Assert.Equal(string.Format(L("bonus_switch_popup_title"), 1) + "\\n" + string.Format(L("bonus_switch_popup_text01"), 10),
                 run.Screen("NoticeAutoHidePopup/Content"));
@@ -93,7 +170,7 @@ public class EventJobsTests
             run.Do("wait 29");
             Assert.Null(GameObject.Find("BonusSwitch"));
             run.Do("wait 2");
-            Assert.NotNull(GameObject.Find("BonusSwitch"));
+            Assert.NotEqual(place, GameObject.Find("BonusSwitch").transform.localPosition);
             run.Do("wait 10.5");                                              // missed: it hides, the step falls to 0
             Assert.Null(GameObject.Find("BonusSwitch"));
             Assert.Equal(0, Events.GetBonusSwitchBuffValue(Buff_Type.add_gold));

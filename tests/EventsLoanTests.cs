@@ -12,11 +12,9 @@ public class EventsLoanTests
         return DateTime.Today.AddHours(hour).AddMinutes(10) - DateTime.Now;
     }
 
-    /// <summary>Waits a second at a time (at most max s) until the screen line shows the text; returns the line.</summary>
-    static string WaitFor(GameRun run, string path, string text, int max)
+    static string Shown(GameRun run, string path, string text, int max)
     {
-        for (int i = 0; i < max && !(run.Screen(path) ?? "").Contains(text); i++)
-            run.Do("wait 1");
+        run.Until(() => (run.Screen(path) ?? "").Contains(text), 1, max);
         return run.Screen(path);
     }
 
@@ -38,12 +36,12 @@ public class EventsLoanTests
             Assert.Contains("until 9:00", run.Screen("NoticeAutoHidePopup/Content"));
 
             Time_Manager.Offset = At(9);
-            Assert.Equal("Happy hour is over.", WaitFor(run, "NoticeAutoHidePopup/Content", "over", 70));
+            Assert.Equal("Happy hour is over.", Shown(run, "NoticeAutoHidePopup/Content", "over", 70));
             Assert.Equal(base_cap, battery.Battery_Max_Capacity);
             Assert.StartsWith("refused: EventAlarm: inactive", run.Do("tap EventAlarm"));
 
             Time_Manager.Offset = At(12);
-            Assert.Contains("until 13:00", WaitFor(run, "NoticeAutoHidePopup/Content", "13:00", 70));
+            Assert.Contains("until 13:00", Shown(run, "NoticeAutoHidePopup/Content", "13:00", 70));
             Assert.Equal(base_cap * 3 / 2, battery.Battery_Max_Capacity);
             battery.Current_Capacity = 0;
             run.Do("wait 4");

@@ -50,6 +50,27 @@ public sealed class GameRun : IDisposable
         return line == null ? null : line.Substring(line.IndexOf(path_suffix + ": ") + path_suffix.Length + 2);
     }
 
+    /// <summary>
+    /// Plays on in steps of `step` seconds (at most `max` steps) until the condition holds, giving the
+    /// server stand-in's background thread a moment each step; says whether it came to hold.
+    /// </summary>
+    public bool Until(Func<bool> condition, double step = 1, int max = 100)
+    {
+        for (int i = 0; i < max && !condition(); i++)
+        {
+            Do("wait " + step.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            System.Threading.Thread.Sleep(20);
+        }
+        return condition();
+    }
+
+    /// <summary>Whether a tagged line containing the text has been printed.</summary>
+    public static bool Printed(string text)
+    {
+        lock (Device.Lines)
+            return Device.Lines.Any(l => l.Contains(text));
+    }
+
     /// <summary>Starts from the intro and plays into the board, as a person would on a first run.</summary>
     public GameRun ToBoard()
     {

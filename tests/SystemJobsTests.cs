@@ -15,17 +15,6 @@ public class SystemJobsTests
             return Device.Lines.ToArray();
     }
 
-    // The server stand-in answers on a background thread: play on a little until its line is printed.
-    static bool WaitFor(GameRun run, string text)
-    {
-        for (int i = 0; i < 100 && !Lines().Any(l => l.Contains(text)); i++)
-        {
-            run.Do("wait 0.1");
-            Thread.Sleep(20);
-        }
-        return Lines().Any(l => l.Contains(text));
-    }
-
     [Fact]
     public void GemShop_StoreAnswersUnpaid_OnlyAPaidPurchaseGrantsGemsWithPopupAndServerLog()
     {
@@ -39,7 +28,7 @@ public class SystemJobsTests
         run.Do("tap ShopButton", "tap NormalPopup/YesBlue", "wait 1");
         Assert.Equal("55,000", run.Screen("Hud/GemText"));
         Assert.Equal("You received 50,000 gems.", run.Screen("NormalPopup/Content"));
-        Assert.True(WaitFor(run, "[server] gem log uid=test-transaction-"));
+        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=test-transaction-"), 0.1));
         Assert.Contains(Lines(), l => l.StartsWith("[server] gem log uid=test-transaction-") && l.Contains("jewel=50000"));
     }
 
@@ -51,9 +40,9 @@ public class SystemJobsTests
         string file = Path.Combine(run.DataDir, "server_gems.json");
         File.WriteAllText(file, "{ \"player@localhost\": 777 }");
         run.ToBoard();
-        Assert.True(WaitFor(run, "[server] gems cleared for player@localhost"));
-        Assert.True(WaitFor(run, "[server] gem log uid=RESTORE jewel=777 email=player@localhost"));
-        Assert.True(WaitFor(run, "[server] gem log uid=local-player-1 jewel=5777 email=player@localhost"));
+        Assert.True(run.Until(() => GameRun.Printed("[server] gems cleared for player@localhost"), 0.1));
+        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=RESTORE jewel=777 email=player@localhost"), 0.1));
+        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=local-player-1 jewel=5777 email=player@localhost"), 0.1));
         run.Do("wait 0.5");
         Assert.Equal("5,777", run.Screen("Hud/GemText"));
         Assert.Equal("777 gems have been restored.", run.Screen("NormalPopup/Content"));
