@@ -39,7 +39,7 @@ public class ADInterstitial
 
     public void Show(AD_InterstitialInterface target)
     {
-        if( null == interstitial_ || !interstitial_.IsLoaded() )
+        if( !interstitial_.IsLoaded() )
         {
             target.AD_InterstitialResult( false );
             return;

@@ -15,11 +15,6 @@ public class ADRewardedVideo
 
     public void AddAdVideos()
     {
-        if( null != video_ )
-        {
-            return;
-        }
-
         video_ = RewardBasedVideoAd.Instance;
         video_.OnAdLoaded += ( sender, args ) => requesting_ = false;
         video_.OnAdFailedToLoad += HandleAdFailedToLoad;
@@ -29,7 +24,7 @@ public class ADRewardedVideo
 
     public void RequestRewardedVideo()
     {
-        if( null == video_ || requesting_ || video_.IsLoaded() )
+        if( requesting_ || video_.IsLoaded() )
         {
             return;
         }
@@ -41,7 +36,7 @@ public class ADRewardedVideo
     public void Show(AD_VideoInterface target)
     {
         target_ = target;
-        if( null != video_ && video_.IsLoaded() )
+        if( video_.IsLoaded() )
         {
             rewarded_ = false;
             video_.Show();

@@ -24,29 +24,19 @@ public class AutoPathElectricFx : Phone_Object
 
     public void OnLoad()
     {
-        this.path_ = null;
-        this.pause_time_ = 0f;
-        MainBoard main_board = MonoSingleton<Board_Manager>.Instance.main_board_;
-        this.weak_signal_ = main_board && main_board.battery_ && main_board.battery_.IsState(Battery_State.Battery_State_Discharge);
+        this.weak_signal_ = MonoSingleton<Board_Manager>.Instance.main_board_.battery_.IsState(Battery_State.Battery_State_Discharge);
     }
 
     public void OnStart()
     {
-        Vector3[] route;
-        if (!MonoSingleton<Path_Manager>.Instance.waypoints_.TryGetValue(this.generation_, out route) || route.Length < 2)
-        {
-            Debug.LogError("AutoPathElectricFx no route : " + this.generation_);
-            this.Delete();
-            return;
-        }
-
+        Vector3[] route = MonoSingleton<Path_Manager>.Instance.waypoints_[this.generation_];
         float length = 0f;
         for (int i = 1; i < route.Length; ++i)
         {
             length += Vector3.Distance(route[i - 1], route[i]);
         }
 
-        this.speed_ = length / Mathf.Max(Singleton<CommonValue>.Instance.signal_cycle_time_, 0.01f);
+        this.speed_ = length / Singleton<CommonValue>.Instance.signal_cycle_time_;
         this.transform.localPosition = route[0];
         this.index_ = 1;
         this.path_ = route;
@@ -91,11 +81,7 @@ public class AutoPathElectricFx : Phone_Object
             ++this.index_;
         }
 
-        this.path_ = null;
-        if (MonoSingleton<Board_Manager>.Instance.main_board_)
-        {
-            MonoSingleton<Board_Manager>.Instance.main_board_.OnCompleteElectricMove();
-        }
+        MonoSingleton<Board_Manager>.Instance.main_board_.OnCompleteElectricMove();
         this.Delete();
     }
 }

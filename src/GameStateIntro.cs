@@ -79,8 +79,7 @@ public class GameStateIntro : GameState
         if( check_time_ > 0f )
             return;
 
-        if( current_gamestate_ == Game_State.Intro_Game )
-            ActiveProlog();
+        ActiveProlog();
     }
 
     public override void ExecuteEndState()

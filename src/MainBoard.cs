@@ -83,9 +83,8 @@ public class MainBoard : MonoBehaviour {
 		get { return MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gold_; }
 		set { 
 			// Positive gains add to accumulated gold (capped at max_accumulate_gold_), and every
-			// whole exp_gold_ unit in the gain grants one experience point; the rest counts down
-			// exp_gold_, which grants one more when it runs out. For example, with exp_gold_ at
-			// 1000 a gain of 2500 grants 2 exp and counts 500 down. Spending (add <= 0) touches neither.
+			// whole exp_gold_ unit in the gain grants one experience point. For example, with
+			// exp_gold_ at 1000 a gain of 2500 grants 2 exp. Spending (add <= 0) touches neither.
 			long add = value - MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gold_;
 			if (add > 0) {
 				MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.accumulate_gold_ += add;
@@ -95,10 +94,10 @@ public class MainBoard : MonoBehaviour {
 				
 				if (add > Singleton<CommonValue>.Instance.exp_gold_) {
 					Current_Exp += (int) (add / Singleton<CommonValue>.Instance.exp_gold_);
+					exp_gold_ -= add % Singleton<CommonValue>.Instance.exp_gold_;
 				}
-				exp_gold_ -= add % Singleton<CommonValue>.Instance.exp_gold_;
 				if (exp_gold_ < 0) {
-					exp_gold_ = Singleton<CommonValue>.Instance.exp_gold_ + exp_gold_;
+					exp_gold_ = Singleton<CommonValue>.Instance.exp_gold_ - exp_gold_;
 					Current_Exp += 1;
 				}
 			}

@@ -15,12 +15,8 @@ public class Module_Manager : MonoSingleton<Module_Manager>
         {
             module_map_ = new Dictionary<int, Module_Info>();
             TextAsset local_data = Resources.Load("Data/ModuleData") as TextAsset;
-            Module_Data convert_data = (null == local_data) ? null : JsonUtility.FromJson<Module_Data>(local_data.text);
-            if( null == convert_data || null == convert_data.modules_ )
-                Debug.LogError("LoadModuleData load error");
-            else
-                foreach( Module_Info module_info in convert_data.modules_ )
-                    module_map_.Add(module_info.module_key_, module_info);
+            foreach( Module_Info module_info in JsonUtility.FromJson<Module_Data>(local_data.text).modules_ )
+                module_map_.Add(module_info.module_key_, module_info);
         }
 
         return module_map_.TryGetValue(key, out info);

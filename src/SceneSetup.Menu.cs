@@ -21,10 +21,8 @@ public static partial class SceneSetup
 
 	static Toggle MenuToggle( string name, Transform parent, SubMenu_Button_Value sub, string key )
 	{
-		GameObject go = Node( name, parent );
-		go.AddComponent<Image>();
-		Toggle toggle = go.AddComponent<Toggle>();
-		MenuType( go, MainMenu_Button_Value.Setting, sub, key );
+		Toggle toggle = Node( name, parent ).AddComponent<Toggle>();
+		MenuType( toggle.gameObject, MainMenu_Button_Value.Setting, sub, key );
 		return toggle;
 	}
 
@@ -35,24 +33,9 @@ public static partial class SceneSetup
 		return popup;
 	}
 
-	static GameObject ItemPrefab()
-	{
-		GameObject go = Prefab( "ListViewItem" );
-		go.AddComponent<Image>();
-		ListViewItem item = go.AddComponent<ListViewItem>();
-		item.item_ = go.AddComponent<Button>();
-		item.icon_ = Picture( "Icon", go.transform );
-		item.imgs_ = Generations( "Icons", go.transform, 10 );
-		item.name_ = Label( "Name", go.transform );
-		item.gold_ = Label( "Gold", go.transform );
-		Register( "Prefabs/UI/ListViewItem", go );
-		return go;
-	}
-
 	/// <summary>
-	/// The slide-out main menu, hidden until the game state shows the in-game UI. It has no Image:
-	/// with one, Open would disable the menu and a disabled behaviour takes no pointer events, so
-	/// a tap or swipe could not close it again.
+	/// The slide-out main menu, hidden until the game state shows the in-game UI. It has no Image,
+	/// so Open keeps it enabled to take the tap or swipe that closes it.
 	/// </summary>
 	static MainMenu BuildMainMenu( Transform parent )
 	{
@@ -66,8 +49,6 @@ public static partial class SceneSetup
 		MenuPress( "Status", p, MainMenu_Button_Value.Status, SubMenu_Button_Value.RESET, "menu_status" );
 		MenuPress( "Setting", p, MainMenu_Button_Value.Setting, SubMenu_Button_Value.RESET, "menu_setting" );
 		MenuPress( "Etc", p, MainMenu_Button_Value.Etc, SubMenu_Button_Value.RESET, "menu_etc" );
-
-		GameObject item_prefab = ItemPrefab();
 
 		SubPopupMenu history = SubMenu<SubPopupMenu>( "HistoryMenu", p, SubMenuPopup.SubMenuPopup_History );
 		Transform t = history.transform;
@@ -86,11 +67,11 @@ public static partial class SceneSetup
 		board.generation_img_ = Generations( "Generation", t );
 		board.name_text_ = Label( "Name", t );
 		board.sub_text_ = Label( "Sub", t );
-		board.list_view_ = ListOf<ListView>( "List", t, item_prefab );
+		board.list_view_ = ListOf<ListView>( "List", t, "ListViewItem" );
 		MenuPress( "Close", t, MainMenu_Button_Value.Status, SubMenu_Button_Value.Close_BoardInfo, "popup_close" );
 
 		DelvelopHistoryPopup develop = SubMenu<DelvelopHistoryPopup>( "DevelopHistoryPopup", p, SubMenuPopup.SubMenuPopup_Develop_History );
-		develop.list_view_ = ListOf<ListView>( "List", develop.transform, TextItemPrefab() );
+		develop.list_view_ = ListOf<ListView>( "List", develop.transform, "ListViewTextItem" );
 		MenuPress( "Close", develop.transform, MainMenu_Button_Value.Status, SubMenu_Button_Value.Close_DevelopHistory, "popup_close" );
 
 		SettingSubPopupMenu setting = SubMenu<SettingSubPopupMenu>( "SettingMenu", p, SubMenuPopup.SubMenuPopup_Setting );
@@ -132,7 +113,7 @@ public static partial class SceneSetup
 		MenuPress( "Close", t, MainMenu_Button_Value.Etc, SubMenu_Button_Value.Close, "popup_close" );
 
 		HelpSubPopup help = SubMenu<HelpSubPopup>( "HelpMenu", p, SubMenuPopup.SubMenuPopup_Help );
-		help.list_view_ = ListOf<ListView>( "List", help.transform, item_prefab );
+		help.list_view_ = ListOf<ListView>( "List", help.transform, "ListViewItem" );
 		MenuPress( "Close", help.transform, MainMenu_Button_Value.Etc, SubMenu_Button_Value.Close_Help, "popup_close" );
 
 		menu.sub_popups_ = new SubPopupMenu[] { history, status, board, develop, setting, language, quality, etc, help };

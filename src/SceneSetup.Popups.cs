@@ -10,58 +10,47 @@ public static partial class SceneSetup
 		return l;
 	}
 
-	static Image Back( string name, Transform parent )
-	{
-		Image back = Picture( name, parent );
-		back.gameObject.SetActive( false );
-		return back;
-	}
-
 	static T Popup<T>( string name, Transform parent ) where T : Component
 	{
 		GameObject go = Node( name, parent, false );
-		Group( go );
+		go.AddComponent<CanvasGroup>();
 		return go.AddComponent<T>();
 	}
 
-	static T ListOf<T>( string name, Transform parent, GameObject item_prefab, bool active = true ) where T : ListView
+	const string ListItemPath = "Prefabs/UI/";
+
+	static T ListOf<T>( string name, Transform parent, string item, bool active = true ) where T : ListView
 	{
 		T list = Node( name, parent, active ).AddComponent<T>();
-		list.scroll_view_ = Node( "ScrollView", list.transform );
-		list.items_ = Node( "Items", list.scroll_view_.transform );
-		list.item_prefab_ = item_prefab;
+		list.items_ = Node( "Items", Node( "ScrollView", list.transform ).transform );
+		list.item_prefab_ = Resources.Load( ListItemPath + item ) as GameObject;
 		return list;
 	}
 
-	const string TextItemPrefabPath = "Prefabs/UI/ListViewTextItem";
-
-	static GameObject TextItemPrefab()
+	// The list rows that ListOf loads by name.
+	static void BuildListItemPrefabs()
 	{
-		GameObject go = Resources.Load( TextItemPrefabPath ) as GameObject;
-		if( go )
-			return go;
+		GameObject go = Node( "ListViewItem", null, false );
+		ListViewItem item = go.AddComponent<ListViewItem>();
+		item.icon_ = Picture( "Icon", go.transform );
+		item.imgs_ = Generations( "Icons", go.transform, 10 );
+		item.name_ = Label( "Name", go.transform );
+		item.gold_ = Label( "Gold", go.transform );
+		Resources.RegisterPrefab( ListItemPath + go.name, go );
 
-		go = Prefab( "ListViewTextItem" );
-		go.AddComponent<Image>();
-		ListViewTextItem item = go.AddComponent<ListViewTextItem>();
-		item.item_ = go.AddComponent<Button>();
-		item.title_text_ = Label( "Title", go.transform );
-		item.value_text_ = Label( "Value", go.transform );
-		Register( TextItemPrefabPath, go );
-		return go;
-	}
+		go = Node( "ListViewTextItem", null, false );
+		ListViewTextItem text_item = go.AddComponent<ListViewTextItem>();
+		text_item.title_text_ = Label( "Title", go.transform );
+		text_item.value_text_ = Label( "Value", go.transform );
+		Resources.RegisterPrefab( ListItemPath + go.name, go );
 
-	static GameObject HelpItemPrefab()
-	{
-		GameObject go = Prefab( "ListViewTextHelpItem" );
-		go.AddComponent<Image>();
-		ListViewTextHelpItem item = go.AddComponent<ListViewTextHelpItem>();
-		item.img_ = Generations( "Icon", go.transform );
-		item.title_text_ = Label( "Title", go.transform );
-		item.description_text_ = Label( "Description", go.transform );
-		item.close_ = Press( "Close", go.transform, item.onClickClose );
-		Register( "Prefabs/UI/ListViewTextHelpItem", go );
-		return go;
+		go = Node( "ListViewTextHelpItem", null, false );
+		ListViewTextHelpItem help_item = go.AddComponent<ListViewTextHelpItem>();
+		help_item.img_ = Generations( "Icon", go.transform );
+		help_item.title_text_ = Label( "Title", go.transform );
+		help_item.description_text_ = Label( "Description", go.transform );
+		Press( "Close", go.transform, help_item.onClickClose );
+		Resources.RegisterPrefab( ListItemPath + go.name, go );
 	}
 
 	/// <summary>
@@ -83,28 +72,24 @@ public static partial class SceneSetup
 			tw.pages[i] = Node( "Page" + ( i + 1 ), tutorial.transform, false );
 			Caption( "Text", tw.pages[i].transform, "tutorial_page_0" + ( i + 1 ) );
 		}
-		tw.before = Press( "Before", tutorial.transform, tw.OnBefore );
+		tw.before = Press( "Before", tutorial.transform, tw.OnBefore, false );
 		Caption( "Text", tw.before.transform, "tutorial_before" );
-		tw.before.gameObject.SetActive( false );
-		tw.next = Press( "Next", tutorial.transform, tw.OnNext );
+		tw.next = Press( "Next", tutorial.transform, tw.OnNext, false );
 		Caption( "Text", tw.next.transform, "tutorial_next" );
-		tw.next.gameObject.SetActive( false );
 
-		ui.help_board_ = ListOf<ListViewHelpBoard>( "HelpBoard", r, HelpItemPrefab(), false );
+		ui.help_board_ = ListOf<ListViewHelpBoard>( "HelpBoard", r, "ListViewTextHelpItem", false );
 
 		// level up
 		LevelUpPopup lv = ui.popup_levelup_ = Popup<LevelUpPopup>( "LevelUpPopup", r );
-		Image guide = Picture( "Guide", lv.transform );
-		lv.popup_guide_ = guide.rectTransform;
-		lv.text_level_ = Label( "Level", guide.transform );
-		lv.list_view_ = ListOf<ListView>( "List", guide.transform, TextItemPrefab() );
+		lv.popup_guide_ = Node( "Guide", lv.transform ).transform as RectTransform;
+		lv.text_level_ = Label( "Level", lv.popup_guide_ );
+		lv.list_view_ = ListOf<ListView>( "List", lv.popup_guide_, "ListViewTextItem" );
 
 		// module info, found by name under popup_canvas
-		Image back = Back( "ModuleInfoBack", r );
+		Image back = Picture( "ModuleInfoBack", r, false );
 		ModuleInfoPopup mi = ui.popup_module_info = Popup<ModuleInfoPopup>( "Module_Info_Popup", r );
 		Transform t = mi.transform;
 		mi.popup_back_ = back;
-		mi.blocks_raycast_tragets_ = new GameObject[0];
 		mi.imgs_ = Generations( "Generation", t );
 		mi.module_image_ = Picture( "ModuleImage", t );
 		mi.module_name_text_ = Label( "Name", t );
@@ -121,11 +106,10 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Close", t, mi.HidePopup ).transform, "popup_close" );
 
 		// battery info
-		back = Back( "BatteryInfoBack", r );
+		back = Picture( "BatteryInfoBack", r, false );
 		BatteryInfoPopup bi = ui.popup_battery_ = Popup<BatteryInfoPopup>( "BatteryInfoPopup", r );
 		t = bi.transform;
 		bi.popup_back_ = back;
-		bi.blocks_raycast_tragets_ = new GameObject[0];
 		bi.imgs_ = Generations( "Generation", t );
 		bi.text_name_ = Label( "Name", t );
 		bi.text_grade_ = Label( "Grade", t );
@@ -135,12 +119,11 @@ public static partial class SceneSetup
 		bi.text_next_capacity_ = Label( "Capacity", bi.next_text_obj_.transform );
 		bi.text_next_need_gold_ = Label( "NeedGold", bi.next_text_obj_.transform );
 		bi.upgrade_button_ = Press( "Upgrade", t, bi.OnClickUpgrade );
-		LocalizedText upgrade_label = Caption( "Text", bi.upgrade_button_.transform, "module_upgrade" );
-		bi.upgrade_button_Text_ = upgrade_label.GetComponent<Text>();
+		Caption( "Text", bi.upgrade_button_.transform, "module_upgrade" );
 		Caption( "Text", Press( "Close", t, bi.HidePopup ).transform, "popup_close" );
 
 		// board change
-		back = Back( "BoardPopupBack", r );
+		back = Picture( "BoardPopupBack", r, false );
 		BoardPopup bp = ui.popup_board = Popup<BoardPopup>( "BoardPopup", r );
 		t = bp.transform;
 		bp.popup_back_ = back;
@@ -153,7 +136,7 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Close", t, bp.HidePopup ).transform, "popup_close" );
 
 		// repair warning
-		GameObject warning_back = Back( "WarningPopupBack", r ).gameObject;
+		GameObject warning_back = Node( "WarningPopupBack", r, false );
 		WarningPopup wp = ui.popup_warning = Popup<WarningPopup>( "WarningPopup", r );
 		t = wp.transform;
 		wp.popup_back_ = warning_back;
@@ -166,11 +149,10 @@ public static partial class SceneSetup
 		wp.text_cancel_ = Caption( "Text", Press( "Cancel", t, wp.OnClickNormal ).transform, "popup_repair_normal" );
 
 		// offline reward
-		back = Back( "RewardPopupBack", r );
+		back = Picture( "RewardPopupBack", r, false );
 		RewardPopup rp = ui.popup_reward_ = Popup<RewardPopup>( "RewardPopup", r );
 		t = rp.transform;
 		rp.popup_back_ = back;
-		rp.blocks_raycast_tragets_ = new GameObject[0];
 		rp.content_text_ = Label( "Content", t );
 		rp.add_gold_text_ = Label( "AddGold", t );
 		Button twice = Press( "Double", t, rp.OnClickDoubleReward );
@@ -179,7 +161,7 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Normal", t, rp.OnClickNormalReward ).transform, "popup_ok" );
 
 		// shared confirm popup
-		back = Back( "NormalPopupBack", r );
+		back = Picture( "NormalPopupBack", r, false );
 		NormalPopup np = ui.popup_normal = Popup<NormalPopup>( "NormalPopup", r );
 		t = np.transform;
 		np.popup_back_ = back;

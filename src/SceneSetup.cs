@@ -16,31 +16,30 @@ public static partial class SceneSetup
 		return go;
 	}
 
-	static Text Label( string name, Transform parent, string text = "" )
+	static Text Label( string name, Transform parent )
 	{
-		Text t = Node( name, parent ).AddComponent<Text>();
-		t.text = text;
-		return t;
+		return Node( name, parent ).AddComponent<Text>();
 	}
 
-	static Image Picture( string name, Transform parent )
+	static Image Picture( string name, Transform parent, bool active = true )
 	{
-		return Node( name, parent ).AddComponent<Image>();
+		return Node( name, parent, active ).AddComponent<Image>();
 	}
 
-	static Button Press( string name, Transform parent, UnityEngine.Events.UnityAction onClick )
+	static Image[] Pictures( string prefix, Transform parent, int count )
 	{
-		GameObject go = Node( name, parent );
-		go.AddComponent<Image>();
-		Button b = go.AddComponent<Button>();
+		Image[] images = new Image[count];
+		for( int i = 0; i < count; ++i )
+			images[i] = Picture( prefix + ( i + 1 ), parent );
+		return images;
+	}
+
+	static Button Press( string name, Transform parent, UnityEngine.Events.UnityAction onClick, bool active = true )
+	{
+		Button b = Node( name, parent, active ).AddComponent<Button>();
 		if( onClick != null )
 			b.onClick.AddListener( onClick );
 		return b;
-	}
-
-	static CanvasGroup Group( GameObject go )
-	{
-		return go.AddComponent<CanvasGroup>();
 	}
 
 	static RectTransform SetSize( Component c, float w, float h )
@@ -60,17 +59,8 @@ public static partial class SceneSetup
 	static GenerationImage Generations( string name, Transform parent, int count = 5 )
 	{
 		GenerationImage gen = Node( name, parent ).AddComponent<GenerationImage>();
-		gen.images_ = new Image[count];
-		for( int i = 0; i < count; ++i )
-			gen.images_[i] = Picture( "G" + ( i + 1 ), gen.transform );
+		gen.images_ = Pictures( "G", gen.transform, count );
 		return gen;
-	}
-
-	static Scrollbar Bar( string name, Transform parent )
-	{
-		GameObject go = Node( name, parent );
-		go.AddComponent<Image>();
-		return go.AddComponent<Scrollbar>();
 	}
 
 	public static void Build()
@@ -78,7 +68,6 @@ public static partial class SceneSetup
 		BuildPrefabs();
 
 		GameObject camera = new GameObject( "Main Camera" );
-		camera.SetActive( false );
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 
@@ -103,19 +92,18 @@ public static partial class SceneSetup
 
 		// popups
 		GameObject popup_canvas = Node( "PopupCanvas", null, false );
-		popup_canvas.AddComponent<Canvas>();
 		popup_canvas.tag = "popup_canvas";
 		UI_Manager ui_manager = BuildPopups( popup_canvas.transform );
 
 		// in-game state
 		GameObject ingame = Node( "GameStateIngame", null, false );
 		GameStateIngame ingame_state = ingame.AddComponent<GameStateIngame>();
-		ingame_state.main_cancas_ = Node( "MainCanvas", ingame.transform ).AddComponent<Canvas>();
+		Transform main_canvas = Node( "MainCanvas", ingame.transform ).transform;
 		ingame_state.module_canvas_ = Node( "ModuleCanvas", ingame.transform ).AddComponent<Canvas>();
 		ingame_state.effect_canvas_ = Node( "EffectCanvas", ingame.transform ).AddComponent<Canvas>();
-		MainBoard main_board = BuildMainBoard( ingame_state.main_cancas_.transform, ingame_state, managers, inapp );
+		MainBoard main_board = BuildMainBoard( main_canvas, managers, inapp );
 		board_manager.main_board_ = main_board;
-		MainMenu menu = BuildMainMenu( ingame_state.main_cancas_.transform );
+		MainMenu menu = BuildMainMenu( main_canvas );
 		ui_manager.ingame_ui_ = new GameObject[] { main_board.ingame_ui_, menu.gameObject };
 		GameObject[] board_targets = { main_board.game_modules_, main_board.battery_.gameObject };
 		ui_manager.popup_module_info.blocks_raycast_tragets_ = board_targets;
@@ -123,56 +111,45 @@ public static partial class SceneSetup
 		ui_manager.popup_reward_.blocks_raycast_tragets_ = board_targets;
 
 		ingame_state.fade_panel_ = Picture( "FadePanel", ingame.transform );
-		ingame_state.fade_panel_.color = Color.clear;
 
 		GameObject upgrade = Node( "UpgradePanel", ingame.transform, false );
 		ingame_state.upgrade_panel_ = upgrade;
 		GameObject first = Node( "first", upgrade.transform );
 		Text tip = Label( "Tip", first.transform );
 		Generations( "GenerationImage", tip.transform );
-		Picture( "second", upgrade.transform ).gameObject.SetActive( false );
+		Picture( "second", upgrade.transform, false );
 
 		GameObject loading = Node( "LoadingPanel", ingame.transform, false );
-		loading.AddComponent<Image>();
 		Label( "Text", loading.transform );
-		main_board.loading_panel_ = loading;
 
 		// intro state
 		GameObject intro = Node( "GameStateIntro", null, false );
 		GameStateIntro intro_state = intro.AddComponent<GameStateIntro>();
 		intro_state.ingame_ = ingame_state;
-		intro_state.company_img_ = Picture( "CompanyImage", intro.transform );
-		intro_state.company_img_.gameObject.SetActive( false );
-		intro_state.game_img_ = Picture( "TitleImage", intro.transform );
-		intro_state.game_img_.gameObject.SetActive( false );
-		intro_state.loding_effect_ = Picture( "LoadingEffect", intro.transform ).gameObject;
-		intro_state.loding_effect_.SetActive( false );
+		intro_state.company_img_ = Picture( "CompanyImage", intro.transform, false );
+		intro_state.game_img_ = Picture( "TitleImage", intro.transform, false );
+		intro_state.loding_effect_ = Node( "LoadingEffect", intro.transform, false );
 
 		GameObject prolog_go = Node( "Prolog", intro.transform, false );
 		Prolog prolog = prolog_go.AddComponent<Prolog>();
-		prolog.prolog_imgs_ = new Image[4];
-		for( int i = 0; i < prolog.prolog_imgs_.Length; ++i )
-			prolog.prolog_imgs_[i] = Picture( "Page" + ( i + 1 ), prolog_go.transform );
+		prolog.prolog_imgs_ = Pictures( "Page", prolog_go.transform, 4 );
 		Press( "NextButton", prolog_go.transform, prolog.OnNext );
 		Press( "BeforeButton", prolog_go.transform, prolog.OnBefore );
 		intro_state.prolog_ = prolog;
 
 		game_manager.intro_stage_ = intro;
-		game_manager.ingame_stage_ = ingame;
 
-		camera.SetActive( true );
 		managers.SetActive( true );
 		popup_canvas.SetActive( true );
 		intro.SetActive( true );
 		ingame.SetActive( true );
 	}
 
-	static MainBoard BuildMainBoard( Transform parent, GameStateIngame ingame_state, GameObject managers, InAppPurchaser inapp )
+	static MainBoard BuildMainBoard( Transform parent, GameObject managers, InAppPurchaser inapp )
 	{
 		GameObject board_go = Node( "MainBoard", parent );
 		MainBoard board = board_go.AddComponent<MainBoard>();
 		board_go.AddComponent<Repairer>();
-		board.ingame_state_ = ingame_state;
 		board.game_manager_ = managers;
 		board.inapp_purchaser_ = inapp;
 		board.common_module_prefab_ = Resources.Load( ModulePrefabPath ) as GameObject;
@@ -180,7 +157,7 @@ public static partial class SceneSetup
 		// modules and signals share the board's origin, so the routes run over the slots
 		GameObject modules = Node( "Modules", board_go.transform );
 		modules.tag = "Modules";
-		Group( modules );
+		modules.AddComponent<CanvasGroup>();
 		board.game_modules_ = modules;
 		board.game_eletrics_ = Node( "Signals", board_go.transform );
 
@@ -191,14 +168,11 @@ public static partial class SceneSetup
 		Press( "CloseModulesInfo", info_view_go.transform, info_view.Close );
 
 		GameObject bonus_area = Node( "BonusArea", board_go.transform );
-		SetSize( bonus_area.transform, 1000f, 1600f );
 		GameObject bonus_go = Node( "BonusSwitch", bonus_area.transform );
-		SetSize( bonus_go.transform, 150f, 150f );
 		BonusSwitch bonus = bonus_go.AddComponent<BonusSwitch>();
-		bonus_go.AddComponent<Image>();
 		bonus_go.AddComponent<Button>().onClick.AddListener( bonus.OnClick );
 		bonus.imgs_ = new Image[] { Picture( "On", bonus_go.transform ), Picture( "Off", bonus_go.transform ) };
-		bonus.appear_rect = bonus_area.transform as RectTransform;
+		bonus.appear_rect = SetSize( bonus_area.transform, 1000f, 1600f );
 		board.bonus_switch_ = bonus;
 
 		board.ui_hud_ = BuildHud( board_go.transform, board, info_view, inapp );
@@ -211,22 +185,17 @@ public static partial class SceneSetup
 		GameObject go = Node( "Battery", parent );
 		Battery battery = go.AddComponent<Battery>();
 		go.AddComponent<Repairer>();
-		Group( go );
+		go.AddComponent<CanvasGroup>();
 
-		battery.wave_panel_ = Picture( "WavePanel", go.transform ).gameObject;
-		SetSize( battery.wave_panel_.transform, 500f, 500f );
+		battery.wave_panel_ = Node( "WavePanel", go.transform );
 		Picture( "Wave", battery.wave_panel_.transform );
 
 		battery.img_ = Picture( "BatteryImage", go.transform );
 		SetSize( battery.img_, 500f, 500f );
 
-		battery.rush_object = Picture( "Rush", go.transform ).gameObject;
-		battery.rush_object.SetActive( false );
+		battery.rush_object = Picture( "Rush", go.transform, false ).gameObject;
 
-		GameObject touch = Node( "BatteryTouch", go.transform );
-		SetSize( touch.transform, 500f, 500f );
-		touch.AddComponent<Image>();
-		ButtonLongPress press = touch.AddComponent<ButtonLongPress>();
+		ButtonLongPress press = Node( "BatteryTouch", go.transform ).AddComponent<ButtonLongPress>();
 		press.OnClick.AddListener( battery.OnClickHandCharge );
 		press.OnDown.AddListener( battery.BatteryBoostOn );
 		press.onPressed.AddListener( battery.BatteryBoost );
@@ -238,12 +207,7 @@ public static partial class SceneSetup
 
 		GameObject viewer_go = Node( "CapacityViewer", go.transform );
 		BatteryCapacityViwer viewer = viewer_go.AddComponent<BatteryCapacityViwer>();
-		viewer.images_ = new Image[5];
-		for( int i = 0; i < viewer.images_.Length; ++i )
-		{
-			viewer.images_[i] = Picture( "Level" + i, viewer_go.transform );
-			viewer.images_[i].gameObject.SetActive( false );
-		}
+		viewer.images_ = Pictures( "Level", viewer_go.transform, 5 );
 		viewer.capacity_text_ = Label( "CapacityText", viewer_go.transform );
 		battery.capacity_viwer_ = viewer;
 
@@ -251,12 +215,10 @@ public static partial class SceneSetup
 		Press( "battery_info_button", go.transform, battery.OpenBatteryInfo );
 
 		Transform buttons = Node( "Buttons", go.transform ).transform;
-		Press( "upgrade_button", buttons, battery.OnClickUpgradeButton ).gameObject.SetActive( false );
+		Press( "upgrade_button", buttons, battery.OnClickUpgradeButton, false );
 		Press( "charge_button", buttons, battery.OnClickChargeButton );
-		Press( "repair_button", buttons, battery.OnClickRepairButton ).gameObject.SetActive( false );
-		Button effect = Press( "RepairEffect", buttons, battery.OnClickRepairTimeClearButton );
-		SetSize( effect, 100f, 100f );
-		effect.gameObject.SetActive( false );
+		Press( "repair_button", buttons, battery.OnClickRepairButton, false );
+		SetSize( Press( "RepairEffect", buttons, battery.OnClickRepairTimeClearButton, false ), 100f, 100f );
 		return battery;
 	}
 
@@ -266,7 +228,7 @@ public static partial class SceneSetup
 		UiHud hud = go.AddComponent<UiHud>();
 		Transform tr = go.transform;
 
-		hud.tp_gage_ = Bar( "TpGauge", tr );
+		hud.tp_gage_ = Node( "TpGauge", tr ).AddComponent<Scrollbar>();
 		hud.tp_img_ = Picture( "TpFlash", hud.tp_gage_.transform );
 		hud.tp_percent_text_ = Label( "TpPercent", tr );
 		hud.text_gold_ = Label( "GoldText", tr );
@@ -275,32 +237,24 @@ public static partial class SceneSetup
 		hud.text_point_ = Label( "GemText", tr );
 		hud.text_level_ = Label( "LevelText", tr );
 
-		hud.button_upgrade_ = Press( "BoardUpgradeButton", tr, board.OnClickMainBoardUpgrade );
-		hud.button_upgrade_.gameObject.SetActive( false );
+		hud.button_upgrade_ = Press( "BoardUpgradeButton", tr, board.OnClickMainBoardUpgrade, false );
 		hud.button_upgrade_disable_ = Press( "BoardUpgradeDisabled", tr, board.OnClickMainBoardUpgrade );
-		hud.button_breakdown_ = Press( "BoardBreakdownButton", tr, board.OnClickRepairButton );
-		hud.button_breakdown_.gameObject.SetActive( false );
-		hud.repair_obj_ = Press( "BoardRepair", tr, board.OnClickRepairTimeClearButton ).gameObject;
-		hud.repair_obj_.SetActive( false );
-		hud.button_loan_gold_ = Press( "LoanButton", tr, hud.OnClickLoanGold );
-		hud.button_loan_gold_.gameObject.SetActive( false );
+		hud.button_breakdown_ = Press( "BoardBreakdownButton", tr, board.OnClickRepairButton, false );
+		hud.repair_obj_ = Press( "BoardRepair", tr, board.OnClickRepairTimeClearButton, false ).gameObject;
+		hud.button_loan_gold_ = Press( "LoanButton", tr, hud.OnClickLoanGold, false );
 		hud.button_modules_info_ = Press( "ModulesInfoButton", tr, info_view.Open );
 
 		hud.toggle_button_gold_ = Booster( "BoosterGold", tr, AD_BOOSTER_EVENT.Ad_Booster_Gold );
 		hud.toggle_button_elec_ = Booster( "BoosterSignal", tr, AD_BOOSTER_EVENT.Ad_Booster_Elec );
 		hud.toggle_button_battery_ = Booster( "BoosterBattery", tr, AD_BOOSTER_EVENT.Ad_Booster_Battery );
 
-		hud.event_alarm_ = Press( "EventAlarm", tr, hud.OnClickEventAlarm ).gameObject;
-		hud.event_alarm_.SetActive( false );
+		hud.event_alarm_ = Press( "EventAlarm", tr, hud.OnClickEventAlarm, false ).gameObject;
 
 		hud.event_banner_ = Node( "EventBanner", tr, false );
-		hud.event_banner_.AddComponent<Image>();
 		Press( "BannerClose", hud.event_banner_.transform, hud.OnClickEventBannerClose );
-		GameObject day = Node( "BannerNotToday", hud.event_banner_.transform );
-		day.AddComponent<Image>();
-		day.AddComponent<Toggle>().onValueChanged.AddListener( hud.OnClickEventBannerDayClose );
+		Node( "BannerNotToday", hud.event_banner_.transform ).AddComponent<Toggle>().onValueChanged.AddListener( hud.OnClickEventBannerDayClose );
 
-		hud.list_view_ = ListOf<ListView>( "BonusList", tr, TextItemPrefab(), false );
+		hud.list_view_ = ListOf<ListView>( "BonusList", tr, "ListViewTextItem", false );
 
 		hud.inapp_purchasing_btn_ = Press( "ShopButton", tr, inapp.OnClickBuyItemButton );
 		Press( "AutoPlayButton", tr, hud.OnClickAutoGame );
@@ -310,16 +264,13 @@ public static partial class SceneSetup
 	static Toggle Booster( string name, Transform parent, AD_BOOSTER_EVENT type )
 	{
 		GameObject go = Node( name, parent );
-		go.AddComponent<Image>();
 		Toggle toggle = go.AddComponent<Toggle>();
-		toggle.isOn = false;
 		BoosterButton booster = go.AddComponent<BoosterButton>();
 		booster.toggle_ = toggle;
 		booster.event_type_ = type;
-		booster.cool_ = Bar( "Cool", go.transform );
-		booster.apply_cool_ = Bar( "ApplyCool", go.transform );
-		booster.play_img_ = Picture( "Play", go.transform );
-		booster.play_img_.gameObject.SetActive( false );
+		booster.cool_ = Node( "Cool", go.transform ).AddComponent<Scrollbar>();
+		booster.apply_cool_ = Node( "ApplyCool", go.transform ).AddComponent<Scrollbar>();
+		booster.play_img_ = Picture( "Play", go.transform, false );
 		toggle.onValueChanged.AddListener( booster.OnClick );
 		return toggle;
 	}
@@ -328,71 +279,54 @@ public static partial class SceneSetup
 
 	const string ModulePrefabPath = "Prefabs/Module/Module";
 
-	static GameObject Prefab( string name )
-	{
-		GameObject root = Node( name, null, false );
-		return root;
-	}
-
-	static void Register( string path, GameObject root )
-	{
-		Resources.RegisterPrefab( path, root );
-		root.SetActive( true );
-	}
-
 	static void BuildPrefabs()
 	{
 		for( int gen = 1; gen <= 5; ++gen )
 		{
-			GameObject board = Prefab( "Board_G_" + gen );
+			GameObject board = Node( "Board_G_" + gen, null, false );
 			BoardImages images = board.AddComponent<BoardImages>();
 			images.board_ = Picture( "Board", board.transform );
 			images.board_line_ = Picture( "BoardLine", board.transform );
 			images.board_booster_ = Picture( "BoardBooster", board.transform );
-			Register( "Prefabs/Module/Board_G_" + gen, board );
+			Resources.RegisterPrefab( "Prefabs/Module/Board_G_" + gen, board );
 		}
 
 		BuildModulePrefab();
+		BuildListItemPrefabs();
 
 		foreach( Phone_Object_Type type in System.Enum.GetValues( typeof( Phone_Object_Type ) ) )
 		{
-			GameObject root = Prefab( type.ToString() );
+			GameObject root = Node( type.ToString(), null, false );
 			switch( type )
 			{
 				case Phone_Object_Type.Object_MoveText:
 					root.AddComponent<MoveText>().text_ = Label( "Text", root.transform );
 					break;
 				case Phone_Object_Type.Object_Levelup:
-					LevelupEffect levelup = root.AddComponent<LevelupEffect>();
-					levelup.images = new Image[5];
-					for( int i = 0; i < levelup.images.Length; ++i )
-						levelup.images[i] = Picture( "G" + ( i + 1 ), root.transform );
+					root.AddComponent<LevelupEffect>().images = Pictures( "G", root.transform, 5 );
 					break;
 				case Phone_Object_Type.Object_Effect_Signal:
 				case Phone_Object_Type.Object_Effect_Signal_Light:
 					root.tag = "Electric";
-					root.AddComponent<Image>();
 					root.AddComponent<AutoPathElectricFx>();
 					BoxCollider2D signal_box = root.AddComponent<BoxCollider2D>();
 					signal_box.isTrigger = true;
 					signal_box.size = new Vector2( 20f, 20f );
-					root.AddComponent<Rigidbody2D>().isKinematic = true;
 					break;
 				case Phone_Object_Type.Object_Simple_Module_Info:
 					root.AddComponent<SimpleModuleInfo>().gold_ = Label( "Income", root.transform );
 					break;
 				default:
-					root.AddComponent<Image>();
 					root.AddComponent<Phone_Object>();
 					break;
 			}
-			Register( "Prefabs/Object/" + type.ToString(), root );
+			Resources.RegisterPrefab( "Prefabs/Object/" + type.ToString(), root );
 		}
 	}
 
 	static void BuildModulePrefab()
 	{
-		GameObject root = Prefab( "Module" );
+		GameObject root = Node( "Module", null, false );
 		GameObject go = Node( "Module", root.transform );
 		Module module = go.AddComponent<Module>();
 		go.AddComponent<Repairer>();
@@ -402,34 +336,24 @@ public static partial class SceneSetup
 		Transform tr = go.transform;
 
 		module.flash_back_img_ = Picture( "FlashBack", tr );
-		GameObject image = Node( "Module_Image", tr );
-		SetSize( image.transform, 120f, 120f );
-		image.AddComponent<Image>();
-		image.AddComponent<ButtonLongPress>();
+		Image image = Picture( "Module_Image", tr );
+		SetSize( image, 120f, 120f );
+		image.gameObject.AddComponent<ButtonLongPress>();
 		module.flash_front_img_ = Picture( "FlashFront", tr );
 		module.generation_images_ = Generations( "GenerationImage", tr );
 
 		module.level_ = Node( "Level", tr );
 		Label( "Text", module.level_.transform );
 
-		GameObject gauge = Node( "Gauge", tr );
-		module.supply_gauge_bar_ = gauge.AddComponent<Slider>();
-		module.supply_gague_fill_ = Picture( "Fill", gauge.transform );
+		module.supply_gauge_bar_ = Node( "Gauge", tr ).AddComponent<Slider>();
 
-		module.icon_levelup_ = Icon( "IconLevelUp", tr );
-		module.icon_upgrade_ = Icon( "IconUpgrade", tr );
-		module.icon_buy_ = Icon( "IconBuy", tr );
-		module.icon_warning_ = Icon( "IconWarning", tr );
-		module.icon_repaire_ = Icon( "IconRepair", tr );
-		module.fx_repaire_ = Icon( "RepairFx", tr );
+		module.icon_levelup_ = Node( "IconLevelUp", tr, false );
+		module.icon_upgrade_ = Node( "IconUpgrade", tr, false );
+		module.icon_buy_ = Node( "IconBuy", tr, false );
+		module.icon_warning_ = Node( "IconWarning", tr, false );
+		module.icon_repaire_ = Node( "IconRepair", tr, false );
+		module.fx_repaire_ = Node( "RepairFx", tr, false );
 
-		Register( ModulePrefabPath, root );
-	}
-
-	static GameObject Icon( string name, Transform parent )
-	{
-		GameObject go = Picture( name, parent ).gameObject;
-		go.SetActive( false );
-		return go;
+		Resources.RegisterPrefab( ModulePrefabPath, root );
 	}
 }

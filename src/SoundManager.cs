@@ -7,13 +7,9 @@ using UnityEngine;
 /// </summary>
 public class SoundManager : MonoSingleton<SoundManager>
 {
-    const string sound_path_ = "Sound/";
-    const string bgm_name_ = "bgm";
-
     AudioSource bgm_source_;
     Dictionary<AudioType, AudioSource> effect_sources_ = new Dictionary<AudioType, AudioSource>();
     Dictionary<int, AudioSource> loop_sources_ = new Dictionary<int, AudioSource>();
-    List<AudioSource> free_loop_sources_ = new List<AudioSource>();
     int last_key_ = 0;
     bool enable_sound_ = true;
     bool play_bgm_ = false;
@@ -39,7 +35,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     AudioSource NewSource(string clip_name, bool loop)
     {
         AudioSource source = gameObject.AddComponent<AudioSource>();
-        source.clip = Resources.Load<AudioClip>( sound_path_ + clip_name );
+        source.clip = Resources.Load<AudioClip>( "Sound/" + clip_name );
         source.loop = loop;
         return source;
     }
@@ -54,7 +50,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         play_bgm_ = true;
         if( null == bgm_source_ )
         {
-            bgm_source_ = NewSource( bgm_name_, true );
+            bgm_source_ = NewSource( "bgm", true );
         }
         bgm_source_.mute = !enable_sound_;
         if( !paused_ )
@@ -73,8 +69,8 @@ public class SoundManager : MonoSingleton<SoundManager>
     }
 
     /// <summary>
-    /// Returns the key of a looping sound (0 for a one-shot or when nothing plays). The pitch
-    /// spread (distortion) is not simulated by the console player.
+    /// Returns the key of a looping sound (0 for a one-shot or when nothing plays); distortion is
+    /// not used.
     /// </summary>
     public int PlaySound(AudioType type, bool loop = false, float distortion = 0f)
     {
@@ -89,18 +85,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             return 0;
         }
 
-        AudioSource source;
-        if( free_loop_sources_.Count > 0 )
-        {
-            source = free_loop_sources_[free_loop_sources_.Count - 1];
-            free_loop_sources_.RemoveAt( free_loop_sources_.Count - 1 );
-            source.clip = Resources.Load<AudioClip>( sound_path_ + type.ToString() );
-        }
-        else
-        {
-            source = NewSource( type.ToString(), true );
-        }
-
+        AudioSource source = NewSource( type.ToString(), true );
         source.mute = !enable_sound_;
         source.Play();
         loop_sources_.Add( ++last_key_, source );
@@ -137,7 +122,7 @@ public class SoundManager : MonoSingleton<SoundManager>
 
         loop_sources_.Remove( key );
         source.Stop();
-        free_loop_sources_.Add( source );
+        Destroy( source );
     }
 
     /// <summary>
@@ -177,14 +162,7 @@ public class SoundManager : MonoSingleton<SoundManager>
 
     public void DestroyAudioSource()
     {
-        List<AudioSource> sources = new List<AudioSource>( effect_sources_.Values );
-        sources.AddRange( loop_sources_.Values );
-        sources.AddRange( free_loop_sources_ );
-        if( bgm_source_ )
-        {
-            sources.Add( bgm_source_ );
-        }
-        foreach( var source in sources )
+        foreach( AudioSource source in GetComponents<AudioSource>() )
         {
             source.Stop();
             Destroy( source );
@@ -194,6 +172,5 @@ public class SoundManager : MonoSingleton<SoundManager>
         play_bgm_ = false;
         effect_sources_.Clear();
         loop_sources_.Clear();
-        free_loop_sources_.Clear();
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// The device's wall clock. Offset moves every reading (tests set it to reach a given hour or day).
@@ -7,8 +6,6 @@ using UnityEngine;
 public class Time_Manager : MonoSingleton<Time_Manager>
 {
     public static TimeSpan Offset = TimeSpan.Zero;
-
-    static readonly DateTime epoch_ = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     /// <summary>
     /// The wall clock needs no sync, so it is always ready.
@@ -22,7 +19,7 @@ public class Time_Manager : MonoSingleton<Time_Manager>
 
     public DateTime GetLocalTime()
     {
-        return DateTime.Now + Offset;
+        return GetRealTime();
     }
 
     /// <summary>
@@ -30,6 +27,6 @@ public class Time_Manager : MonoSingleton<Time_Manager>
     /// </summary>
     public TimeSpan GetSpanTime()
     {
-        return DateTime.UtcNow + Offset - epoch_;
+        return DateTime.UtcNow + Offset - DateTime.UnixEpoch;
     }
 }

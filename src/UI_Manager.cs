@@ -16,7 +16,7 @@ public class UI_Manager : MonoSingleton<UI_Manager>
     public ListViewHelpBoard help_board_;
     public TutorialWindow tutorial_;
 
-    public GameObject[] ingame_ui_ = new GameObject[0];
+    public GameObject[] ingame_ui_;
 
     // The scene has no lobby screen of its own; sign-in shows no UI here.
     public void DisableLobbyUI()
@@ -25,14 +25,14 @@ public class UI_Manager : MonoSingleton<UI_Manager>
 
     public void ActiveIngameUI()
     {
-        foreach (GameObject go in ingame_ui_)
-            go.SetActive(true);
+        foreach( GameObject go in ingame_ui_ )
+            go.SetActive( true );
     }
 
     public void DisableIngameUI()
     {
-        foreach (GameObject go in ingame_ui_)
-            go.SetActive(false);
+        foreach( GameObject go in ingame_ui_ )
+            go.SetActive( false );
     }
 
     /// <summary>
@@ -42,44 +42,44 @@ public class UI_Manager : MonoSingleton<UI_Manager>
     /// </summary>
     public bool ClosePopup()
     {
-        if (popup_normal.popup_back_.gameObject.activeSelf)
+        if( popup_normal.popup_back_.gameObject.activeSelf )
         {
             popup_normal.OnClickNormal();
             return true;
         }
 
-        if (popup_reward_.popup_back_.gameObject.activeSelf)
+        if( popup_reward_.popup_back_.gameObject.activeSelf )
         {
             popup_reward_.OnClickNormalReward();
             return true;
         }
 
-        if (popup_warning.popup_back_.activeSelf)
+        if( popup_warning.popup_back_.activeSelf )
         {
             popup_warning.HidePopup();
             return true;
         }
 
-        if (popup_board.popup_back_.gameObject.activeSelf)
+        if( popup_board.popup_back_.gameObject.activeSelf )
         {
             popup_board.HidePopup();
             return true;
         }
 
-        if (popup_battery_.popup_back_.gameObject.activeSelf)
+        if( popup_battery_.popup_back_.gameObject.activeSelf )
         {
             popup_battery_.HidePopup();
             return true;
         }
 
-        if (popup_module_info.popup_back_.gameObject.activeSelf)
+        if( popup_module_info.popup_back_.gameObject.activeSelf )
         {
             popup_module_info.HidePopup();
             return true;
         }
 
         // Found only while the menu is shown, so the singleton never creates a menu of its own.
-        MainMenu menu = FindObjectOfType(typeof(MainMenu)) as MainMenu;
+        MainMenu menu = FindObjectOfType( typeof( MainMenu ) ) as MainMenu;
         return menu && menu.CloseTopPopup();
     }
 }

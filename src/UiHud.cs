@@ -89,6 +89,9 @@ public class UiHud : MonoBehaviour
 
         UpdateLoanGold(MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_LoanGold);
 
+        if (button_loan_gold_)
+            button_loan_gold_.gameObject.SetActive(true);
+
         event_alarm_.SetActive(false);
 
         if (inapp_purchasing_btn_)
@@ -108,9 +111,6 @@ public class UiHud : MonoBehaviour
 
     public void UpdateLoanGold(long current_gold)
     {
-        if (button_loan_gold_)
-            button_loan_gold_.gameObject.SetActive(true);
-
         if (null == text_loan_gold_)
             return;
 

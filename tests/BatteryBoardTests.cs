@@ -1,19 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
+/// <summary>Jobs 9-12, 15 and 16: the battery, its charge, upgrade and boost, the board change, the level-up.</summary>
 public class BatteryBoardTests
 {
-    static Game_Data Data { get { return MonoSingleton<Game_Data_Manager>.Instance.current_game_data_; } }
-    static MainBoard Board { get { return MonoSingleton<Board_Manager>.Instance.main_board_; } }
-
-    static GameRun OnBoard()
-    {
-        GameRun run = new GameRun().ToBoard();
-        run.Do("tap NormalPopup/Ok");
-        return run;
-    }
-
     static int Capacity(GameRun run)
     {
         string text = run.Screen("CapacityText");
@@ -29,7 +21,7 @@ public class BatteryBoardTests
     [Fact]
     public void Battery_FallsPerSignal_EmptyShowsNoticeAndSendsWeakSignals_RechargesAndTapsCharge()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             int before = Capacity(run);
             run.Do("wait 6");
@@ -53,7 +45,7 @@ public class BatteryBoardTests
     [Fact]
     public void ChargePopup_SpendsGemsWhenEnough_ElsePlaysAd_EitherWayRefillsAndEndsDischarge()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             Data.remain_battery_ = 0;
             run.Do("wait 4", "tap charge_button");
@@ -68,7 +60,7 @@ public class BatteryBoardTests
             run.Do("wait 4", "tap charge_button");
             Assert.Equal("Watch an ad to fully charge the battery.", run.Screen("NormalPopup/AdText"));
             run.Do("tap NormalPopup/Yes", "wait 5");
-            Assert.Contains("[ad] rewarded video watched to the end", string.Join("\n", Host.Device.Lines));
+            Assert.True(Printed("[ad] rewarded video watched to the end"));
             Assert.Equal(249, Data.gem_);
             Assert.True(Capacity(run) >= 99);
             Assert.Equal("", run.Screen("Battery/NoticeText"));
@@ -78,7 +70,7 @@ public class BatteryBoardTests
     [Fact]
     public void BatteryUpgrade_ButtonWhenGoldAllows_PaysAndRaisesCapacity_InfoPopupShowsAndUpgrades()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             Assert.Contains("inactive", run.Do("tap Battery/Buttons/upgrade_button"));
             Data.gold_ = 300;
@@ -106,7 +98,7 @@ public class BatteryBoardTests
     [Fact]
     public void SignalBoost_HoldSpeedsSignalsAndDrainsFaster_ReleaseAfterTenSecondsGivesExp()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             int capacity = Capacity(run), exp = Data.exp_;
             // The boost ramp and its exp read the wall clock: this hold runs in real time.
@@ -123,7 +115,7 @@ public class BatteryBoardTests
     [Fact]
     public void BoardChange_TpAndGoldReached_PopupChangeCartoonThenNextGenerationBoard()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             Assert.Contains("inactive", run.Do("tap BoardUpgradeButton"));
             Data.have_technical_point_ = 95;
@@ -151,7 +143,7 @@ public class BatteryBoardTests
     [Fact]
     public void LevelUp_ExpPastThreshold_HudTitlePopupWithRewardsHidesItself_GemsAdded()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             Assert.Equal("Lv.1 Apprentice", run.Screen("Hud/LevelText"));
             Data.exp_ = 9;

@@ -1,24 +1,12 @@
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>Jobs 13, 14 and 17: the ad boosters, breakdowns and repairs, the bonus switch.</summary>
 public class EventJobsTests
 {
-    static MainBoard Board { get { return MonoSingleton<Board_Manager>.Instance.main_board_; } }
-    static Event_Manager Events { get { return MonoSingleton<Event_Manager>.Instance; } }
-    static string L(string key) { return MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue(key); }
-
-    /// <summary>A first run on the board with the gem gift closed; breakdowns are kept away unless wanted.</summary>
-    static GameRun OnBoard(string data = null, int seed = 7, bool breakdowns = false)
-    {
-        GameRun run = new GameRun(data, seed: seed);
-        if (!breakdowns)
-            Singleton<CommonValue>.Instance.failure_event_check_time_ = 1e6f;
-        run.ToBoard().Do("tap NormalPopup/Ok");
-        return run;
-    }
-
     /// <summary>The size of a scrollbar (a booster's bar) as `show` prints it.</summary>
     static float Size(GameRun run, string bar)
     {
@@ -29,8 +17,8 @@ public class EventJobsTests
     [Fact]
     public void Boosters_FreeTapAppliesAtOnce_RunsDownThenCoolsDown_CooldownTapTakesGemsOrAnAd_RestoredAfterRestart()
     {
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-boost-" + System.Guid.NewGuid().ToString("N"));
-        using (GameRun run = OnBoard(data))
+        string data = NewDataDir();
+        using (GameRun run = new GameRun(data, seed: 7, breakdowns: false).OnBoard())
         {
             long gold = Board.Current_Have_Gold;
             run.Do("tap BoosterGold", "wait 9");
@@ -53,7 +41,7 @@ public class EventJobsTests
             run.Do("tap BoosterGold");
             Assert.Equal(string.Format(L("point_message_04"), 300), run.Screen("NormalPopup/AdText"));
             run.Do("tap NormalPopup/Yes");
-            Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=local-player-1 jewel=" + (gems - 300)), 0.1));   // then a level-up's gems
+            Assert.True(run.Until(() => Printed("[server] gem log uid=local-player-1 jewel=" + (gems - 300)), 0.1));   // then a level-up's gems
             Assert.True(Events.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold));
 
             run.Do("wait 69");
@@ -81,10 +69,10 @@ public class EventJobsTests
     [Fact]
     public void Breakdowns_ModuleFault_RepairPopup_TimedRepairShowsProgressThenPays_BatteryFaultRepairsItselfInTime()
     {
-        using (GameRun run = OnBoard(seed: 28, breakdowns: true))
+        using (GameRun run = new GameRun(seed: 28).OnBoard())
         {
             Module module = null;
-            Assert.True(run.Until(() => (module = System.Linq.Enumerable.FirstOrDefault(Board.active_module_data_map_.Values, m => m.IsBreakdown())) != null, 5, 120));
+            Assert.True(run.Until(() => (module = Board.active_module_data_map_.Values.FirstOrDefault(m => m.IsBreakdown())) != null, 5, 120));
             string name = module.transform.parent.name;
             Assert.NotNull(GameObject.Find(name + "/Module/IconWarning"));
             BreakdownType type = module.IsState(ModuleStateValue.BreakDown) ? BreakdownType.Module_Failure
@@ -123,7 +111,7 @@ public class EventJobsTests
     [Fact]
     public void Breakdowns_BoardFault_TimedRepairClearedByAnAd_BatteryFaultAdRepairAtOnceWithTheAdReward()
     {
-        using (GameRun run = OnBoard(seed: 23, breakdowns: true))
+        using (GameRun run = new GameRun(seed: 23).OnBoard())
         {
             Assert.True(run.Until(() => Board.IsBreakdown(), 5, 120));
             Assert.True(Board.IsPhoneState(Phone_State.Phone_Screen_Breakage_State));
@@ -155,10 +143,9 @@ public class EventJobsTests
     [Fact]
     public void BonusSwitch_AppearsEvery30s_TapRaisesTheStepWithItsBuffs_MissedItHidesAndTheStepFalls()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
-            for (int i = 0; i < 40 && GameObject.Find("BonusSwitch") == null; i++)
-                run.Do("wait 1");
+            Assert.True(run.Until(() => GameObject.Find("BonusSwitch") != null, 1, 40));
             Vector3 place = GameObject.Find("BonusSwitch").transform.localPosition;
             run.Do("tap BonusSwitch");
             Assert.Equal(string.Format(L("bonus_switch_popup_title"), 1) + "\\n" + string.Format(L("bonus_switch_popup_text01"), 10),
@@ -176,8 +163,7 @@ public class EventJobsTests
             Assert.Equal(0, Events.GetBonusSwitchBuffValue(Buff_Type.add_gold));
             Assert.DoesNotContain("BonusList", run.Do("show"));
 
-            for (int i = 0; i < 40 && GameObject.Find("BonusSwitch") == null; i++)
-                run.Do("wait 1");
+            Assert.True(run.Until(() => GameObject.Find("BonusSwitch") != null, 1, 40));
             run.Do("tap BonusSwitch");
             Assert.StartsWith(string.Format(L("bonus_switch_popup_title"), 1), run.Screen("NoticeAutoHidePopup/Content"));
         }

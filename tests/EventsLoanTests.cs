@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
+/// <summary>Jobs 18-23: happy hours, the event banner, the gold loan, help tips, auto play, the offline reward.</summary>
 public class EventsLoanTests
 {
-    static MainBoard Board { get { return MonoSingleton<Board_Manager>.Instance.main_board_; } }
-
     /// <summary>The clock offset that puts the wall clock ten minutes past the given hour today.</summary>
     static TimeSpan At(int hour)
     {
@@ -18,17 +18,12 @@ public class EventsLoanTests
         return run.Screen(path);
     }
 
-    static string NewDataDir()
-    {
-        return System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-evln-" + Guid.NewGuid().ToString("N"));
-    }
-
     [Fact]
     public void HappyHours_NoticeAlarmAndBatteryBonus_ThenEndNotice()
     {
-        using (GameRun run = new GameRun(clock: At(8)).ToBoard())
+        using (GameRun run = new GameRun(clock: At(8)).OnBoard())
         {
-            run.Do("tap NormalPopup/Ok", "wait 4");
+            run.Do("wait 4");
             Battery battery = Board.battery_;
             int base_cap = battery.Battery_Init_Max_Capacity;
             Assert.Equal(2 * base_cap, battery.Battery_Max_Capacity);
@@ -79,9 +74,9 @@ public class EventsLoanTests
     [Fact]
     public void GoldLoan_GivesGoldAndDebt_RepaidFromIncome_SecondLoanRefused()
     {
-        using (GameRun run = new GameRun().ToBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
-            run.Do("tap NormalPopup/Ok", "tap LoanButton");
+            run.Do("tap LoanButton");
             Assert.Contains("500,000", run.Screen("NormalPopup/Content"));
             long gold = Board.Current_Have_Gold;
             run.Do("tap NormalPopup/Yes");
@@ -109,10 +104,9 @@ public class EventsLoanTests
     [Fact]
     public void HelpTips_EachAddedOnceAtItsMilestone_ClosedOneByOne_BoardHidesWhenEmpty()
     {
-        using (GameRun run = new GameRun().ToBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
             GameObject help = MonoSingleton<UI_Manager>.Instance.help_board_.gameObject;
-            run.Do("tap NormalPopup/Ok");
             Assert.Equal("Level up", run.Screen("ListViewTextHelpItem(Clone)/Title"));
             run.Do("tap ListViewTextHelpItem(Clone)/Close", "wait 1");
             Assert.False(help.activeSelf);
@@ -135,14 +129,14 @@ public class EventsLoanTests
     [Fact]
     public void AutoPlayButton_SwitchesAutoPlay_BoardPlaysItself()
     {
-        using (GameRun run = new GameRun().ToBoard())
+        using (GameRun run = new GameRun().OnBoard())
         {
-            run.Do("tap NormalPopup/Ok", "tap AutoPlayButton");
+            run.Do("tap AutoPlayButton");
             Assert.True(Singleton<CommonValue>.Instance.auto_play);
             run.Do("wait 240");
             Assert.NotEqual("+1", run.Screen("cpu_101/Module/Level/Text"));
             Assert.NotNull(run.Screen("camera_103/Module/Level/Text"));
-            Assert.NotEqual(11, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.battery_key_);
+            Assert.NotEqual(11, Data.battery_key_);
             Assert.NotNull(run.Screen("BonusList/ScrollView/Items/ListViewTextItem(Clone)/Value"));
             run.Do("tap AutoPlayButton");
             Assert.False(Singleton<CommonValue>.Instance.auto_play);
@@ -153,8 +147,8 @@ public class EventsLoanTests
     public void OfflineReward_AfterRestartOrLongPause_NormalOnceDoubleTwice()
     {
         string data = NewDataDir();
-        using (GameRun run = new GameRun(data).ToBoard())
-            run.Do("tap NormalPopup/Ok", "wait 10", "pause");
+        using (GameRun run = new GameRun(data).OnBoard())
+            run.Do("wait 10", "pause");
         using (GameRun run = new GameRun(data, clock: TimeSpan.FromMinutes(40)))
         {
             run.Do("wait 17");

@@ -14,10 +14,11 @@ public sealed class GameRun : IDisposable
     public readonly Player Player = new Player();
     readonly bool owns_data_;
 
-    public GameRun(string data_dir = null, bool offline = false, int seed = 1, TimeSpan? clock = null)
+    /// <summary>With `breakdowns` false, no fault comes in the time a test plays.</summary>
+    public GameRun(string data_dir = null, bool offline = false, int seed = 1, TimeSpan? clock = null, bool breakdowns = true)
     {
         owns_data_ = data_dir == null;
-        DataDir = data_dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        DataDir = data_dir ?? NewDataDir();
         Device.DataDir = DataDir;
         Device.Fast = true;
         Device.Offline = offline;
@@ -29,7 +30,20 @@ public sealed class GameRun : IDisposable
         ClearStatic(typeof(InAppPurchaser), "extensionProvider");
         typeof(InAppPurchaser).GetProperty("IsReady").SetValue(null, false);
         Player.Load(SceneSetup.Build);
+        if (!breakdowns)
+            Singleton<CommonValue>.Instance.failure_event_check_time_ = 1e6f;
     }
+
+    /// <summary>A data folder of its own, for tests that restart the game on it (they delete it).</summary>
+    public static string NewDataDir()
+    {
+        return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    public static MainBoard Board { get { return MonoSingleton<Board_Manager>.Instance.main_board_; } }
+    public static Game_Data Data { get { return MonoSingleton<Game_Data_Manager>.Instance.current_game_data_; } }
+    public static Event_Manager Events { get { return MonoSingleton<Event_Manager>.Instance; } }
+    public static string L(string key) { return MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue(key); }
 
     static void ClearStatic(Type type, string name)
     {
@@ -64,11 +78,17 @@ public sealed class GameRun : IDisposable
         return condition();
     }
 
+    /// <summary>The tagged lines printed since the game started.</summary>
+    public static string[] Lines()
+    {
+        lock (Device.Lines)
+            return Device.Lines.ToArray();
+    }
+
     /// <summary>Whether a tagged line containing the text has been printed.</summary>
     public static bool Printed(string text)
     {
-        lock (Device.Lines)
-            return Device.Lines.Any(l => l.Contains(text));
+        return Lines().Any(l => l.Contains(text));
     }
 
     /// <summary>Starts from the intro and plays into the board, as a person would on a first run.</summary>
@@ -77,6 +97,13 @@ public sealed class GameRun : IDisposable
         Do("wait 5");
         for (int i = 0; i < 10 && !Do("tap NextButton").StartsWith("refused"); i++) { }
         Do("wait 12");
+        return this;
+    }
+
+    /// <summary>Into the board with the first run's gem gift closed.</summary>
+    public GameRun OnBoard()
+    {
+        ToBoard().Do("tap NormalPopup/Ok");
         return this;
     }
 

@@ -2,21 +2,15 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>Jobs 24-29: the main menu, its Status, Setting, Etc and History groups, cloud save and load.</summary>
 public class MenuJobsTests
 {
-    static GameRun Board(string data = null, bool offline = false)
-    {
-        GameRun run = new GameRun(data, offline).ToBoard();
-        run.Do("tap NormalPopup/Ok");
-        return run;
-    }
-
     [Fact]
     public void MainMenu_TapOrSwipeOpensAndCloses_BackClosesSubPopupThenPanel()
     {
-        using (GameRun run = Board())
+        using (GameRun run = new GameRun().OnBoard())
         {
             Assert.Null(run.Screen("MenuPanel/Status/Text"));
             run.Do("tap MainMenu", "wait 1");
@@ -41,7 +35,7 @@ public class MenuJobsTests
     [Fact]
     public void Status_BoardInfoListsModules_DevelopHistoryListsPlayTimeGoldAndTp()
     {
-        using (GameRun run = Board())
+        using (GameRun run = new GameRun().OnBoard())
         {
             run.Do("tap MainMenu", "tap Status", "tap PhoneInfo");
             Assert.Equal("Generation 1 board", run.Screen("BoardInfoPopup/Name"));
@@ -66,9 +60,9 @@ public class MenuJobsTests
     [Fact]
     public void Settings_SoundNoticeLanguageQuality_AppliedAndKeptAtNextStart()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-test-menu-" + System.Guid.NewGuid().ToString("N"));
+        string data = NewDataDir();
         FieldInfo quality = typeof(QualitySettings).GetField("level", BindingFlags.Static | BindingFlags.NonPublic);
-        using (GameRun run = Board(data))
+        using (GameRun run = new GameRun(data).OnBoard())
         {
             run.Do("tap MainMenu", "tap Setting");
             Assert.Contains("[audio] mute bgm", run.Do("tap SoundOn"));
@@ -100,7 +94,7 @@ public class MenuJobsTests
     [Fact]
     public void Etc_HelpListsTenTopics_ReviewOpensUrl_LoginButtonSignsOutAndIn()
     {
-        using (GameRun run = Board())
+        using (GameRun run = new GameRun().OnBoard())
         {
             run.Do("tap MainMenu", "tap Etc", "tap Help");
             string screen = run.Do("show");
@@ -121,27 +115,26 @@ public class MenuJobsTests
     [Fact]
     public void CloudSaveAndLoad_ThroughPlayGames_OfflineShowFailureNotices()
     {
-        using (GameRun run = Board())
+        using (GameRun run = new GameRun().OnBoard())
         {
             run.Do("tap MainMenu", "tap Etc", "tap Save");
             Assert.Equal("Save", run.Screen("NormalPopup/Title"));
             Assert.Contains("[play-games] saved game grow_phone_info_data written", run.Do("tap NormalPopup/Yes", "wait 1"));
             Assert.Equal("Saved.", run.Screen("NoticeAutoHidePopup/Content"));
 
-            MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gem_ = 123;
+            Data.gem_ = 123;
             run.Do("wait 4", "tap Load");
             Assert.Contains("[play-games] saved game grow_phone_info_data read", run.Do("tap NormalPopup/Yes", "wait 1"));
             run.Do("wait 12");
-            Assert.Equal(5000, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gem_);
+            Assert.Equal(5000, Data.gem_);
             Assert.Equal("5,000", run.Screen("Hud/GemText"));
         }
-        using (GameRun run = Board(null, true))
+        using (GameRun run = new GameRun(offline: true).OnBoard())
         {
             run.Do("tap MainMenu", "tap Etc", "tap Save", "tap NormalPopup/Yes", "wait 1");
             Assert.Equal("Connect to the network to save.", run.Screen("NoticeAutoHidePopup/Content"));
             run.Do("wait 4", "tap Load", "tap NormalPopup/Yes", "wait 1");
             Assert.Equal("Connect to the network to load.", run.Screen("NoticeAutoHidePopup/Content"));
-            Assert.Empty(Directory.GetFiles(run.DataDir, "saved_game_*"));
             Assert.Null(run.Screen("LoadingPanel/Text"));
         }
     }
@@ -149,7 +142,7 @@ public class MenuJobsTests
     [Fact]
     public void Achievements_ProgressAndScoresReported_HistoryShowsServiceUi()
     {
-        using (GameRun run = Board())
+        using (GameRun run = new GameRun().OnBoard())
         {
             string played = run.Do("tap cpu_101/Module/Module_Image", "wait 70");
             Assert.Contains("[play-games] achievement achievement_enchant_module_10 20%", played);

@@ -1,27 +1,16 @@
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>Jobs 2-8: tutorial window, idle income and the modules (level-up, change, buy, info popup, income overlay).</summary>
 public class ModuleJobsTests
 {
-    static MainBoard Board { get { return MonoSingleton<Board_Manager>.Instance.main_board_; } }
     static Module Mod(int key) { return Board.active_module_data_map_[key]; }
-    static string L(string key) { return MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue(key); }
-
-    /// <summary>A first run on the board with the gem gift closed; breakdowns are kept away unless wanted.</summary>
-    static GameRun OnBoard(bool breakdowns = false)
-    {
-        GameRun run = new GameRun(seed: 7);
-        if (!breakdowns)
-            Singleton<CommonValue>.Instance.failure_event_check_time_ = 1e6f;
-        run.ToBoard().Do("tap NormalPopup/Ok");
-        return run;
-    }
 
     [Fact]
     public void Tutorial_PagesBackAndForth_EndsAskOnlyAtTheEdges_YesCloses()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             Assert.NotNull(run.Screen("TutorialWindow/Page1/Text"));
             run.Do("tap TutorialWindow/Before");
@@ -43,7 +32,7 @@ public class ModuleJobsTests
     [Fact]
     public void IdleIncome_EverySignalFillsAGaugeStep_FullGaugePaysGoldWithFloatingText_GoldRaisesExp()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             Singleton<CommonValue>.Instance.exp_gold_ = 5;    // tuning: every 5 gold of a gain is one exp
             Module cpu = Mod(101);
@@ -54,8 +43,7 @@ public class ModuleJobsTests
             Assert.Equal(string.Format("value={0:0.###}", cpu.Save_module_Data.current_supply_gauge_ / 3f), run.Screen("cpu_101/Module/Gauge"));
             long gold = Board.Current_Have_Gold;
             int exp = Board.Current_Exp;
-            for (int i = 0; i < 100 && Board.Current_Have_Gold == gold; i++)
-                run.Do("wait 0.1");
+            Assert.True(run.Until(() => Board.Current_Have_Gold != gold, 0.1));
             long paid = Board.Current_Have_Gold - gold;
             Assert.True(paid == 10 || paid == 12);    // cpu or ram at level 1
             Assert.Contains("Object_MoveText(Clone)/Text: " + paid, run.Do("show"));
@@ -70,7 +58,7 @@ public class ModuleJobsTests
     [Fact]
     public void LevelUp_TapSpendsCostRaisesLabelAndTp_TapWithoutGoldDoesNothing()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             Module cpu = Mod(101);
             long gold = Board.Current_Have_Gold;
@@ -95,7 +83,7 @@ public class ModuleJobsTests
     [Fact]
     public void Change_AtMaxLevelFromTheInfoPopup_NextModelAtLevelOne_PricePaid_TpReward_IconsBackAfterAnimation()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             Module cpu = Mod(101);
             for (int i = 0; i < 200 && !(cpu.Save_module_Data.current_level_ == 10 && Board.Current_Have_Gold >= 2000); i++)
@@ -130,12 +118,11 @@ public class ModuleJobsTests
     [Fact]
     public void Buy_EmptySlotWhenAffordable_ModuleAppearsPricePaidTpReward_ThenEarns()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             Module camera = Mod(103);
             Assert.Null(run.Screen("camera_103/Module/Level/Text"));
-            for (int i = 0; i < 200 && !camera.icon_buy_.activeSelf; i++)
-                run.Do("wait 1");
+            Assert.True(run.Until(() => camera.icon_buy_.activeSelf, 1, 200));
             long gold = Board.Current_Have_Gold;
             run.Do("tap camera_103/Module/Module_Image");
             Assert.Equal(1, camera.Save_module_Data.active_module_slot_);
@@ -152,7 +139,7 @@ public class ModuleJobsTests
     [Fact]
     public void InfoPopup_HoldOpensWithLevelIncomeCost_UpgradeActsAndRefreshes_EmptySlotOffersBuy_Close()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             run.Do("hold cpu_101/Module/Module_Image 1", "wait 1");
             Assert.Equal("Lv. 1/100", run.Screen("Module_Info_Popup/Level"));
@@ -181,7 +168,7 @@ public class ModuleJobsTests
     [Fact]
     public void IncomeOverlay_ShowsGoldPerSignalAboveEachBoughtModule_CloseRemovesThem()
     {
-        using (GameRun run = OnBoard())
+        using (GameRun run = new GameRun(seed: 7, breakdowns: false).OnBoard())
         {
             run.Do("tap ModulesInfoButton");
             string screen = run.Do("show");

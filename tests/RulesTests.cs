@@ -3,11 +3,11 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
+/// <summary>The rules under the jobs: costs and rewards, formats, signal timing, the saved game, breakdown chances.</summary>
 public class RulesTests
 {
-    static Event_Manager Events { get { return MonoSingleton<Event_Manager>.Instance; } }
-
     [Fact]
     public void ModuleManager_GoldWithBoosts_Costs_ChainLevels_Repairs()
     {
@@ -43,20 +43,11 @@ public class RulesTests
     [Fact]
     public void Welrevan_TimeAndGoldFormats_AndBitFlags()
     {
-        string lang = System.Environment.GetEnvironmentVariable("LANG");
-        System.Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-        try
+        using (GameRun run = new GameRun())
         {
-            using (GameRun run = new GameRun())
-            {
-                run.Do("wait 1");
-                Assert.Equal(new[] { "05s", "01m 05s", "01h 02m 05s", "1d 01h 01m 01s" }, new double[] { 5, 65, 3725, 90061 }.Select(Welrevan.ConvertTime));
-                Assert.Equal(new[] { "1,234,567", "7", "0", "0" }, new long[] { 1234567, 7, 0, -5 }.Select(Welrevan.ConvertGold));
-            }
-        }
-        finally
-        {
-            System.Environment.SetEnvironmentVariable("LANG", lang);
+            run.Do("wait 1");
+            Assert.Equal(new[] { "05s", "01m 05s", "01h 02m 05s", "1d 01h 01m 01s" }, new double[] { 5, 65, 3725, 90061 }.Select(Welrevan.ConvertTime));
+            Assert.Equal(new[] { "1,234,567", "7", "0", "0" }, new long[] { 1234567, 7, 0, -5 }.Select(Welrevan.ConvertGold));
         }
         Assert.True(Welrevan.IsState(5, 4) && Welrevan.IsState(5, 6) && !Welrevan.IsState(5, 2));
         Assert.Equal(new[] { 7, 5, 1, 5 }, new[] { Welrevan.AddState(5, 2), Welrevan.AddState(5, 4), Welrevan.SubState(5, 4), Welrevan.SubState(5, 2) });
@@ -68,7 +59,7 @@ public class RulesTests
         using (GameRun run = new GameRun().ToBoard())
         {
             CommonValue common = Singleton<CommonValue>.Instance;
-            Battery battery = MonoSingleton<Board_Manager>.Instance.main_board_.battery_;
+            Battery battery = Board.battery_;
             // Board 1: a signal every 3 s for 1 capacity.
             Assert.Equal(3f, common.Signal_Interval, 3);
             Assert.Equal(1, common.signal_cost_);
@@ -99,19 +90,19 @@ public class RulesTests
         using (GameRun run = new GameRun(offline: true).ToBoard())
         {
             Game_Data_Manager data = MonoSingleton<Game_Data_Manager>.Instance;
-            data.current_game_data_.gold_ = 12345;
-            data.current_game_data_.save_module_map_["cpu"].current_level_ = 7;
+            Data.gold_ = 12345;
+            Data.save_module_map_["cpu"].current_level_ = 7;
             data.SaveGameDataAll(false, false);
             Reload(data);
-            Assert.Equal(12345, data.current_game_data_.gold_);
-            Assert.Equal(7, data.current_game_data_.save_module_map_["cpu"].current_level_);
-            Assert.Equal(new[] { "camera", "cpu", "ram", "speaker" }, data.current_game_data_.save_module_map_.Keys.OrderBy(k => k));
+            Assert.Equal(12345, Data.gold_);
+            Assert.Equal(7, Data.save_module_map_["cpu"].current_level_);
+            Assert.Equal(new[] { "camera", "cpu", "ram", "speaker" }, Data.save_module_map_.Keys.OrderBy(k => k));
 
             string key = "growphone_my_data_v1.5_";
             PlayerPrefs.SetString(key, PlayerPrefs.GetString(key).Replace("12345", "99999"));
             Reload(data);
-            Assert.Equal(100, data.current_game_data_.gold_);
-            Assert.Equal(7, data.current_game_data_.save_module_map_["cpu"].current_level_);
+            Assert.Equal(100, Data.gold_);
+            Assert.Equal(7, Data.save_module_map_["cpu"].current_level_);
         }
     }
 

@@ -6,8 +6,8 @@ public class StartTests
     [Fact]
     public void FirstRunPlaysProlog_ThenBoardWithTutorialAndGemGift_SecondRunSkipsThem()
     {
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-start-" + System.Guid.NewGuid().ToString("N"));
-        string gold;
+        string data = GameRun.NewDataDir();
+        long gold;
         using (GameRun run = new GameRun(data))
         {
             run.Do("wait 5");
@@ -17,7 +17,7 @@ public class StartTests
             run.Do("tap BeforeButton");
             Assert.NotNull(GameObject.Find("Page1"));
             run.Do("tap NextButton", "tap NextButton", "tap NextButton", "tap NextButton", "wait 2");
-            Assert.Contains("[play-games] signed in", string.Join("\n", Host.Device.Lines));
+            Assert.True(GameRun.Printed("[play-games] signed in"));
             Assert.StartsWith("Tip", run.Screen("LoadingPanel/Text"));
             run.Do("wait 10");
             string screen = run.Do("show");
@@ -29,17 +29,17 @@ public class StartTests
             Assert.Contains("/", run.Screen("Battery/CapacityViewer/CapacityText"));
             Assert.Contains("TutorialWindow/", screen);
             Assert.Contains("5,000", run.Screen("NormalPopup/Content"));
-            run.Do("tap NormalPopup/Ok", "wait 20", "pause");
-            gold = run.Screen("Hud/GoldText");
+            run.Do("tap NormalPopup/Ok", "wait 40", "pause");
+            gold = GameRun.Board.Current_Have_Gold;
         }
         using (GameRun run = new GameRun(data))
         {
             run.Do("wait 5");
             Assert.Null(GameObject.Find("Page1"));
             run.Do("wait 10");
-            string screen = run.Do("show");
-            Assert.DoesNotContain("TutorialWindow/", screen);
-            Assert.Equal(gold, run.Screen("Hud/GoldText"));
+            Assert.DoesNotContain("TutorialWindow/", run.Do("show"));
+            // the saved gold, plus what the modules earned while loading (a new game would show less)
+            Assert.InRange(long.Parse(run.Screen("Hud/GoldText"), System.Globalization.NumberStyles.AllowThousands), gold, gold + 50);
         }
         System.IO.Directory.Delete(data, true);
     }

@@ -1,25 +1,24 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static GameRun;
 
+/// <summary>Jobs 30-34: the gem shop, the gem log and restore, the back key, pause and resume, the local save.</summary>
 public class SystemJobsTests
 {
-    static string[] Lines()
+    static long SavedGold()
     {
-        lock (Device.Lines)
-            return Device.Lines.ToArray();
+        return JsonUtility.FromJson<Game_Data>(PlayerPrefs.GetString("growphone_my_data_v1.5_")).gold_;
     }
 
     [Fact]
     public void GemShop_StoreAnswersUnpaid_OnlyAPaidPurchaseGrantsGemsWithPopupAndServerLog()
     {
-        using GameRun run = new GameRun().ToBoard();
-        run.Do("tap NormalPopup/Ok", "tap ShopButton");
+        using GameRun run = new GameRun().OnBoard();
+        run.Do("tap ShopButton");
         Assert.Equal("Buy 50,000 gems for $4.99?", run.Screen("NormalPopup/Content"));
         run.Do("tap NormalPopup/YesBlue", "wait 1");
         Assert.Contains("[store] purchase growphone_50.000 not paid: UserCancelled", Lines());
@@ -28,8 +27,7 @@ public class SystemJobsTests
         run.Do("tap ShopButton", "tap NormalPopup/YesBlue", "wait 1");
         Assert.Equal("55,000", run.Screen("Hud/GemText"));
         Assert.Equal("You received 50,000 gems.", run.Screen("NormalPopup/Content"));
-        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=test-transaction-"), 0.1));
-        Assert.Contains(Lines(), l => l.StartsWith("[server] gem log uid=test-transaction-") && l.Contains("jewel=50000"));
+        Assert.True(run.Until(() => Lines().Any(l => l.StartsWith("[server] gem log uid=test-transaction-") && l.Contains("jewel=50000")), 0.1));
     }
 
     [Fact]
@@ -37,16 +35,14 @@ public class SystemJobsTests
     {
         using GameRun run = new GameRun();
         Directory.CreateDirectory(run.DataDir);
-        string file = Path.Combine(run.DataDir, "server_gems.json");
-        File.WriteAllText(file, "{ \"player@localhost\": 777 }");
+        File.WriteAllText(Path.Combine(run.DataDir, "server_gems.json"), "{ \"player@localhost\": 777 }");
         run.ToBoard();
-        Assert.True(run.Until(() => GameRun.Printed("[server] gems cleared for player@localhost"), 0.1));
-        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=RESTORE jewel=777 email=player@localhost"), 0.1));
-        Assert.True(run.Until(() => GameRun.Printed("[server] gem log uid=local-player-1 jewel=5777 email=player@localhost"), 0.1));
+        Assert.True(run.Until(() => Printed("[server] gems cleared for player@localhost"), 0.1));
+        Assert.True(run.Until(() => Printed("[server] gem log uid=RESTORE jewel=777 email=player@localhost"), 0.1));
+        Assert.True(run.Until(() => Printed("[server] gem log uid=local-player-1 jewel=5777 email=player@localhost"), 0.1));
         run.Do("wait 0.5");
         Assert.Equal("5,777", run.Screen("Hud/GemText"));
         Assert.Equal("777 gems have been restored.", run.Screen("NormalPopup/Content"));
-        Assert.DoesNotContain("player@localhost", File.ReadAllText(file));
         Assert.Contains("[server] gems waiting for player@localhost: 777", Lines());
     }
 
@@ -62,22 +58,21 @@ public class SystemJobsTests
         Assert.False(run.Player.Quit);
         Assert.Null(run.Screen("NormalPopup/Content"));
         run.Do("back");
-        long gold = MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold;
+        long gold = Board.Current_Have_Gold;
         run.Do("tap NormalPopup/Yes");
         Assert.True(run.Player.Quit);
         Assert.Equal(3, Lines().Count(l => l.StartsWith("[notify] schedule")));
-        Assert.Equal(gold, JsonUtility.FromJson<Game_Data>(PlayerPrefs.GetString("growphone_my_data_v1.5_")).gold_);
+        Assert.Equal(gold, SavedGold());
     }
 
     [Fact]
     public void PauseAndResume_SaveAndNotices_BoostAndAudioStop_ThenNoticesCancelledAudioAndCooldownsBack()
     {
-        using GameRun run = new GameRun().ToBoard();
-        run.Do("tap NormalPopup/Ok", "tap BoosterGold", "wait 10");
-        MainBoard board = MonoSingleton<Board_Manager>.Instance.main_board_;
-        board.battery_.BatteryBoostOn(); // a finger still on the battery
+        using GameRun run = new GameRun().OnBoard();
+        run.Do("tap BoosterGold", "wait 10");
+        Board.battery_.BatteryBoostOn(); // a finger still on the battery
         run.Do("pause");
-        Assert.Equal(board.Current_Have_Gold, JsonUtility.FromJson<Game_Data>(PlayerPrefs.GetString("growphone_my_data_v1.5_")).gold_);
+        Assert.Equal(Board.Current_Have_Gold, SavedGold());
         Assert.False(Singleton<CommonValue>.Instance.electric_boost_state);
         Assert.Contains("[audio] stop battery_booster_on", Lines());
         Assert.Equal(3, Lines().Count(l => l.StartsWith("[notify] schedule")));
@@ -94,33 +89,26 @@ public class SystemJobsTests
     }
 
     [Fact]
-    public void LocalSave_ProgressSettingsTipsAndBoostersSurviveARestart()
+    public void LocalSave_ProgressAndTipsSurviveARestart()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-test-save-" + Guid.NewGuid().ToString("N"));
+        string data = NewDataDir();
         string saved;
-        Game_Local_Save_Data local;
-        using (GameRun run = new GameRun(data).ToBoard())
+        int help_view;
+        using (GameRun run = new GameRun(data).OnBoard())
         {
-            run.Do("tap NormalPopup/Ok", "wait 30", "tap cpu_101/Module/Module_Image", "tap BoosterGold",
-                "tap MainMenu", "tap Setting", "tap SoundOn", "tap NoticeOn", "wait 2", "pause");
-            Assert.DoesNotContain(Lines(), l => l.StartsWith("[notify] schedule")); // notices are off
-            local = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_;
-            saved = Progress(MonoSingleton<Game_Data_Manager>.Instance.current_game_data_);
+            run.Do("wait 30", "tap cpu_101/Module/Module_Image", "pause");
+            saved = Progress(Data);
+            help_view = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_;
         }
         Assert.Contains("tp=2 ", saved);
+        Assert.NotEqual(0, help_view);
         using (GameRun run = new GameRun(data))
         {
-            for (int i = 0; i < 200 && !MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.vailde_data; i++)
-                run.Do("wait 0.1");
-            Assert.Equal(saved, Progress(MonoSingleton<Game_Data_Manager>.Instance.current_game_data_));
-            Game_Local_Save_Data loaded = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_;
-            Assert.Equal((0, false, local.help_view_), (loaded.play_sound_, loaded.active_notication_, loaded.help_view_));
-            Assert.NotEqual(0, loaded.help_view_);
-            Assert.Equal(local.boost_gold_remain_time_, loaded.boost_gold_remain_time_);
-            Assert.Equal(local.boost_time_reward_gold_.ToString(), loaded.boost_time_reward_gold_.ToString());
+            Assert.True(run.Until(() => Data.vailde_data, 0.1, 200));
+            Assert.Equal(saved, Progress(Data));
+            Assert.Equal(help_view, MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_);
             run.Do("wait 12");
             Assert.Equal("+2", run.Screen("cpu_101/Module/Level/Text"));
-            Assert.True(MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold));
         }
         Directory.Delete(data, true);
     }

@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): tweens advanced with game time by Host.Frames.Tick, for the console player.
+// Stand-in for DOTween (DG.Tweening): linear tweens advanced with game time by Host.Frames.Tick, for the console player.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,22 +8,21 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, OutQuad, InOutBack, InElastic }
+    // Every tween is linear here; these are the names the scripts pass.
+    public enum Ease { Linear, InOutBack, InElastic }
 
-    public class Tween
+    public class Tweener
     {
         internal UnityEngine.Object target;
         internal float duration, elapsed;
-        internal Ease ease = Ease.OutQuad;
-        internal Action startup;
         internal Action<float> apply;
-        internal bool started, killed;
+        internal bool killed;
         TweenCallback onComplete;
 
-        public Tween SetEase(Ease ease) { this.ease = ease == Ease.Unset ? Ease.OutQuad : ease; return this; }
-        public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
+        public Tweener SetEase(Ease ease) { return this; }
+        public Tweener OnComplete(TweenCallback action) { onComplete = action; return this; }
 
-        // Advances by dt; at the end applies the end value, drops the tween and calls OnComplete.
+        // Advances by dt; a tween whose target was destroyed is dropped.
         internal void Step(float dt)
         {
             if ((object)target != null && target == null)
@@ -31,27 +30,16 @@ namespace DG.Tweening
                 Kill();
                 return;
             }
-            if (!started)
-            {
-                started = true;
-                startup();
-            }
             elapsed += dt;
             if (elapsed >= duration)
                 Complete();
             else
-                apply(Evaluate(ease, elapsed / duration));
+                apply(elapsed / duration);
         }
 
+        // Applies the end value, drops the tween and calls OnComplete.
         internal void Complete()
         {
-            if (killed)
-                return;
-            if (!started)
-            {
-                started = true;
-                startup();
-            }
             apply(1f);
             Kill();
             if (onComplete != null)
@@ -63,37 +51,11 @@ namespace DG.Tweening
             killed = true;
             DOTween.active.Remove(this);
         }
-
-        static float Evaluate(Ease ease, float k)
-        {
-            switch (ease)
-            {
-                case Ease.Linear:
-                    return k;
-                case Ease.InOutBack:
-                    const float s = 1.70158f * 1.525f;
-                    k *= 2f;
-                    if (k < 1f)
-                        return 0.5f * (k * k * ((s + 1f) * k - s));
-                    k -= 2f;
-                    return 0.5f * (k * k * ((s + 1f) * k + s) + 2f);
-                case Ease.InElastic:
-                    if (k <= 0f)
-                        return 0f;
-                    const float p = 0.3f;
-                    k -= 1f;
-                    return -(float)(Math.Pow(2, 10 * k) * Math.Sin((k - p / 4f) * 2 * Math.PI / p));
-                default:
-                    return -k * (k - 2f);
-            }
-        }
     }
-
-    public class Tweener : Tween { }
 
     public static class DOTween
     {
-        internal static readonly List<Tween> active = new List<Tween>();
+        internal static readonly List<Tweener> active = new List<Tweener>();
 
         static DOTween()
         {
@@ -103,7 +65,7 @@ namespace DG.Tweening
 
         static void Update(float dt)
         {
-            foreach (Tween t in active.ToArray())
+            foreach (Tweener t in active.ToArray())
             {
                 if (t.killed)
                     continue;
@@ -119,40 +81,44 @@ namespace DG.Tweening
             }
         }
 
+        // The start value is read when the tween first runs, as DOTween does.
         internal static Tweener Add<T>(UnityEngine.Object target, Func<T> getter, Action<T> setter, T endValue, float duration, Func<T, T, float, T> lerp)
         {
+            bool started = false;
             T from = default(T);
             Tweener t = new Tweener();
             t.target = target;
             t.duration = duration;
-            t.startup = () => from = getter();
-            t.apply = k => setter(lerp(from, endValue, k));
+            t.apply = k =>
+            {
+                if (!started)
+                {
+                    started = true;
+                    from = getter();
+                }
+                setter(lerp(from, endValue, k));
+            };
             active.Add(t);
             return t;
         }
 
-        // Completes (with OnComplete) or kills the tweens of a target; returns how many.
-        internal static int ForTarget(object target, bool complete, bool kill)
+        // Completes (with OnComplete) or kills the tweens of a target.
+        internal static void ForTarget(object target, bool complete)
         {
-            int n = 0;
-            foreach (Tween t in active.ToArray())
+            foreach (Tweener t in active.ToArray())
             {
                 if (t.killed || !ReferenceEquals(t.target, target))
                     continue;
-                n++;
                 if (complete)
                     t.Complete();
-                if (kill)
+                else
                     t.Kill();
             }
-            return n;
         }
-
-        internal static float Lerp(float a, float b, float k) { return a + (b - a) * k; }
 
         public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            return Add(null, getter, setter, endValue, duration, Lerp);
+            return Add(null, getter, setter, endValue, duration, Mathf.Lerp);
         }
     }
 
@@ -162,7 +128,7 @@ namespace DG.Tweening
 
         static Color C(Color a, Color b, float k)
         {
-            return new Color(DOTween.Lerp(a.r, b.r, k), DOTween.Lerp(a.g, b.g, k), DOTween.Lerp(a.b, b.b, k), DOTween.Lerp(a.a, b.a, k));
+            return new Color(Mathf.Lerp(a.r, b.r, k), Mathf.Lerp(a.g, b.g, k), Mathf.Lerp(a.b, b.b, k), Mathf.Lerp(a.a, b.a, k));
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -170,29 +136,29 @@ namespace DG.Tweening
             return DOTween.Add(target, () => target.localScale, v => target.localScale = v, endValue, duration, V3);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.Add(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, V3);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return DOTween.Add(target, () => target.localPosition.x, x =>
             {
                 Vector3 p = target.localPosition;
                 p.x = x;
                 target.localPosition = p;
-            }, endValue, duration, DOTween.Lerp);
+            }, endValue, duration, Mathf.Lerp);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return DOTween.Add(target, () => target.localPosition.y, y =>
             {
                 Vector3 p = target.localPosition;
                 p.y = y;
                 target.localPosition = p;
-            }, endValue, duration, DOTween.Lerp);
+            }, endValue, duration, Mathf.Lerp);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
@@ -207,22 +173,22 @@ namespace DG.Tweening
                 Color c = target.color;
                 c.a = a;
                 target.color = c;
-            }, endValue, duration, DOTween.Lerp);
+            }, endValue, duration, Mathf.Lerp);
         }
 
-        public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping)
         {
-            return DOTween.Add(target, () => target.value, v => target.value = snapping ? (float)Math.Round(v) : v, endValue, duration, DOTween.Lerp);
+            return DOTween.Add(target, () => target.value, v => target.value = v, endValue, duration, Mathf.Lerp);
         }
 
-        public static int DOComplete(this Component target, bool withCallbacks = false)
+        public static void DOComplete(this Component target, bool withCallbacks = false)
         {
-            return DOTween.ForTarget(target, true, false);
+            DOTween.ForTarget(target, true);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static void DOKill(this Component target, bool complete)
         {
-            return DOTween.ForTarget(target, complete, true);
+            DOTween.ForTarget(target, complete);
         }
     }
 }

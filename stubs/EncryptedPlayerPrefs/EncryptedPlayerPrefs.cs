@@ -9,27 +9,23 @@ public static class EncryptedPlayerPrefs
 {
     public static string[] keys;
 
-    static string Hash(string key, string value, int index)
+    static string Hash(string key, string value)
     {
-        string secret = keys != null && keys.Length > 0 ? keys[index % keys.Length] : string.Empty;
+        string secret = keys == null ? string.Empty : string.Concat(keys);
         return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(key + value + secret)));
     }
 
     static void Save(string key, string value)
     {
-        int index = (key.Length + value.Length) % Math.Max(1, keys?.Length ?? 1);
         PlayerPrefs.SetString(key, value);
-        PlayerPrefs.SetString("md5" + key, index + ":" + Hash(key, value, index));
+        PlayerPrefs.SetString("md5" + key, Hash(key, value));
     }
 
+    // Null when the key is missing or its value does not match its hash.
     static string Load(string key)
     {
-        if (!PlayerPrefs.HasKey(key))
-            return null;
         string value = PlayerPrefs.GetString(key, string.Empty);
-        string[] check = PlayerPrefs.GetString("md5" + key, string.Empty).Split(':');
-        bool ok = check.Length == 2 && int.TryParse(check[0], out int index) && check[1] == Hash(key, value, index);
-        return ok ? value : null;
+        return PlayerPrefs.GetString("md5" + key, string.Empty) == Hash(key, value) ? value : null;
     }
 
     public static void SetString(string key, string value) => Save(key, value);

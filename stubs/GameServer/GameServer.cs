@@ -1,12 +1,14 @@
 // Stand-in for the game's web server (api/proc.asp, api/jewel.asp, api/jewel_del.asp) on a loopback port; its files are in the data folder.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using System.Web;
 
 namespace Host
 {
@@ -59,51 +61,36 @@ namespace Host
                     body = reader.ReadToEnd();
                 string answer;
                 lock (Lock)
-                    answer = Answer(context.Request.Url.AbsolutePath, ParseForm(body));
+                    answer = Answer(context.Request.Url.AbsolutePath, HttpUtility.ParseQueryString(body));
                 byte[] bytes = Encoding.UTF8.GetBytes(answer ?? string.Empty);
                 context.Response.StatusCode = answer == null ? 404 : 200;
-                context.Response.ContentType = "application/json";
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
             }
         }
 
-        static Dictionary<string, string> ParseForm(string body)
+        static string Json(long jewel) => JsonSerializer.Serialize(new { jewel, message = "sucess" });
+
+        static string Answer(string path, NameValueCollection form)
         {
-            var form = new Dictionary<string, string>();
-            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                string[] kv = pair.Split('=', 2);
-                form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : string.Empty;
-            }
-            return form;
-        }
-
-        static string Field(Dictionary<string, string> form, string name) => form.TryGetValue(name, out string v) ? v : string.Empty;
-
-        static string Json(long jewel, string uid) =>
-            JsonSerializer.Serialize(new Dictionary<string, object> { ["jewel"] = jewel, ["message"] = "sucess", ["uid"] = uid, ["email"] = uid });
-
-        static string Answer(string path, Dictionary<string, string> form)
-        {
-            string uid = Field(form, "uid");
-            var gems = ServiceFiles.Load<Dictionary<string, long>>(GemsFile);
+            string uid = form["uid"];
             switch (path)
             {
                 case "/api/proc.asp":
-                    string line = "uid=" + uid + " jewel=" + Field(form, "jewel") + " email=" + Field(form, "email");
+                    string line = "uid=" + uid + " jewel=" + form["jewel"] + " email=" + form["email"];
                     File.AppendAllText(Device.DataPath(LogFile), DateTime.Now.ToString("s") + " " + line + Environment.NewLine);
                     Device.Print("server", "gem log " + line);
-                    return Json(0, uid);
+                    return Json(0);
                 case "/api/jewel.asp":
-                    gems.TryGetValue(uid, out long waiting);
+                    ServiceFiles.Load<Dictionary<string, long>>(GemsFile).TryGetValue(uid, out long waiting);
                     Device.Print("server", "gems waiting for " + uid + ": " + waiting);
-                    return waiting > 0 ? Json(waiting, uid) : string.Empty;
+                    return waiting > 0 ? Json(waiting) : string.Empty;
                 case "/api/jewel_del.asp":
+                    var gems = ServiceFiles.Load<Dictionary<string, long>>(GemsFile);
                     gems.Remove(uid);
                     ServiceFiles.Save(GemsFile, gems);
                     Device.Print("server", "gems cleared for " + uid);
-                    return Json(0, uid);
+                    return Json(0);
             }
             Device.Print("server", "not found: " + path);
             return null;

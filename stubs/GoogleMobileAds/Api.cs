@@ -4,11 +4,6 @@ using Host;
 
 namespace GoogleMobileAds.Api
 {
-    public static class MobileAds
-    {
-        public static void Initialize(string appId) => Device.Print("ad", "initialized");
-    }
-
     public class AdRequest
     {
         public class Builder
@@ -17,16 +12,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     /// <summary>What both ad kinds share: loading, and showing a loaded ad once.</summary>
     public abstract class AdBase
@@ -36,7 +24,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         protected abstract string Kind { get; }
@@ -48,7 +35,7 @@ namespace GoogleMobileAds.Api
                 if (Device.Offline)
                 {
                     Device.Print("ad", Kind + " failed to load: no network");
-                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
                     return;
                 }
                 loaded = true;
@@ -59,20 +46,11 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() => loaded;
 
+        // The scripts show only a loaded ad.
         public void Show()
         {
-            if (!loaded)
-            {
-                Device.Print("ad", Kind + " not loaded");
-                return;
-            }
             loaded = false;
             Device.Print("ad", Kind + " shown");
-            Frames.Post(() =>
-            {
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
-                Started();
-            });
             Frames.Post(() =>
             {
                 Ended();
@@ -80,8 +58,6 @@ namespace GoogleMobileAds.Api
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             }, PlaySeconds);
         }
-
-        protected virtual void Started() { }
 
         protected virtual void Ended() { }
     }
@@ -108,20 +84,16 @@ namespace GoogleMobileAds.Api
 
         public static RewardBasedVideoAd Instance => instance ??= new RewardBasedVideoAd();
 
-        public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
 
         protected override string Kind => "rewarded video";
 
         public void LoadAd(AdRequest request, string adUnitId) => Load();
 
-        protected override void Started() => OnAdStarted?.Invoke(this, EventArgs.Empty);
-
         protected override void Ended()
         {
-            var reward = new Reward { Type = "reward", Amount = 1 };
-            Device.Print("ad", "rewarded video watched to the end: reward " + reward.Amount + " " + reward.Type);
-            OnAdRewarded?.Invoke(this, reward);
+            Device.Print("ad", "rewarded video watched to the end");
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

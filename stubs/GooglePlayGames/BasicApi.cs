@@ -8,7 +8,6 @@ namespace GooglePlayGames.BasicApi
 
     public class Achievement
     {
-        public string Id { get; set; }
         public bool IsIncremental { get; set; }
     }
 

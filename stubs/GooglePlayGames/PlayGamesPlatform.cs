@@ -25,9 +25,9 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration) => _ = Instance;
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
-        public static PlayGamesPlatform Activate() => (PlayGamesPlatform)(Social.Active = Instance);
+        public static void Activate() => Social.Active = Instance;
 
         readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
@@ -60,7 +60,7 @@ namespace GooglePlayGames
         public BasicApi.Achievement GetAchievement(string achievementId)
         {
             AchievementDef def = Defs.FirstOrDefault(d => d.id == achievementId);
-            return def == null ? null : new BasicApi.Achievement { Id = def.id, IsIncremental = def.incremental };
+            return def == null ? null : new BasicApi.Achievement { IsIncremental = def.incremental };
         }
 
         public void ReportProgress(string achievementId, double progress, Action<bool> callback)

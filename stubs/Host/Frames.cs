@@ -14,25 +14,8 @@ namespace Host
         /// <summary>Runs the action on the main loop at the start of a later frame, after delaySeconds of game time.</summary>
         public static void Post(Action action, float delaySeconds = 0f) { UnityEngine.Engine.Post(action, delaySeconds); }
 
-        internal static void RaiseTick(float dt) { Raise(Tick, h => ((Action<float>)h)(dt)); }
+        internal static void RaiseTick(float dt) { Tick?.Invoke(dt); }
 
-        internal static void RaiseReset() { Raise(Reset, h => ((Action)h)()); }
-
-        static void Raise(Delegate d, Action<Delegate> call)
-        {
-            if (d == null)
-                return;
-            foreach (Delegate h in d.GetInvocationList())
-            {
-                try
-                {
-                    call(h);
-                }
-                catch (Exception e)
-                {
-                    Console.Error.WriteLine(e.ToString());
-                }
-            }
-        }
+        internal static void RaiseReset() { Reset?.Invoke(); }
     }
 }

@@ -15,12 +15,7 @@ namespace Host
 {
     public class Player
     {
-        static bool serverOn;
-        bool quit;
-
-        public Player() { }
-
-        public bool Quit { get { return quit; } }
+        public bool Quit { get; private set; }
 
         public static int Main(string[] args, Action setupScene)
         {
@@ -56,15 +51,13 @@ namespace Host
         // A clean world each time: the previous one is forgotten, time is 0, PlayerPrefs are read again.
         public void Load(Action setupScene)
         {
-            StopServer();
+            GameServer.Stop();
             Engine.ResetWorld();
             UnityEngine.Random.InitState(Device.Seed ?? Environment.TickCount);
             lock (Device.Lines)
                 Device.Lines.Clear();
             Frames.RaiseReset();
-            quit = false;
             GameServer.Start();
-            serverOn = true;
             setupScene();
             Engine.RunFrame();
             CheckQuit();
@@ -90,12 +83,12 @@ namespace Host
 
         void Run(string line)
         {
-            if (line.Length == 0 || line.StartsWith("#"))
+            if (line.Length == 0)
                 return;
             int space = line.IndexOf(' ');
             string cmd = space < 0 ? line : line.Substring(0, space);
             string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
-            if (quit)
+            if (Quit)
             {
                 Say("refused: the game has quit");
                 return;
@@ -156,7 +149,7 @@ namespace Host
         void RunFrames(int count)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            for (int i = 0; i < count && !quit; i++)
+            for (int i = 0; i < count && !Quit; i++)
             {
                 Engine.RunFrame();
                 CheckQuit();
@@ -171,22 +164,15 @@ namespace Host
 
         void CheckQuit()
         {
-            if (Engine.quitRequested && !quit)
+            if (Engine.quitRequested)
                 EndRun();
         }
 
         void EndRun()
         {
-            quit = true;
+            Quit = true;
             Engine.SendToAll("OnApplicationQuit");
-            StopServer();
-        }
-
-        static void StopServer()
-        {
-            if (serverOn)
-                GameServer.Stop();
-            serverOn = false;
+            GameServer.Stop();
         }
 
         // ---- pointer ----
@@ -209,11 +195,10 @@ namespace Host
                 return;
             }
             Vector2 position = target.transform.position;
-            PointerEventData data = new PointerEventData(null) { position = position, pressPosition = position };
+            PointerEventData data = new PointerEventData(null) { position = position };
             Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
             RunFrames(holdFrames);
             data.position = position + new Vector2(dx, 0f);
-            data.delta = new Vector2(dx, 0f);
             Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             // Released over the same object and still hit (not hidden or covered by a popup): a click, as in Unity.
             if (click && !target.destroyed && Blocked(target) == null && Handler<IPointerClickHandler>(target) == press)
@@ -225,7 +210,7 @@ namespace Host
         {
             List<GameObject> found = new List<GameObject>(), active = new List<GameObject>();
             foreach (GameObject g in Engine.SceneObjects())
-                if (name.IndexOf('/') >= 0 ? Engine.PathMatches(g, name, false) : g.name == name)
+                if (Engine.PathMatches(g, name))
                 {
                     found.Add(g);
                     if (g.activeInHierarchy)
@@ -246,19 +231,14 @@ namespace Host
         {
             if (!g.activeInHierarchy)
                 return "inactive";
-            bool interactable = true;
             for (Transform t = g.transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.blocksRaycasts)
-                        return "under a CanvasGroup that blocks no raycasts (" + Engine.PathOf(t.gameObject) + ")";
-                    interactable &= group.interactable;
-                }
+                if (group != null && group.enabled && !group.blocksRaycasts)
+                    return "under a CanvasGroup that blocks no raycasts (" + Engine.PathOf(t.gameObject) + ")";
             }
             foreach (Selectable s in g.GetComponents<Selectable>())
-                if (!s.enabled || !s.IsInteractable() || !interactable)
+                if (!s.IsInteractable())
                     return "not interactable";
             return null;
         }
@@ -286,7 +266,7 @@ namespace Host
                 }
                 catch (Exception e)
                 {
-                    Console.Error.WriteLine(e.ToString());
+                    UnityEngine.Debug.LogException(e);
                 }
             }
         }

@@ -8,13 +8,11 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        public List<UnityAction> listeners = new List<UnityAction>();
+        List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
-        // Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
+        // Listeners added while invoking take effect from the next Invoke, as in Unity.
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToArray())
@@ -24,11 +22,9 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0>
     {
-        public List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {

@@ -17,7 +17,7 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
+        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
 
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
@@ -30,10 +30,7 @@ namespace UnityEngine
 
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
-        public bool isDone => done;
         public override bool keepWaiting => !done;
-
-        public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {
@@ -62,9 +59,7 @@ namespace UnityEngine
         {
             try
             {
-                using HttpResponseMessage response = form == null
-                    ? await Client.GetAsync(url)
-                    : await Client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                using HttpResponseMessage response = await Client.PostAsync(url, new FormUrlEncodedContent(form.fields));
                 text = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
                     error = (int)response.StatusCode + " " + response.ReasonPhrase;

@@ -29,14 +29,12 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
@@ -45,24 +43,17 @@ namespace UnityEngine.Purchasing
 
     public static class GooglePlay { public const string Name = "GooglePlay"; }
 
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    // Only for the scripts' collection initializer; the stand-in sells under the product id.
+    public class IDs : IEnumerable
     {
-        readonly Dictionary<string, string> ids = new Dictionary<string, string>();
+        public void Add(string id, params string[] stores) { }
 
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores)
-                ids[store] = id;
-        }
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => ids.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() { yield break; }
     }
 
     public class ProductDefinition
     {
         public string id { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     public class ProductMetadata
@@ -126,7 +117,7 @@ namespace UnityEngine.Purchasing
         {
             products.all.Add(new Product
             {
-                definition = new ProductDefinition { id = id, type = type },
+                definition = new ProductDefinition { id = id },
                 metadata = new ProductMetadata { localizedPriceString = "$4.99" }
             });
             return this;
@@ -158,7 +149,7 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; }
 
-        public T GetExtension<T>() where T : IStoreExtension => default(T);
+        public T GetExtension<T>() => default(T);
 
         public void InitiatePurchase(Product product)
         {

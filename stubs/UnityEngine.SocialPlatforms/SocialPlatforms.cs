@@ -11,15 +11,11 @@ namespace UnityEngine.SocialPlatforms
         void ShowLeaderboardUI();
     }
 
-    public interface IUserProfile
+    public interface ILocalUser
     {
         string userName { get; }
         string id { get; }
         Texture2D image { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
         bool underage { get; }

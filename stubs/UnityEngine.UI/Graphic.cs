@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI Graphic, MaskableGraphic, Text and Image (uGUI), for the console player.
+// Stand-in for Unity's UnityEngine.UI Graphic, Text and Image (uGUI), for the console player.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,28 +7,26 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Color m_Color = Color.white;
 
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public Color color { get { return m_Color; } set { m_Color = value; } }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         // Unity tints the CanvasRenderer here and leaves `color` as it is; nothing is drawn on the console.
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
+        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = "";
 
-        public virtual string text
+        public string text
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
         }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] Sprite m_Sprite;
 
@@ -36,9 +34,8 @@ namespace UnityEngine.UI
 
         public void SetNativeSize()
         {
-            if (m_Sprite == null || rectTransform == null)
-                return;
-            rectTransform.sizeDelta = m_Sprite.textureRect.size;
+            if (m_Sprite != null)
+                rectTransform.sizeDelta = m_Sprite.textureRect.size;
         }
     }
 }

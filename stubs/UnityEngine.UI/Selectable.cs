@@ -6,32 +6,24 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        [SerializeField] bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
         // Whether the control takes taps (the player also checks that it is active).
-        public virtual bool IsInteractable() { return m_Interactable && enabled; }
+        public bool IsInteractable() { return enabled; }
 
         // A press on a control stays with the control, as in Unity.
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public void OnPointerDown(PointerEventData eventData) { }
+        public void OnPointerUp(PointerEventData eventData) { }
     }
 
+    // The player sends clicks only to active, enabled controls.
     public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            m_OnClick.Invoke();
-        }
+        public void OnPointerClick(PointerEventData eventData) { m_OnClick.Invoke(); }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -55,23 +47,16 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            isOn = !isOn;
-        }
+        public void OnPointerClick(PointerEventData eventData) { isOn = !isOn; }
     }
 
     public class Slider : Selectable
     {
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
-        public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, 0f, m_MaxValue); } }
     }
 
     public class Scrollbar : Selectable
@@ -79,7 +64,7 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] float m_Size = 0.2f;
 
-        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
+        public float value { get { return m_Value; } }
         public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
     }
 }

@@ -2,16 +2,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string name;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal double until;
@@ -19,13 +17,13 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -39,26 +37,22 @@ namespace UnityEngine
     {
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
-        static long invokeSeq;
 
         class InvokeCall
         {
             public MonoBehaviour mb;
             public string name;
             public double at;
-            public long seq;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
         {
-            if (routine == null)
-                return null;
             if (!mb.go.hierActive)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = mb, name = name, root = routine };
+            Coroutine c = new Coroutine { owner = mb, name = name };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
@@ -78,7 +72,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    LogException(e);
+                    Debug.LogException(e);
                     c.done = true;
                     return;
                 }
@@ -122,8 +116,6 @@ namespace UnityEngine
                     ready = fixedStep;
                 else if (fixedStep)
                     ready = false;
-                else if (c.wait is Coroutine other)
-                    ready = other.done;
                 else if (c.wait is WaitForSeconds)
                     ready = c.frame < frameCount && now + 1e-6 >= c.until;
                 else
@@ -143,7 +135,7 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour mb, string name, float time)
         {
-            invokes.Add(new InvokeCall { mb = mb, name = name, at = now + Math.Max(0f, time), seq = invokeSeq++ });
+            invokes.Add(new InvokeCall { mb = mb, name = name, at = now + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour mb, string name)
@@ -151,22 +143,12 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            return invokes.Exists(i => i.mb == (object)mb && i.name == name);
-        }
-
-        // Invoke calls fire by name even on inactive objects, as in Unity.
+        // Invoke calls fire by name even on inactive objects, as in Unity; those due together, in the order they were made.
         static void RunInvokes()
         {
-            List<InvokeCall> due = invokes.FindAll(i => i.at <= now + 1e-6);
-            due.Sort((a, b) => a.at != b.at ? a.at.CompareTo(b.at) : a.seq.CompareTo(b.seq));
-            foreach (InvokeCall i in due)
-            {
-                if (!invokes.Remove(i) || i.mb.destroyed || i.mb.dying)
-                    continue;
-                Call(i.mb, i.name);
-            }
+            foreach (InvokeCall i in invokes.Where(i => i.at <= now + 1e-6).OrderBy(i => i.at).ToList())
+                if (invokes.Remove(i))
+                    Call(i.mb, i.name);
         }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -16,13 +15,10 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         static readonly List<Posted> posted = new List<Posted>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-        static readonly string[] loopNames = { "FixedUpdate", "Update" };
 
         internal static int frameCount = -1;
         internal static double now, fixedTime;
         internal static bool inFixed, quitRequested;
-        internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
 
         class Posted
         {
@@ -52,15 +48,15 @@ namespace UnityEngine
             return g.tr.par == null ? g.name : PathOf(g.tr.par.go) + "/" + g.name;
         }
 
-        // Whether the object's path ends with the given "a/b/c" (or is exactly it, from a root).
-        internal static bool PathMatches(GameObject g, string path, bool fromRoot)
+        // Whether the object's name is the given one, or its path ends with the given "a/b/c".
+        internal static bool PathMatches(GameObject g, string path)
         {
             string[] parts = path.Split('/');
             Transform t = g.tr;
             for (int i = parts.Length - 1; i >= 0; i--, t = t.par)
                 if (t == null || t.go.name != parts[i])
                     return false;
-            return !fromRoot || t == null;
+            return true;
         }
 
         internal static void RemoveRef<T>(List<T> list, T item) where T : class
@@ -76,10 +72,8 @@ namespace UnityEngine
             {
                 if (!g.hierActive)
                     continue;
-                if (type.IsInstanceOfType(g))
-                    return g;
                 foreach (Component c in g.comps)
-                    if (type.IsInstanceOfType(c) && !c.destroyed)
+                    if (type.IsInstanceOfType(c))
                         return c;
             }
             return null;
@@ -94,7 +88,7 @@ namespace UnityEngine
                 return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (mi.Name == name && mi.GetParameters().Length == args && !mi.IsGenericMethodDefinition)
+                    if (mi.Name == name && mi.GetParameters().Length == args)
                     {
                         m = mi;
                         break;
@@ -110,54 +104,18 @@ namespace UnityEngine
                 return;
             try
             {
-                object r = m.Invoke(mb, args.Length == 0 ? null : args);
-                if (r is IEnumerator e && mb.go.hierActive)
-                    StartCoroutine(mb, e, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                LogException(e.InnerException);
+                m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {
-                LogException(e);
+                Debug.LogException(e);
             }
-        }
-
-        static void CallLoop(MonoBehaviour mb, int index)
-        {
-            if (mb.loopCalls == null)
-            {
-                mb.loopCalls = new Action[loopNames.Length];
-                for (int i = 0; i < loopNames.Length; i++)
-                {
-                    MethodInfo m = FindMethod(mb.GetType(), loopNames[i], 0);
-                    if (m != null && m.ReturnType == typeof(void))
-                        mb.loopCalls[i] = (Action)Delegate.CreateDelegate(typeof(Action), mb, m);
-                }
-            }
-            Action a = mb.loopCalls[index];
-            if (a == null)
-                return;
-            try
-            {
-                a();
-            }
-            catch (Exception e)
-            {
-                LogException(e);
-            }
-        }
-
-        internal static void LogException(Exception e)
-        {
-            Console.Error.WriteLine(e.ToString());
         }
 
         internal static void SendToAll(string name, params object[] args)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (mb.awoken && !mb.destroyed && mb.go.hierActive)
+                if (!mb.destroyed && mb.go.hierActive)
                     Call(mb, name, args);
         }
 
@@ -175,10 +133,9 @@ namespace UnityEngine
         }
 
         // Brings a behaviour's Awake / OnEnable / OnDisable in line with its state.
-        internal static void Sync(Behaviour b)
+        internal static void Sync(MonoBehaviour mb)
         {
-            MonoBehaviour mb = b as MonoBehaviour;
-            if (mb == null || mb.go == null || mb.destroyed)
+            if (mb.destroyed)
                 return;
             if (!mb.awoken && !mb.dying && mb.go.hierActive)
             {
@@ -202,12 +159,12 @@ namespace UnityEngine
                 return;
             g.hierActive = active;
             foreach (Component c in g.comps.ToArray())
-            {
-                if (!active && c is MonoBehaviour mb)
-                    StopCoroutines(mb, x => true);
-                if (c is Behaviour b)
-                    Sync(b);
-            }
+                if (c is MonoBehaviour mb)
+                {
+                    if (!active)
+                        StopCoroutines(mb, x => true);
+                    Sync(mb);
+                }
             foreach (Transform k in g.tr.kids.ToArray())
                 Refresh(k.go);
         }
@@ -219,7 +176,7 @@ namespace UnityEngine
                 MonoBehaviour[] list = pendingStart.ToArray();
                 pendingStart.Clear();
                 foreach (MonoBehaviour mb in list)
-                    if (mb.live && !mb.started && !mb.destroyed)
+                    if (mb.live && !mb.started)
                     {
                         mb.started = true;
                         Call(mb, "Start");
@@ -233,7 +190,7 @@ namespace UnityEngine
         {
             if (obj == null)
                 return;
-            destroys.Add(new KeyValuePair<Object, double>(obj, now + Math.Max(0f, t)));
+            destroys.Add(new KeyValuePair<Object, double>(obj, now + t));
         }
 
         static void RunDestroys()
@@ -250,8 +207,8 @@ namespace UnityEngine
                         DestroyTree(g);
                     }
                 }
-                else if (d.Key is Component c && !(c is Transform))
-                    DestroyComponent(c);
+                else
+                    DestroyComponent((Component)d.Key);
             }
             behaviours.RemoveAll(b => b.destroyed);
             colliders.RemoveAll(c => c.destroyed);
@@ -289,26 +246,19 @@ namespace UnityEngine
 
         internal static Object Instantiate(Object original)
         {
-            GameObject src = original as GameObject ?? (original as Component)?.go;
-            if (src == null)
-                throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject src = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(src, null, map);
             copy.name = src.name + "(Clone)";
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component c && !(c is Transform))
-                    CopyFields(c, pair.Value, map, c.GetType(), false);
+                    CopyFields(c, pair.Value, map, c.GetType());
             roots.Add(copy);
             foreach (object o in map.Values)
-                if (o is Component c && !(c is Transform))
-                {
-                    if (c is MonoBehaviour mb)
-                        behaviours.Add(mb);
-                    else if (c is Collider2D col)
-                        colliders.Add(col);
-                }
+                if (o is Component c)
+                    Added(c);
             Refresh(copy);
-            return (Object)map[original];
+            return copy;
         }
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
@@ -325,7 +275,7 @@ namespace UnityEngine
             }
             foreach (Component c in src.comps)
             {
-                if (c is Transform || c.destroyed)
+                if (c is Transform)
                     continue;
                 Component n = (Component)Activator.CreateInstance(c.GetType(), true);
                 n.go = g;
@@ -344,23 +294,15 @@ namespace UnityEngine
             return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
         }
 
-        // Copies the fields that Unity would serialize (of any visibility here), re-pointing objects of the copied tree.
-        static void CopyFields(object src, object dst, Dictionary<object, object> map, Type type, bool closure)
+        // Copies the fields that Unity would serialize (of any visibility here), re-pointing objects of the copied tree
+        // and the listeners that the scene set-up added for them (as Unity's persistent calls).
+        static void CopyFields(object src, object dst, Dictionary<object, object> map, Type type)
         {
             for (Type t = type; t != null && !IsEngineBase(t) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false))
-                        continue;
-                    object v = f.GetValue(src);
-                    if (Copyable(f.FieldType))
-                        f.SetValue(dst, Copy(v, f.FieldType, map));
-                    else if (closure)
-                        f.SetValue(dst, v);
-                }
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false) && Copyable(f.FieldType))
+                        f.SetValue(dst, Copy(f.GetValue(src), f.FieldType, map));
         }
-
-        static bool IsClosure(Type t) { return t.IsDefined(typeof(CompilerGeneratedAttribute), false); }
 
         static bool Copyable(Type t)
         {
@@ -371,7 +313,7 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 return Copyable(t.GetGenericArguments()[0]);
             string ns = t.Namespace ?? "";
-            return t.IsClass && !t.IsAbstract && !ns.StartsWith("System") && (t.IsDefined(typeof(SerializableAttribute), false) || IsClosure(t) || ns.StartsWith("UnityEngine"));
+            return t.IsClass && !t.IsAbstract && !ns.StartsWith("System") && (t.IsDefined(typeof(SerializableAttribute), false) || ns.StartsWith("UnityEngine"));
         }
 
         static object Copy(object v, Type type, Dictionary<object, object> map)
@@ -386,11 +328,8 @@ namespace UnityEngine
             {
                 Delegate result = null;
                 foreach (Delegate one in d.GetInvocationList())
-                {
-                    object target = one.Target;
-                    object nt = target == null ? null : target is Object ? Copy(target, typeof(Object), map) : IsClosure(target.GetType()) ? Copy(target, target.GetType(), map) : target;
-                    result = Delegate.Combine(result, ReferenceEquals(nt, target) ? one : Delegate.CreateDelegate(one.GetType(), nt, one.Method));
-                }
+                    result = Delegate.Combine(result, one.Target != null && map.TryGetValue(one.Target, out object target)
+                        ? Delegate.CreateDelegate(one.GetType(), target, one.Method) : one);
                 return result;
             }
             if (v is Array a)
@@ -402,7 +341,7 @@ namespace UnityEngine
                     na.SetValue(Copy(a.GetValue(i), et, map), i);
                 return na;
             }
-            if (v is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            if (v is IList list)
             {
                 Type et = type.GetGenericArguments()[0];
                 IList nl = (IList)Activator.CreateInstance(v.GetType());
@@ -412,11 +351,9 @@ namespace UnityEngine
                 return nl;
             }
             Type rt = v.GetType();
-            bool closure = IsClosure(rt);
-            object n = !closure && rt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(rt, true) : RuntimeHelpers.GetUninitializedObject(rt);
+            object n = Activator.CreateInstance(rt, true);
             map[v] = n;
-            CopyFields(v, n, map, rt, closure);
+            CopyFields(v, n, map, rt);
             return n;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.GameObject (engine), for the console player.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,37 +13,22 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name) : this(name, (Type[])null) { }
-
         public GameObject(string name, params Type[] components)
+            : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform())
         {
-            this.name = name;
-            bool rect = components != null && Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            SetTransform(rect ? new RectTransform() : new Transform());
             Engine.roots.Add(this);
             Engine.Refresh(this);
-            if (components != null)
-                foreach (Type t in components)
-                    AddComponent(t);
+            foreach (Type t in components)
+                AddComponent(t);
         }
 
         // A detached object for Instantiate; the caller puts it in the scene.
         internal GameObject(string name, Transform transform)
         {
             this.name = name;
-            SetTransform(transform);
-        }
-
-        internal void SetTransform(Transform t)
-        {
-            t.go = this;
-            if (tr == null)
-                comps.Insert(0, t);
-            else
-                comps[comps.FindIndex(c => ReferenceEquals(c, tr))] = t;
-            tr = t;
+            tr = transform;
+            tr.go = this;
+            comps.Add(tr);
         }
 
         public Transform transform { get { return tr; } }
@@ -58,31 +44,17 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T GetComponent<T>()
         {
             foreach (Component c in comps)
-                if (c is T t && !c.destroyed)
+                if (c is T t)
                     return t;
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in comps)
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                    return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
-            List<T> list = new List<T>();
-            foreach (Component c in comps)
-                if (c is T t && !c.destroyed)
-                    list.Add(t);
-            return list.ToArray();
+            return comps.OfType<T>().ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -103,7 +75,7 @@ namespace UnityEngine
             if (!inactive && !g.hierActive)
                 return;
             foreach (Component c in g.comps)
-                if (c is T t && !c.destroyed)
+                if (c is T t)
                     list.Add(t);
             foreach (Transform k in g.tr.kids)
                 Collect(k.go, inactive, list);
@@ -124,14 +96,11 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+        // A RectTransform is made with the object (new GameObject(name, typeof(RectTransform))).
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) || type == typeof(Transform))
-            {
-                if (type == typeof(RectTransform) && !(tr is RectTransform))
-                    tr.ConvertToRect();
+            if (type == typeof(RectTransform))
                 return tr;
-            }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -142,12 +111,8 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (GameObject g in Engine.SceneObjects())
-            {
-                if (!g.hierActive)
-                    continue;
-                if (name.IndexOf('/') < 0 ? g.name == name : Engine.PathMatches(g, name.TrimStart('/'), name.StartsWith("/")))
+                if (g.hierActive && Engine.PathMatches(g, name))
                     return g;
-            }
             return null;
         }
 
@@ -160,14 +125,5 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject g in Engine.SceneObjects())
-                if (g.hierActive && g.tag == tag)
-                    list.Add(g);
-            return list.ToArray();
-        }
     }
 }

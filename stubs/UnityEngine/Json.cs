@@ -6,30 +6,17 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions options = MakeOptions(false);
-        static readonly JsonSerializerOptions pretty = MakeOptions(true);
-
-        static JsonSerializerOptions MakeOptions(bool indented)
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions
         {
-            DefaultJsonTypeInfoResolver resolver = new DefaultJsonTypeInfoResolver();
-            resolver.Modifiers.Add(UnityFields);
-            return new JsonSerializerOptions
-            {
-                TypeInfoResolver = resolver,
-                WriteIndented = indented,
-                AllowTrailingCommas = true,
-                ReadCommentHandling = JsonCommentHandling.Skip,
-                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-                NumberHandling = JsonNumberHandling.AllowReadingFromString,
-            };
-        }
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UnityFields } },
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+        };
 
         public static T FromJson<T>(string json)
         {
@@ -38,13 +25,11 @@ namespace UnityEngine
             return JsonSerializer.Deserialize<T>(json, options);
         }
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null)
                 return "";
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options);
+            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
 
         static void UnityFields(JsonTypeInfo info)
@@ -52,18 +37,11 @@ namespace UnityEngine
             if (info.Kind != JsonTypeInfoKind.Object)
                 return;
             info.Properties.Clear();
-            if (info.CreateObject == null && !info.Type.IsValueType && !info.Type.IsAbstract)
-            {
-                Type t = info.Type;
-                info.CreateObject = () => Activator.CreateInstance(t, true);
-            }
-            HashSet<string> names = new HashSet<string>();
             for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                        continue;
-                    if (!Serializable(f.FieldType) || !names.Add(f.Name))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        || !Serializable(f.FieldType))
                         continue;
                     FieldInfo field = f;
                     JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);

@@ -12,16 +12,22 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
     }
 
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
+        static KeyCode pressed;
+        internal static int pressedFrame = -1;
+
+        public static bool GetKeyDown(KeyCode key) { return key == pressed && pressedFrame == Engine.frameCount; }
 
         // The player presses a key for the next frame.
-        internal static void Press(KeyCode key) { Engine.nextKeys.Add(key); }
+        internal static void Press(KeyCode key)
+        {
+            pressed = key;
+            pressedFrame = Engine.frameCount + 1;
+        }
     }
 
     public enum SystemLanguage
@@ -47,9 +53,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string persistentDataPath { get { return Host.Device.DataDir; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
 
         public static NetworkReachability internetReachability
         {
@@ -83,7 +88,7 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static ScreenOrientation orientation { get; set; }
     }
 
     public static class QualitySettings
@@ -102,26 +107,13 @@ namespace UnityEngine
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Engine.LogException(exception); }
+        public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
         public static void Break() { }
     }
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject g in Engine.SceneObjects())
-                    if (g.hierActive && g.tag == "MainCamera")
-                    {
-                        Camera c = g.GetComponent<Camera>();
-                        if (c != null && c.en)
-                            return c;
-                    }
-                return null;
-            }
-        }
+        public static Camera main { get { return GameObject.FindWithTag("MainCamera").GetComponent<Camera>(); } }
 
         // Screen and world coordinates are the same on the console.
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
@@ -138,7 +130,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -37,17 +37,13 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 
-        public static void DestroyObject(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
+        public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
 
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectOfType(type); }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindObjectOfType(typeof(T)); }
 
         // There is only one scene: nothing is unloaded.
         public static void DontDestroyOnLoad(Object target) { }

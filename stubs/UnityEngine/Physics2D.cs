@@ -4,13 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
         [NonSerialized] internal Rect lastBox;
         [NonSerialized] internal int lastStep = -2;
 
-        internal virtual Vector2 BoxSize { get { return Vector2.zero; } }
+        internal abstract Vector2 BoxSize { get; }
 
         internal Rect WorldBox()
         {
@@ -37,21 +37,8 @@ namespace UnityEngine
     internal static partial class Engine
     {
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
-        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>(new PairComparer());
+        static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         static int physicsStep;
-
-        sealed class PairComparer : IEqualityComparer<(Collider2D, Collider2D)>
-        {
-            public bool Equals((Collider2D, Collider2D) a, (Collider2D, Collider2D) b)
-            {
-                return ReferenceEquals(a.Item1, b.Item1) && ReferenceEquals(a.Item2, b.Item2);
-            }
-
-            public int GetHashCode((Collider2D, Collider2D) p)
-            {
-                return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(p.Item1) * 31 + System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(p.Item2);
-            }
-        }
 
         // Each collider is tested with the box it swept since the last step, so a fast one can't pass through another.
         static void PhysicsStep()
@@ -68,13 +55,13 @@ namespace UnityEngine
                 c.lastBox = now;
                 c.lastStep = physicsStep;
             }
-            var touching = new HashSet<(Collider2D, Collider2D)>(new PairComparer());
+            var touching = new HashSet<(Collider2D, Collider2D)>();
             var entered = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    if (!(a.isTrigger || b.isTrigger) || a.go == (object)b.go || !swept[i].Overlaps(swept[j]))
+                    if (!(a.isTrigger || b.isTrigger) || !swept[i].Overlaps(swept[j]))
                         continue;
                     touching.Add((a, b));
                     if (!contacts.Contains((a, b)))
@@ -101,11 +88,8 @@ namespace UnityEngine
 
         static void SendTrigger(Collider2D self, Collider2D other)
         {
-            if (self.destroyed || other.destroyed)
-                return;
-            foreach (Component c in self.go.comps.ToArray())
-                if (c is MonoBehaviour mb && mb.awoken && !mb.dying)
-                    Call(mb, "OnTriggerEnter2D", other);
+            foreach (MonoBehaviour mb in self.GetComponents<MonoBehaviour>())
+                Call(mb, "OnTriggerEnter2D", other);
         }
     }
 }

@@ -8,24 +8,16 @@ namespace UnityEngine
     {
         internal static void Post(Action action, float delay)
         {
-            lock (posted)
-                posted.Add(new Posted { action = action, at = now + Math.Max(0f, delay), frame = frameCount });
+            posted.Add(new Posted { action = action, at = now + delay, frame = frameCount });
         }
 
-        // One frame of 1/30 s: posted actions, fixed steps (0.02 s), Start, Update, coroutines, LateUpdate, Tick, destroys.
+        // One frame of 1/30 s: posted actions, fixed steps (0.02 s), Start, Update, Invoke, coroutines, Tick, destroys.
         internal static void RunFrame()
         {
             frameCount++;
             now = frameCount * (double)FrameTime;
-            keysDown.Clear();
-            keysDown.UnionWith(nextKeys);
-            nextKeys.Clear();
-            List<Posted> due;
-            lock (posted)
-            {
-                due = posted.FindAll(p => p.frame < frameCount && p.at <= now + 1e-6);
-                posted.RemoveAll(p => due.Contains(p));
-            }
+            List<Posted> due = posted.FindAll(p => p.frame < frameCount && p.at <= now + 1e-6);
+            posted.RemoveAll(due.Contains);
             foreach (Posted p in due)
             {
                 try
@@ -34,47 +26,42 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    LogException(e);
+                    Debug.LogException(e);
                 }
             }
-            RunStarts();
             while (fixedTime + FixedTime <= now + 1e-6)
             {
                 fixedTime += FixedTime;
                 inFixed = true;
                 RunStarts();
-                RunLoop(0);
+                RunLoop("FixedUpdate");
                 PhysicsStep();
                 ResumeCoroutines(true);
                 inFixed = false;
             }
             RunStarts();
             MarkNewColliders();
-            RunLoop(1);
+            RunLoop("Update");
             RunInvokes();
             ResumeCoroutines(false);
             Host.Frames.RaiseTick(FrameTime);
             RunDestroys();
-            keysDown.Clear();
         }
 
-        static void RunLoop(int index)
+        static void RunLoop(string name)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (mb.live && mb.started && !mb.destroyed)
-                    CallLoop(mb, index);
+                if (mb.live && mb.started)
+                    Call(mb, name);
         }
 
         // Forgets the whole world without messages; old references compare equal to null.
         internal static void ResetWorld()
         {
-            foreach (GameObject g in new List<GameObject>(SceneObjects()))
+            foreach (GameObject g in roots)
                 Forget(g);
-            foreach (MonoBehaviour mb in behaviours)
-                Forget(mb.go);
             foreach (GameObject g in Resources.prefabs.Values)
-                foreach (Transform t in g.GetComponentsInChildren<Transform>(true))
-                    Forget(t.go);
+                Forget(g);
             roots.Clear();
             behaviours.Clear();
             pendingStart.Clear();
@@ -83,10 +70,8 @@ namespace UnityEngine
             invokes.Clear();
             colliders.Clear();
             contacts.Clear();
-            lock (posted)
-                posted.Clear();
-            keysDown.Clear();
-            nextKeys.Clear();
+            posted.Clear();
+            Input.pressedFrame = -1;
             frameCount = -1;
             now = fixedTime = 0;
             physicsStep = 0;
@@ -97,12 +82,12 @@ namespace UnityEngine
 
         static void Forget(GameObject g)
         {
-            if (g == null)
-                return;
             g.destroyed = true;
             g.hierActive = false;
             foreach (Component c in g.comps)
                 c.destroyed = true;
+            foreach (Transform k in g.tr.kids)
+                Forget(k.go);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine
         static void Set(string key, char kind, string value)
         {
             Values[key] = kind + ":" + value;
-            Save();
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -57,16 +57,5 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void Save()
-        {
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-        }
     }
 }

@@ -16,10 +16,8 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, GameObject prefab)
         {
             prefab.tr.Detach();
-            prefab.tr.par = null;
             prefab.assetRoot = true;
             prefab.selfActive = true;
-            Engine.Refresh(prefab);
             prefabs[path] = prefab;
         }
 
@@ -29,36 +27,37 @@ namespace UnityEngine
             cache.Clear();
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         public static Object Load(string path, Type type)
         {
+            Object asset = Load(path);
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        public static Object Load(string path)
+        {
             if (prefabs.TryGetValue(path, out GameObject prefab))
-                return type.IsInstanceOfType(prefab) ? prefab : null;
-            string key = path + "|" + type.Name;
-            if (cache.TryGetValue(key, out Object found))
+                return prefab;
+            if (cache.TryGetValue(path, out Object found))
                 return found;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            string name = Path.GetFileName(path);
-            Object asset = null;
-            if (File.Exists(file + ".json") || File.Exists(file + ".txt"))
-                asset = new TextAsset(File.ReadAllText(File.Exists(file + ".json") ? file + ".json" : file + ".txt"));
+            Object asset;
+            if (File.Exists(file + ".json"))
+                asset = new TextAsset(File.ReadAllText(file + ".json"));
             else if (File.Exists(file + ".png"))
             {
                 byte[] head = new byte[24];
                 using (FileStream s = File.OpenRead(file + ".png"))
                     s.ReadExactly(head, 0, 24);
-                Texture2D tex = new Texture2D(BigEndian(head, 16), BigEndian(head, 20)) { name = name };
-                asset = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+                asset = new Texture2D(BigEndian(head, 16), BigEndian(head, 20));
             }
             else if (File.Exists(file + ".wav"))
                 asset = new AudioClip();
-            if (asset == null || !type.IsInstanceOfType(asset))
+            else
                 return null;
-            asset.name = name;
-            cache[key] = asset;
+            asset.name = Path.GetFileName(path);
+            cache[path] = asset;
             return asset;
         }
 
@@ -90,7 +89,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { textureRect = rect, name = texture != null ? texture.name : "" };
+            return new Sprite { textureRect = rect, name = texture.name };
         }
     }
 

@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal Transform par;
-        internal List<Transform> kids = new List<Transform>();
+        internal readonly List<Transform> kids = new List<Transform>();
         internal Vector3 lp;
         internal Vector3 ls = Vector3.one;
         internal Quaternion lr = Quaternion.identity;
@@ -34,28 +34,20 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public Transform parent { get { return par; } set { SetParent(value, true); } }
+        public Transform parent { get { return par; } }
         public int childCount { get { return kids.Count; } }
         public Transform GetChild(int index) { return kids[index]; }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
-            for (Transform t = p; t != null; t = t.par)
-                if (t == this)
-                    return;
             Vector3 wp = position, ws = lossyScale;
             Detach();
             par = p;
-            if (par != null)
-                par.kids.Add(this);
-            else if (!go.assetRoot)
-                Engine.roots.Add(go);
+            p.kids.Add(this);
             if (worldPositionStays)
             {
                 position = wp;
-                Vector3 s = p == null ? Vector3.one : p.lossyScale;
+                Vector3 s = p.lossyScale;
                 ls = new Vector3(Div(ws.x, s.x), Div(ws.y, s.y), Div(ws.z, s.z));
             }
             Engine.Refresh(go);
@@ -69,37 +61,20 @@ namespace UnityEngine
                 Engine.RemoveRef(Engine.roots, go);
         }
 
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform k in t.kids)
-                    if (k.go.name == part)
-                    {
-                        next = k;
-                        break;
-                    }
-                if (next == null)
-                    return null;
-                t = next;
-            }
-            return t;
-        }
+        // The child of that name (the scripts pass no paths).
+        public Transform Find(string n) { return kids.Find(k => k.go.name == n); }
 
-        public int GetSiblingIndex() { return par == null ? Engine.roots.FindIndex(g => ReferenceEquals(g, go)) : par.kids.FindIndex(t => ReferenceEquals(t, this)); }
-
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
-            if (par == null)
-                return;
             Engine.RemoveRef(par.kids, this);
-            par.kids.Insert(System.Math.Max(0, System.Math.Min(index, par.kids.Count)), this);
+            par.kids.Insert(0, this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+        public void SetAsLastSibling()
+        {
+            Engine.RemoveRef(par.kids, this);
+            par.kids.Add(this);
+        }
 
         internal virtual void CopyTo(Transform t)
         {
@@ -107,44 +82,19 @@ namespace UnityEngine
             t.ls = ls;
             t.lr = lr;
         }
-
-        // AddComponent<RectTransform> on a plain object replaces its Transform, as Unity does.
-        internal void ConvertToRect()
-        {
-            RectTransform r = new RectTransform();
-            CopyTo(r);
-            r.par = par;
-            if (par != null)
-                par.kids[par.kids.FindIndex(t => ReferenceEquals(t, this))] = r;
-            r.kids = kids;
-            foreach (Transform k in kids)
-                k.par = r;
-            go.SetTransform(r);
-            destroyed = true;
-        }
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(lp.x, lp.y); }
-            set { lp = new Vector3(value.x, value.y, lp.z); }
-        }
-
-        public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+        // Every pivot is in the middle here.
+        public Rect rect { get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); } }
 
         internal override void CopyTo(Transform t)
         {
             base.CopyTo(t);
-            if (t is RectTransform r)
-            {
-                r.sizeDelta = sizeDelta;
-                r.pivot = pivot;
-            }
+            ((RectTransform)t).sizeDelta = sizeDelta;
         }
     }
 }
