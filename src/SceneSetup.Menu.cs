@@ -22,6 +22,7 @@ public static partial class SceneSetup
 	static Toggle MenuToggle( string name, Transform parent, SubMenu_Button_Value sub, string key )
 	{
 		Toggle toggle = Node( name, parent ).AddComponent<Toggle>();
+		toggle.group = parent.GetComponent<ToggleGroup>();
 		MenuType( toggle.gameObject, MainMenu_Button_Value.Setting, sub, key );
 		return toggle;
 	}
@@ -90,6 +91,7 @@ public static partial class SceneSetup
 
 		LanguageSubPopup language = SubMenu<LanguageSubPopup>( "LanguageMenu", p, SubMenuPopup.SubMenuPopup_Lang );
 		t = language.transform;
+		language.gameObject.AddComponent<ToggleGroup>();
 		language.languages = new Toggle[] {
 			MenuToggle( "Korean", t, SubMenu_Button_Value.Language_Korea, "language_korean" ),
 			MenuToggle( "English", t, SubMenu_Button_Value.Language_English, "language_english" ),
@@ -98,6 +100,7 @@ public static partial class SceneSetup
 
 		GraphicInfoPopup quality = SubMenu<GraphicInfoPopup>( "QualityMenu", p, SubMenuPopup.SubMenuPopup_Qulity );
 		t = quality.transform;
+		quality.gameObject.AddComponent<ToggleGroup>();
 		quality.graphics_ = new Toggle[] {
 			MenuToggle( "High", t, SubMenu_Button_Value.Qulity_Hi, "menu_quality_high" ),
 			MenuToggle( "Low", t, SubMenu_Button_Value.Qulity_Low, "menu_quality_low" ) };

@@ -250,7 +250,7 @@ public static partial class SceneSetup
 
 		hud.event_alarm_ = Press( "EventAlarm", tr, hud.OnClickEventAlarm, false ).gameObject;
 
-		hud.event_banner_ = Node( "EventBanner", tr, false );
+		hud.event_banner_ = Picture( "EventBanner", tr, false ).gameObject;
 		Press( "BannerClose", hud.event_banner_.transform, hud.OnClickEventBannerClose );
 		Node( "BannerNotToday", hud.event_banner_.transform ).AddComponent<Toggle>().onValueChanged.AddListener( hud.OnClickEventBannerDayClose );
 
@@ -347,11 +347,11 @@ public static partial class SceneSetup
 
 		module.supply_gauge_bar_ = Node( "Gauge", tr ).AddComponent<Slider>();
 
-		module.icon_levelup_ = Node( "IconLevelUp", tr, false );
-		module.icon_upgrade_ = Node( "IconUpgrade", tr, false );
-		module.icon_buy_ = Node( "IconBuy", tr, false );
-		module.icon_warning_ = Node( "IconWarning", tr, false );
-		module.icon_repaire_ = Node( "IconRepair", tr, false );
+		module.icon_levelup_ = Picture( "IconLevelUp", tr, false ).gameObject;
+		module.icon_upgrade_ = Picture( "IconUpgrade", tr, false ).gameObject;
+		module.icon_buy_ = Picture( "IconBuy", tr, false ).gameObject;
+		module.icon_warning_ = Picture( "IconWarning", tr, false ).gameObject;
+		module.icon_repaire_ = Picture( "IconRepair", tr, false ).gameObject;
 		module.fx_repaire_ = Node( "RepairFx", tr, false );
 
 		Resources.RegisterPrefab( ModulePrefabPath, root );

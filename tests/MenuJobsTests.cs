@@ -72,11 +72,19 @@ public class MenuJobsTests
             Assert.Equal("Notices off", run.Screen("SettingMenu/NoticeOff/Text"));
             run.Do("tap Language", "tap Japanese");
             Assert.Equal("Language", run.Screen("NormalPopup/Title"));
-            run.Do("tap NormalPopup/Yes", "tap Setting", "tap Quality", "tap High");
+            // one choice each: a tap turns the others of the set off, a tap on the one that is on keeps it
+            run.Do("tap NormalPopup/Yes");
+            Assert.Equal("isOn=False", run.Screen("LanguageMenu/English"));
+            run.Do("tap Korean", "tap NormalPopup/Yes", "tap Japanese", "tap NormalPopup/Yes", "tap Japanese");
+            Assert.Equal("isOn=False", run.Screen("LanguageMenu/Korean"));
+            Assert.Equal("isOn=True", run.Screen("LanguageMenu/Japanese"));
+            run.Do("tap Setting", "tap Quality", "tap High");
             Assert.Equal(3, quality.GetValue(null));
-            // Low was on already: the first tap turns it off, the second on again.
+            Assert.Equal("isOn=False", run.Screen("QualityMenu/Low"));
             run.Do("tap Low", "tap Low");
             Assert.Equal(1, quality.GetValue(null));
+            Assert.Equal("isOn=False", run.Screen("QualityMenu/High"));
+            Assert.Equal("isOn=True", run.Screen("QualityMenu/Low"));
             Assert.DoesNotContain("[notify] schedule", run.Do("pause"));
         }
         using (GameRun run = new GameRun(data))

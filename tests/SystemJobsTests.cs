@@ -96,7 +96,8 @@ public class SystemJobsTests
         int help_view;
         using (GameRun run = new GameRun(data).OnBoard())
         {
-            run.Do("wait 30", "tap cpu_101/Module/Module_Image", "pause");
+            // leaving the app: the phone pauses it, and the game's pause saves
+            run.Do("wait 30", "tap cpu_101/Module/Module_Image", "quit");
             saved = Progress(Data);
             help_view = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_;
         }

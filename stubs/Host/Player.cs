@@ -44,7 +44,7 @@ namespace Host
             while (!player.Quit && (line = Console.In.ReadLine()) != null)
                 player.Command(line);
             if (!player.Quit)
-                player.EndRun();
+                player.Leave();
             return 0;
         }
 
@@ -138,7 +138,7 @@ namespace Host
                     Show();
                     break;
                 case "quit":
-                    EndRun();
+                    Leave();
                     break;
                 default:
                     Say("unknown command: " + cmd + " (wait S | tap NAME | hold NAME S | swipe NAME DX | back | pause | resume | show | quit)");
@@ -166,6 +166,13 @@ namespace Host
         {
             if (Engine.quitRequested)
                 EndRun();
+        }
+
+        // A person leaving the app: the phone pauses it before it ends.
+        void Leave()
+        {
+            Engine.SendToAll("OnApplicationPause", true);
+            EndRun();
         }
 
         void EndRun()
@@ -279,20 +286,35 @@ namespace Host
             {
                 if (!g.activeInHierarchy)
                     continue;
+                string path = Engine.PathOf(g), button = null, picture = null;
+                bool said = false;
                 foreach (Component c in g.GetComponents<Component>())
                 {
+                    // A disabled control is still seen, but refuses a tap.
+                    if (c is Selectable control)
+                        button = control.IsInteractable() ? "[button]" : "[button, not interactable]";
                     if (c is Behaviour b && !b.enabled)
                         continue;
-                    string path = Engine.PathOf(g);
+                    string line = null;
                     if (c is Text text)
-                        Say(path + ": " + (text.text ?? "").Replace("\r", "").Replace("\n", "\\n"));
+                        line = (text.text ?? "").Replace("\r", "").Replace("\n", "\\n");
                     else if (c is Toggle toggle)
-                        Say(path + ": isOn=" + toggle.isOn);
+                        line = "isOn=" + toggle.isOn;
                     else if (c is Slider slider)
-                        Say(path + ": value=" + Number(slider.value));
+                        line = "value=" + Number(slider.value);
                     else if (c is Scrollbar bar)
-                        Say(path + ": value=" + Number(bar.value) + " size=" + Number(bar.size));
+                        line = "value=" + Number(bar.value) + " size=" + Number(bar.size);
+                    else if (c is Image image)
+                        picture = image.sprite == null ? "[image]" : "[image: " + image.sprite.name + "]";
+                    else if (c is IPointerClickHandler || c is IPointerDownHandler)
+                        button = button ?? "[button]";
+                    if (line != null)
+                        Say(path + ": " + line);
+                    said |= line != null;
                 }
+                // An object with no text or value of its own: a control a person can tap, or a picture.
+                if (!said && (button ?? picture) != null)
+                    Say(path + ": " + (button ?? picture));
             }
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI Selectable, Button, Toggle, Slider and Scrollbar (uGUI), for the console player.
+// Stand-in for Unity's UnityEngine.UI Selectable, Button, Toggle, ToggleGroup, Slider and Scrollbar (uGUI), for the console player.
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -33,8 +34,22 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
 
-        // Raises onValueChanged only when the value changes.
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null)
+                    m_Group.toggles.Remove(this);
+                m_Group = value;
+                if (value != null)
+                    value.toggles.Add(this);
+            }
+        }
+
+        // Raises onValueChanged only when the value changes; turning on turns the others of an active group off.
         public bool isOn
         {
             get { return m_IsOn; }
@@ -43,11 +58,26 @@ namespace UnityEngine.UI
                 if (m_IsOn == value)
                     return;
                 m_IsOn = value;
+                if (value && m_Group != null && m_Group.isActiveAndEnabled)
+                    foreach (Toggle other in m_Group.toggles.ToArray())
+                        if (other != this)
+                            other.isOn = false;
                 onValueChanged.Invoke(value);
             }
         }
 
-        public void OnPointerClick(PointerEventData eventData) { isOn = !isOn; }
+        // A tap on the toggle of an active group that is on leaves it on.
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (!m_IsOn || m_Group == null || !m_Group.isActiveAndEnabled)
+                isOn = !isOn;
+        }
+    }
+
+    // A set of toggles of which one is on at a time.
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable
