@@ -309,8 +309,10 @@ namespace Host
                     else if (c is IPointerClickHandler || c is IPointerDownHandler)
                         button = button ?? "[button]";
                     if (line != null)
+                    {
                         Say(path + ": " + line);
-                    said |= line != null;
+                        said = true;
+                    }
                 }
                 // An object with no text or value of its own: a control a person can tap, or a picture.
                 if (!said && (button ?? picture) != null)
