@@ -851,7 +851,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 		if(last_handcharge_time_ > Time.time)
 			return;
         
-		last_handcharge_time_ += 0.05f;
+		last_handcharge_time_ = Time.time + 0.05f;
 		Current_Capacity = Mathf.Min(Battery_Max_Capacity, Current_Capacity + MonoSingleton<Board_Manager>.Instance.main_board_.Finger_Battery_Charge);
 		
 		last_signal_discharge_output_time_ -= 0.04f;
@@ -1123,7 +1123,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
             if(last_handcharge_time_ > Time.time)
                 return;
             
-            last_handcharge_time_ += 0.05f;
+            last_handcharge_time_ = Time.time + 0.05f;
             Current_Capacity = Mathf.Min(Battery_Max_Capacity, Current_Capacity + MonoSingleton<Board_Manager>.Instance.main_board_.Finger_Battery_Charge);
             last_signal_discharge_output_time_ -= 0.04f;
             

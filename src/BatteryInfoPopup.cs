@@ -54,10 +54,12 @@ public class BatteryInfoPopup : MonoBehaviour
         if (false == MonoSingleton<Board_Manager>.Instance.GetBatteryInfo(battery_info.change_battery_key_, out next_info))
         {
             this.upgrade_button_.enabled = false;
+            this.upgrade_button_.gameObject.SetActive(false);
             this.next_text_obj_.SetActive(false);
         }
         else
         {
+            this.upgrade_button_.enabled = true;
             this.next_text_obj_.SetActive(true);
 
             // next text

@@ -99,7 +99,7 @@ public class BoardPopup : MonoBehaviour
             Singleton<CommonValue>.Instance.my_stringbuilder_.AppendLine();
             Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(
                 MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("board_change_text05"),
-                cost_tp.ToString("#,#"));
+                cost_tp.ToString("#,0"));
 
             this.text_next_content_.text= Singleton<CommonValue>.Instance.my_stringbuilder_.ToString();
         }

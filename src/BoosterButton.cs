@@ -311,9 +311,10 @@ public class BoosterButton : MonoBehaviour, AD_VideoInterface {
 		play_img_.gameObject.SetActive( false );
 		MonoSingleton<Event_Manager>.Instance.AddAdState(  event_type_, false );
 		toggle_.enabled = false;
-		// Set before isOn so the change event it raises is ignored.
-		ignore_onclick_ = true;
 		if( false == toggle_.isOn ) {
+			// Set before isOn so the change event it raises is ignored; a toggle already on raises
+			// none, and the flag would swallow its later turn-off.
+			ignore_onclick_ = true;
 			toggle_.isOn = true;
 		}
 	}

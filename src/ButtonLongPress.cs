@@ -50,6 +50,9 @@ public class ButtonLongPress : MonoBehaviour, UnityEngine.EventSystems.IPointerD
 
 	public void OnPointerExit(PointerEventData eventData)
 	{
+		// A lifted finger also leaves the button; up has already been raised for that press.
+		if( false == hold_ )
+			return;
 		hold_ = false;
 		this.Invoke("OnMouseUp", 0f);
 		this.CancelInvoke("OnLongPress");				

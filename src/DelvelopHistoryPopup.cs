@@ -35,8 +35,7 @@ public class DelvelopHistoryPopup : SubPopupMenu
 
         Singleton<CommonValue>.Instance.ClearString();
         title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("have_tp");
-        // Format "#,#" adds group separators, e.g. 12345 gives "12,345"; a value of 0 gives an
-        // empty string.
-        list_view_.AddData(title, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.have_technical_point_.ToString("#,#"));
+        // Format "#,0" adds group separators, e.g. 12345 gives "12,345", and shows 0 as "0".
+        list_view_.AddData(title, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.have_technical_point_.ToString("#,0"));
     }
 }

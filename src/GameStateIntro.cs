@@ -146,9 +146,10 @@ public class GameStateIntro : GameState
                     }
                     else
                     {
-                        // This nested change runs ExecuteEndState first. The outer call then sets
-                        // current_gamestate_ to Intro_Prolog, so FixedUpdate keeps ticking.
+                        // This nested change runs ExecuteEndState and sets current_gamestate_ to
+                        // Intro_End, which this call must not overwrite.
                         ChangeState( Game_State.Intro_End );
+                        return;
                     }
                 }
                 break;

@@ -29,7 +29,7 @@ public class ListView : MonoBehaviour {
 
 	/// <summary>
 	/// Each AddData returns false without adding when the prefab is missing or lacks the expected
-	/// item component.
+	/// item component; a copy without it is destroyed again.
 	/// </summary>
 	public bool AddData( System.String icon, System.String name, System.String gold )
 	{
@@ -45,6 +45,7 @@ public class ListView : MonoBehaviour {
 
 		ListViewItem lview = item.GetComponent<ListViewItem>();
 		if( null == lview ) {
+			Destroy( item );
 			return false;
 		}
 
@@ -74,6 +75,7 @@ public class ListView : MonoBehaviour {
         ListViewTextItem lview = item.GetComponent<ListViewTextItem>();
         if (null == lview)
         {
+            Destroy(item);
             return false;
         }
         
@@ -102,6 +104,7 @@ public class ListView : MonoBehaviour {
         ListViewItem lview = item.GetComponent<ListViewItem>();
         if (null == lview)
         {
+            Destroy(item);
             return false;
         }
 

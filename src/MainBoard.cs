@@ -83,8 +83,9 @@ public class MainBoard : MonoBehaviour {
 		get { return MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gold_; }
 		set { 
 			// Positive gains add to accumulated gold (capped at max_accumulate_gold_), and every
-			// whole exp_gold_ unit in the gain grants one experience point. For example, with
-			// exp_gold_ at 1000 a gain of 2500 grants 2 exp. Spending (add <= 0) touches neither.
+			// whole exp_gold_ unit in the gain grants one experience point; the rest counts down
+			// exp_gold_, which grants one more when it runs out. For example, with exp_gold_ at
+			// 1000 a gain of 2500 grants 2 exp and counts 500 down. Spending (add <= 0) touches neither.
 			long add = value - MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.gold_;
 			if (add > 0) {
 				MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.accumulate_gold_ += add;
@@ -92,12 +93,12 @@ public class MainBoard : MonoBehaviour {
 					MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.accumulate_gold_ = Singleton<CommonValue>.Instance.max_accumulate_gold_;
 				}
 				
-				if (add > Singleton<CommonValue>.Instance.exp_gold_) {
+				if (Singleton<CommonValue>.Instance.exp_gold_ > 0) {
 					Current_Exp += (int) (add / Singleton<CommonValue>.Instance.exp_gold_);
 					exp_gold_ -= add % Singleton<CommonValue>.Instance.exp_gold_;
 				}
 				if (exp_gold_ < 0) {
-					exp_gold_ = Singleton<CommonValue>.Instance.exp_gold_ - exp_gold_;
+					exp_gold_ = Singleton<CommonValue>.Instance.exp_gold_ + exp_gold_;
 					Current_Exp += 1;
 				}
 			}
@@ -605,14 +606,14 @@ public class MainBoard : MonoBehaviour {
 				continue;
 			}
 
-			if(!MonoSingleton<Module_Manager>.Instance.GetModuleInfo(current_board_slot.module_key_, out save_module_info)) {
+			// The map is keyed by module type, so a type the player already has is kept as well.
+			if(!MonoSingleton<Module_Manager>.Instance.GetModuleInfo(current_board_slot.module_key_, out save_module_info)
+				|| MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.save_module_map_.ContainsKey(save_module_info.module_type_)) {
 				continue;
 			}
 
 			Save_Module_Data save_module_data = new Save_Module_Data(ref save_module_info);
 			save_module_data.active_module_slot_ = current_board_slot.placed_ ? (byte) 1 : (byte) 0;
-			// The check above uses module_slot_name_ as the key, but the entry is added under
-			// module_type_. Add throws if that type is already present.
 			MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.save_module_map_.Add(save_module_info.module_type_, save_module_data);
 		}
 		// The board key is switched before TP and gold are charged, so the UI refresh inside those

@@ -64,10 +64,9 @@ public class ModulesInfoView : MonoBehaviour
 
     public void Close()
     {
-        // The key list is not cleared here, so a later Open appends to the old keys and Close
-        // deletes them again.
         foreach (var v in make_object_keys_)
             MonoSingleton<Object_Manager>.Instance.DeleteObject(v);
+        make_object_keys_.Clear();
 
         gameObject.SetActive(false);
     }

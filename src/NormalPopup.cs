@@ -104,6 +104,10 @@ public class NormalPopup : MonoBehaviour
             text_no_.Resetkey();
         if (text_ok_)
             text_ok_.Resetkey();
+        if (text_yes_blue_)
+            text_yes_blue_.Resetkey();
+        if (text_no_blue_)
+            text_no_blue_.Resetkey();
         ad_onclicked_ = null;
         gameObject.SetActive(false);
         popup_back_.gameObject.SetActive(false);

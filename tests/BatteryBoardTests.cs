@@ -35,7 +35,7 @@ public class BatteryBoardTests
             run.Do("wait 5");
             Assert.Equal(1, Signals());
             int empty = Capacity(run);
-            run.Do("tap BatteryTouch", "tap BatteryTouch", "tap BatteryTouch");
+            run.Do("tap BatteryTouch", "wait 0.1", "tap BatteryTouch", "wait 0.1", "tap BatteryTouch");
             Assert.Equal(empty + 3 * 5, Capacity(run));
             run.Do("wait 40");
             Assert.Equal("", run.Screen("Battery/NoticeText"));
@@ -100,12 +100,14 @@ public class BatteryBoardTests
     {
         using (GameRun run = new GameRun().OnBoard())
         {
-            int capacity = Capacity(run), exp = Data.exp_;
+            int capacity = Capacity(run), exp = Data.exp_, ups = 0;
+            Board.battery_.boosterbtn_.OnUp.AddListener(() => ups++);
             // The boost ramp and its exp read the wall clock: this hold runs in real time.
             Host.Device.Fast = false;
             run.Do("hold BatteryTouch 10.2");
             Host.Device.Fast = true;
             run.Do("wait 0.1");
+            Assert.Equal(1, ups);    // the lifted finger also leaves the button: still one release
             Assert.True(capacity - Capacity(run) > 10);
             Assert.Equal(exp + 2, Data.exp_);
             Assert.Equal(3f, Singleton<CommonValue>.Instance.Signal_Interval);

@@ -210,6 +210,8 @@ namespace Host
             // Released over the same object and still hit (not hidden or covered by a popup): a click, as in Unity.
             if (click && !target.destroyed && Blocked(target) == null && Handler<IPointerClickHandler>(target) == press)
                 Send<IPointerClickHandler>(press, h => h.OnPointerClick(data));
+            // A lifted finger leaves the object, as a touch does in Unity.
+            Send<IPointerExitHandler>(press, h => h.OnPointerExit(data));
             RunFrames(1);
         }
 
