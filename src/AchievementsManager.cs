@@ -194,14 +194,15 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
             if (false == MonoSingleton<GPGSMgr>.Instance.IsLogin || UpdatingReportProgress)
             {
                 wait_count++;
-                // After more than 60 waits the busy flag is cleared so a lost callback cannot
-                // block reports for good; wait_count is never reset, so later stalls clear sooner.
+                // After more than 60 waits in a row the busy flag is cleared so a lost callback
+                // cannot block reports for good.
                 if (wait_count > 60 && UpdatingReportProgress)
                 {
                     UpdatingReportProgress = false;
                 }
                 continue;
             }
+            wait_count = 0;
 
             var enumer = uncompleted_achievements.GetEnumerator();
             while (enumer.MoveNext())
@@ -262,6 +263,7 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
 
                     continue;
                 }
+                wait_count = 0;
 
                 ranking_step++;
                 switch (ranking_step)

@@ -56,9 +56,9 @@ public class AdMobManager : MonoSingleton<AdMobManager>
     public bool ShowInterstitial(AD_Interstitial_Type type, AD_InterstitialInterface target)
     {
 
-        // A second interstitial is refused while one is being watched; the return value tells the
+        // A second interstitial, or one before LoadAd, is refused; the return value tells the
         // caller it was not shown.
-        if (ad_interstitial_.IsAdWatching())
+        if (ad_interstitial_ == null || ad_interstitial_.IsAdWatching())
         {
             return false;
         }

@@ -30,6 +30,7 @@ public class GPGSMgr :MonoSingleton<GPGSMgr>
 
     public void Login(Action<bool> callback) {
 		if (IsLogin) {
+			callback(true);
 			return;
 		}
 
@@ -125,7 +126,7 @@ public class GPGSMgr :MonoSingleton<GPGSMgr>
             ISavedGameClient gameClient = PlayGamesPlatform.Instance.SavedGame;
             SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
             builder = builder
-                .WithUpdatedPlayedTime(DateTime.Now.TimeOfDay)
+                .WithUpdatedPlayedTime(TimeSpan.FromSeconds(MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.play_time_))
                 .WithUpdatedDescription("Saved game at " + DateTime.Now);
             SavedGameMetadataUpdate updatedMetadata = builder.Build();
 
@@ -169,7 +170,7 @@ public class GPGSMgr :MonoSingleton<GPGSMgr>
             ISavedGameClient gameClient = PlayGamesPlatform.Instance.SavedGame;
             SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
             builder = builder
-                .WithUpdatedPlayedTime(DateTime.Now.TimeOfDay)
+                .WithUpdatedPlayedTime(TimeSpan.FromSeconds(MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.play_time_))
                 .WithUpdatedDescription("Saved game at " + DateTime.Now);
             SavedGameMetadataUpdate updatedMetadata = builder.Build();
 

@@ -197,7 +197,8 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 						continue;
 					}
 
-					if(!MonoSingleton<Module_Manager>.Instance.GetModuleInfo(temp_bslot.module_key_, out temp_minfo))
+					if(!MonoSingleton<Module_Manager>.Instance.GetModuleInfo(temp_bslot.module_key_, out temp_minfo)
+						|| MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.save_module_map_.ContainsKey(temp_minfo.module_type_))
 					{
 						continue;
 					}
@@ -246,17 +247,22 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 		loaded_modules_data_ = true;
 	}
 
+	// A failed cloud read keeps this device's own save and records no owner, so the next start reads
+	// the cloud again.
 	public void PhoneInfoDataCallback(string data, bool success)
 	{
-		game_info_data_ = data;
+		game_info_data_ = success ? data : EncryptedPlayerPrefs.GetString(save_game_common_data_key_, string.Empty);
 		loaded_info_data_ = true;
 
-		local_save_data_.owner_id_ = MonoSingleton<GPGSMgr>.Instance.GetIDGPGS();
+		if (success)
+		{
+			local_save_data_.owner_id_ = MonoSingleton<GPGSMgr>.Instance.GetIDGPGS();
+		}
 	}
 
 	public void PhoneModulesDataCallback(string data, bool success)
 	{
-		game_modules_data_ = data;
+		game_modules_data_ = success ? data : EncryptedPlayerPrefs.GetString(save_game_module_data_key_, string.Empty);
 		loaded_modules_data_ = true;
 	}
 
@@ -371,6 +377,7 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 			if(!IsSaveAllCompleate)
 			{
 				yield return new WaitForSeconds(1.0f);
+				continue;
 			}
 	
 			if(saved_data_fail_)

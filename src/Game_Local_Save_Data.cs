@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Settings and booster timers kept on the device through EncryptedPlayerPrefs, one key per field.
@@ -89,17 +90,17 @@ public class Game_Local_Save_Data
         {
             case AD_BOOSTER_EVENT.Ad_Booster_Battery:
                 boost_time_double_battery_ = time;
-                // DateTime.ToString uses the current culture. The same culture has to read it back
-                // in LoadData's DateTime.Parse, or Parse throws.
-                EncryptedPlayerPrefs.SetString("boost_data_battery",   boost_time_double_battery_.ToString() );
+                // Written in the invariant culture, so a change of the device's language or region
+                // still reads it back in LoadData.
+                EncryptedPlayerPrefs.SetString("boost_data_battery",   boost_time_double_battery_.ToString(CultureInfo.InvariantCulture) );
                 break;
             case AD_BOOSTER_EVENT.Ad_Booster_Elec:
                 boost_time_multi_elec_ = time;
-                 EncryptedPlayerPrefs.SetString("boost_data_multi_elec" , boost_time_multi_elec_.ToString() );
+                 EncryptedPlayerPrefs.SetString("boost_data_multi_elec" , boost_time_multi_elec_.ToString(CultureInfo.InvariantCulture) );
                 break;
             case AD_BOOSTER_EVENT.Ad_Booster_Gold:
                 boost_time_reward_gold_ = time;
-                EncryptedPlayerPrefs.SetString("boost_data_gold", boost_time_reward_gold_.ToString() );
+                EncryptedPlayerPrefs.SetString("boost_data_gold", boost_time_reward_gold_.ToString(CultureInfo.InvariantCulture) );
                 break;
         }        
     }
@@ -124,9 +125,9 @@ public class Game_Local_Save_Data
     /// </summary>
     public bool SaveData()
     {
-        EncryptedPlayerPrefs.SetString( "boost_data_battery",    boost_time_double_battery_.ToString() );
-        EncryptedPlayerPrefs.SetString( "boost_data_multi_elec", boost_time_multi_elec_.ToString() );
-        EncryptedPlayerPrefs.SetString( "boost_data_gold",       boost_time_reward_gold_.ToString() );
+        EncryptedPlayerPrefs.SetString( "boost_data_battery",    boost_time_double_battery_.ToString(CultureInfo.InvariantCulture) );
+        EncryptedPlayerPrefs.SetString( "boost_data_multi_elec", boost_time_multi_elec_.ToString(CultureInfo.InvariantCulture) );
+        EncryptedPlayerPrefs.SetString( "boost_data_gold",       boost_time_reward_gold_.ToString(CultureInfo.InvariantCulture) );
         EncryptedPlayerPrefs.SetString( "data_owner", owner_id_.ToString() );
         EncryptedPlayerPrefs.SetInt("language_type", selected_language_ );
         EncryptedPlayerPrefs.SetInt("connected_login", ( ( connected_longin_ == true ) ? 1 : 0 ) );
@@ -150,22 +151,23 @@ public class Game_Local_Save_Data
     public bool LoadData()
     {
         System.DateTime date = MonoSingleton<Time_Manager>.Instance.GetRealTime();
-        // Current time is the fallback for any booster whose key is empty or missing.
+        // Current time is the fallback for any booster whose key is empty or missing; a time that
+        // cannot be read leaves its booster free.
         boost_time_reward_gold_ = boost_time_multi_elec_ = boost_time_double_battery_ = date;
 
         string saved_date = null;
         // boost booster
         saved_date = EncryptedPlayerPrefs.GetString( "boost_data_gold", string.Empty );
         if (string.IsNullOrEmpty(saved_date) == false) {
-            boost_time_reward_gold_  = System.DateTime.Parse(saved_date);
+            System.DateTime.TryParse(saved_date, CultureInfo.InvariantCulture, DateTimeStyles.None, out boost_time_reward_gold_);
         }
         saved_date = EncryptedPlayerPrefs.GetString( "boost_data_multi_elec", string.Empty );
         if ( string.IsNullOrEmpty( saved_date ) == false) {
-            boost_time_multi_elec_   = System.DateTime.Parse(saved_date);
+            System.DateTime.TryParse(saved_date, CultureInfo.InvariantCulture, DateTimeStyles.None, out boost_time_multi_elec_);
         }
         saved_date = EncryptedPlayerPrefs.GetString( "boost_data_battery", string.Empty );
         if (string.IsNullOrEmpty(saved_date) == false) {
-            boost_time_double_battery_ = System.DateTime.Parse(saved_date);
+            System.DateTime.TryParse(saved_date, CultureInfo.InvariantCulture, DateTimeStyles.None, out boost_time_double_battery_);
         }
 
         selected_language_ = EncryptedPlayerPrefs.GetInt("language_type", -1 );

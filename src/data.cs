@@ -107,6 +107,8 @@ public class Game_Data
     {
         vailde_data = false;
         gold_ = -1;
+        accumulate_gold_ = -1;
+        loan_gold_ = 0;
         exp_ = 0;
         have_technical_point_ = -1;
         accumulate_techinical_point = 0;

@@ -123,20 +123,48 @@ public class MenuJobsTests
     [Fact]
     public void CloudSaveAndLoad_ThroughPlayGames_OfflineShowFailureNotices()
     {
+        string phone = NewDataDir();
+        Directory.CreateDirectory(phone);
         using (GameRun run = new GameRun().OnBoard())
         {
             run.Do("tap MainMenu", "tap Etc", "tap Save");
             Assert.Equal("Save", run.Screen("NormalPopup/Title"));
-            Assert.Contains("[play-games] saved game grow_phone_info_data written", run.Do("tap NormalPopup/Yes", "wait 1"));
+            Data.gem_ = 4321;
+            Data.play_time_ = 5 * 3600;
+            string saved = run.Do("tap NormalPopup/Yes", "wait 1");
+            // the snapshots carry the game's play time, which the service compares on a conflict
+            Assert.Matches(@"saved game grow_phone_info_data written \(\d+ bytes, played 05:00:0[01]\)", saved);
+            Assert.Matches(@"saved game grow_phone_modules_data written \(\d+ bytes, played 05:00:0[01]\)", saved);
             Assert.Equal("Saved.", run.Screen("NoticeAutoHidePopup/Content"));
 
             Data.gem_ = 123;
             run.Do("wait 4", "tap Load");
             Assert.Contains("[play-games] saved game grow_phone_info_data read", run.Do("tap NormalPopup/Yes", "wait 1"));
             run.Do("wait 12");
-            Assert.Equal(5000, Data.gem_);
-            Assert.Equal("5,000", run.Screen("Hud/GemText"));
+            Assert.Equal(4321, Data.gem_);
+            Assert.Equal("4,321", run.Screen("Hud/GemText"));
+            foreach (string file in Directory.GetFiles(run.DataDir, "saved_game_*"))
+                File.Copy(file, Path.Combine(phone, Path.GetFileName(file)));
         }
+        // A new phone of the same account: the network drops between the sign-in and the cloud read.
+        using (GameRun run = new GameRun(phone))
+        {
+            run.Do("wait 5");
+            for (int i = 0; i < 10 && !run.Do("tap NextButton").StartsWith("refused"); i++) { }
+            Assert.True(run.Until(() => MonoSingleton<GPGSMgr>.Instance.IsLogin, 0.05));
+            Host.Device.Offline = true;
+            Assert.True(run.Until(() => MonoSingleton<Game_Data_Manager>.Instance.IsLoadedSaveData, 0.05));
+            Host.Device.Offline = false;
+            run.Do("wait 12");
+            Assert.Equal(5000, Data.gem_);
+        }
+        // the next start reads the cloud again
+        using (GameRun run = new GameRun(phone).ToBoard())
+        {
+            Assert.Equal(4321, Data.gem_);
+            Assert.Equal("4,321", run.Screen("Hud/GemText"));
+        }
+        Directory.Delete(phone, true);
         using (GameRun run = new GameRun(offline: true).OnBoard())
         {
             run.Do("tap MainMenu", "tap Etc", "tap Save", "tap NormalPopup/Yes", "wait 1");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -89,29 +90,46 @@ public class SystemJobsTests
     }
 
     [Fact]
-    public void LocalSave_ProgressAndTipsSurviveARestart()
+    public void LocalSave_ProgressAndTipsSurviveARestart_AlsoAfterTheRegionChanged()
     {
         string data = NewDataDir();
-        string saved;
+        string saved, boost_time;
         int help_view;
-        using (GameRun run = new GameRun(data).OnBoard())
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
         {
-            // leaving the app: the phone pauses it, and the game's pause saves
-            run.Do("wait 30", "tap cpu_101/Module/Module_Image", "quit");
-            saved = Progress(Data);
-            help_view = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_;
+            CultureInfo.CurrentCulture = new CultureInfo("ko-KR");
+            using (GameRun run = new GameRun(data).OnBoard())
+            {
+                // leaving the app: the phone pauses it, and the game's pause saves
+                run.Do("tap BoosterGold", "wait 30", "tap cpu_101/Module/Module_Image", "quit");
+                saved = Progress(Data);
+                help_view = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_;
+                boost_time = BoostTime();
+            }
+            Assert.Contains("tp=2 ", saved);
+            Assert.NotEqual(0, help_view);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            using (GameRun run = new GameRun(data))
+            {
+                Assert.True(run.Until(() => Data.vailde_data, 0.1, 200));
+                Assert.Equal(saved, Progress(Data));
+                Assert.Equal(help_view, MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_);
+                Assert.Equal(boost_time, BoostTime());
+                run.Do("wait 12");
+                Assert.Equal("+2", run.Screen("cpu_101/Module/Level/Text"));
+            }
         }
-        Assert.Contains("tp=2 ", saved);
-        Assert.NotEqual(0, help_view);
-        using (GameRun run = new GameRun(data))
+        finally
         {
-            Assert.True(run.Until(() => Data.vailde_data, 0.1, 200));
-            Assert.Equal(saved, Progress(Data));
-            Assert.Equal(help_view, MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_);
-            run.Do("wait 12");
-            Assert.Equal("+2", run.Screen("cpu_101/Module/Level/Text"));
+            CultureInfo.CurrentCulture = culture;
         }
         Directory.Delete(data, true);
+    }
+
+    static string BoostTime()
+    {
+        return MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.GetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Gold).ToString("s");
     }
 
     static string Progress(Game_Data d)

@@ -24,11 +24,14 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public struct SavedGameMetadataUpdate
     {
+        public TimeSpan? UpdatedPlayedTime { get; private set; }
+
         public struct Builder
         {
-            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) => this;
+            TimeSpan? played_;
+            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { played_ = playedTime; return this; }
             public Builder WithUpdatedDescription(string description) => this;
-            public SavedGameMetadataUpdate Build() => new SavedGameMetadataUpdate();
+            public SavedGameMetadataUpdate Build() => new SavedGameMetadataUpdate { UpdatedPlayedTime = played_ };
         }
     }
 
@@ -71,7 +74,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
             if (status == SavedGameRequestStatus.Success)
             {
                 File.WriteAllBytes(FileOf(metadata), updatedBinaryData);
-                Device.Print("play-games", "saved game " + metadata.Filename + " written (" + updatedBinaryData.Length + " bytes)");
+                Device.Print("play-games", "saved game " + metadata.Filename + " written (" + updatedBinaryData.Length + " bytes, played "
+                    + updateForMetadata.UpdatedPlayedTime + ")");
             }
             Frames.Post(() => callback(status, metadata));
         }
