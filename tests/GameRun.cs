@@ -91,12 +91,18 @@ public sealed class GameRun : IDisposable
         return Lines().Any(l => l.Contains(text));
     }
 
-    /// <summary>Starts from the intro and plays into the board, as a person would on a first run.</summary>
-    public GameRun ToBoard()
+    /// <summary>Plays the intro and pages through the prolog (if shown), up to the sign-in.</summary>
+    public GameRun ThroughIntro()
     {
         Do("wait 5");
         for (int i = 0; i < 10 && !Do("tap NextButton").StartsWith("refused"); i++) { }
-        Do("wait 12");
+        return this;
+    }
+
+    /// <summary>Starts from the intro and plays into the board, as a person would on a first run.</summary>
+    public GameRun ToBoard()
+    {
+        ThroughIntro().Do("wait 12");
         return this;
     }
 

@@ -147,10 +147,8 @@ public class MenuJobsTests
                 File.Copy(file, Path.Combine(phone, Path.GetFileName(file)));
         }
         // A new phone of the same account: the network drops between the sign-in and the cloud read.
-        using (GameRun run = new GameRun(phone))
+        using (GameRun run = new GameRun(phone).ThroughIntro())
         {
-            run.Do("wait 5");
-            for (int i = 0; i < 10 && !run.Do("tap NextButton").StartsWith("refused"); i++) { }
             Assert.True(run.Until(() => MonoSingleton<GPGSMgr>.Instance.IsLogin, 0.05));
             Host.Device.Offline = true;
             Assert.True(run.Until(() => MonoSingleton<Game_Data_Manager>.Instance.IsLoadedSaveData, 0.05));

@@ -24,11 +24,11 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public struct SavedGameMetadataUpdate
     {
-        public TimeSpan? UpdatedPlayedTime { get; private set; }
+        public TimeSpan UpdatedPlayedTime { get; private set; }
 
         public struct Builder
         {
-            TimeSpan? played_;
+            TimeSpan played_;
             public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { played_ = playedTime; return this; }
             public Builder WithUpdatedDescription(string description) => this;
             public SavedGameMetadataUpdate Build() => new SavedGameMetadataUpdate { UpdatedPlayedTime = played_ };
