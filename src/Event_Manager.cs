@@ -211,29 +211,29 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	public BreakdownType IsPhoneFailureEvent()
 	{
-		int num = UnityEngine.Random.Range(0, 10000);
-		int num2 = 0;
-		int num3 = 0;
+		int roll = UnityEngine.Random.Range(0, 10000);
+		int weight_sum = 0;
+		int add_weight = 0;
 		Dictionary<BreakdownType, int>.Enumerator enumerator = event_fixed_map_.GetEnumerator();
 		int bonusSwitchBuffValue = GetBonusSwitchBuffValue(Buff_Type.break_down);
 		// The order of this loop decides which type wins when ranges overlap, so reordering the
 		// Start entries changes the odds of each type.
 		while (enumerator.MoveNext())
 		{
-			num2 += enumerator.Current.Value;
-			num3 = 0;
-			if (event_add_map_.TryGetValue(enumerator.Current.Key, out num3))
+			weight_sum += enumerator.Current.Value;
+			add_weight = 0;
+			if (event_add_map_.TryGetValue(enumerator.Current.Key, out add_weight))
 			{
-				num2 += num3;
+				weight_sum += add_weight;
 			}
 			// The buff is added again at every entry once the total is positive, so it compounds.
 			// With a buff of 100 and eight positive entries, the last total grows by 800, not 100.
-			if (num2 > 0)
+			if (weight_sum > 0)
 			{
-				num2 += bonusSwitchBuffValue;
+				weight_sum += bonusSwitchBuffValue;
 			}
 			// A roll of 0 matches the first entry even when that entry's weight is 0.
-			if (num2 >= num)
+			if (weight_sum >= roll)
 			{
 				return enumerator.Current.Key;
 			}
@@ -348,23 +348,23 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 
 	public void EndHappyHour()
 	{
-		bool flag = false;
+		bool ended = false;
 		if (IsHappyHour(Happy_Hour_Event.Hour_8))
 		{
-			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, 1);
-			flag = true;
+			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, (int)Happy_Hour_Event.Hour_8);
+			ended = true;
 		}
 		if (IsHappyHour(Happy_Hour_Event.Hour_12))
 		{
-			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, 2);
-			flag = true;
+			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, (int)Happy_Hour_Event.Hour_12);
+			ended = true;
 		}
 		if (IsHappyHour(Happy_Hour_Event.Hour_19))
 		{
-			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, 4);
-			flag = true;
+			happy_hour_value_ = Welrevan.SubState(happy_hour_value_, (int)Happy_Hour_Event.Hour_19);
+			ended = true;
 		}
-		if (flag)
+		if (ended)
 		{
 			MonoSingleton<UI_Manager>.Instance.popup_notice_.OpenPopup(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("happy_hour_end"), 3f, Vector3.zero);
 		}
@@ -388,12 +388,10 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 		// Bit 8 of help_view_ marks the breakdown tip as shown, so the tip is queued only once.
 		if (!Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 8))
 		{
-			string localizedValue = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_title_04");
-			string localizedValue2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_text_04");
-			MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData(localizedValue, localizedValue2, HelpViewType.breakdown);
-			Game_Data_Manager instance = MonoSingleton<Game_Data_Manager>.Instance;
-			int help_view_ = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_;
-			instance.local_save_data_.help_view_ = Welrevan.AddState(help_view_, 8);
+			string tip_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_title_04");
+			string tip_text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_text_04");
+			MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData(tip_title, tip_text, HelpViewType.breakdown);
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 8);
 		}
 		switch (breakdownType)
 		{
@@ -420,34 +418,34 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	private void OnModuleErrorEvent(BreakdownType module_error)
 	{
-		List<int> list = new List<int>();
-		Module component = null;
+		List<int> normal_module_keys = new List<int>();
+		Module module = null;
 		Dictionary<string, Save_Module_Data>.Enumerator enumerator = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.save_module_map_.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			if (enumerator.Current.Value.active_module_slot_ != 0)
 			{
-				if (!MonoSingleton<Board_Manager>.Instance.main_board_.GetModuleComponent(enumerator.Current.Value.module_key_, out component))
+				if (!MonoSingleton<Board_Manager>.Instance.main_board_.GetModuleComponent(enumerator.Current.Value.module_key_, out module))
 				{
 					continue;
 				}
-				if (component.IsNormal())
+				if (module.IsNormal())
 				{
-					list.Add(enumerator.Current.Value.module_key_);
+					normal_module_keys.Add(enumerator.Current.Value.module_key_);
 				}
 			}
 		}
-		if (list.Count == 0)
+		if (normal_module_keys.Count == 0)
 		{
 			return;
 		}
-		int index = UnityEngine.Random.Range(0, list.Count);
-		int key = list[index];
-		if (!MonoSingleton<Board_Manager>.Instance.main_board_.GetModuleComponent(key, out component))
+		int index = UnityEngine.Random.Range(0, normal_module_keys.Count);
+		int key = normal_module_keys[index];
+		if (!MonoSingleton<Board_Manager>.Instance.main_board_.GetModuleComponent(key, out module))
 		{
 			return;
 		}
-		if (null == component)
+		if (null == module)
 		{
 			return;
 		}
@@ -463,7 +461,7 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 			MonoSingleton<SoundManager>.instance.PlaySound(AudioType.break_orverheat, false, 0.2f);
 			break;
 		}
-		component.SetBreakdownType(module_error);
+		module.SetBreakdownType(module_error);
 		UpdateAddErrorChance(module_error, true);
 	}
 
@@ -536,9 +534,9 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 			// The boost is a fraction of the initial max capacity. The clamp keeps capacity at or
 			// below that max plus the boost. Example: max 1000 and fraction 0.5 give a boost of
 			// 500, so 800 becomes 1300, under the cap of 1500.
-			int num = (int)((float)MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Battery_Init_Max_Capacity * Singleton<CommonValue>.Instance.ad_booster_battery_add_capacity_);
-			MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity += num;
-			MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity = Mathf.Min(MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity, MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Battery_Init_Max_Capacity + num);
+			int boost_capacity = (int)(MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Battery_Init_Max_Capacity * Singleton<CommonValue>.Instance.ad_booster_battery_add_capacity_);
+			MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity += boost_capacity;
+			MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity = Mathf.Min(MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity, MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Battery_Init_Max_Capacity + boost_capacity);
 			break;
 		}
 		case AD_BOOSTER_EVENT.Ad_Booster_Elec:
@@ -576,20 +574,20 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	public void UpdateAddErrorChance(BreakdownType event_type, bool add)
 	{
-		int num = 0;
+		int add_value = 0;
 		switch (event_type)
 		{
 		case BreakdownType.Module_Failure:
 			break;
 		case BreakdownType.Module_Heating:
-			num = (add ? 1000 : (-1000));
-			ErrorEventAddChance(BreakdownType.Battery_Heating, num);
+			add_value = (add ? 1000 : (-1000));
+			ErrorEventAddChance(BreakdownType.Battery_Heating, add_value);
 			break;
 		case BreakdownType.Module_Delay:
 			break;
 		case BreakdownType.Battery_Heating:
-			num = (add ? 200 : (-200));
-			ErrorEventAddChance(BreakdownType.Module_Delay, num);
+			add_value = (add ? 200 : (-200));
+			ErrorEventAddChance(BreakdownType.Module_Delay, add_value);
 			break;
 		case BreakdownType.Battery_Discharge:
 			break;
@@ -629,8 +627,8 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	public void ErrorEventAddChance(BreakdownType event_type, int add_value)
 	{
-		int num = 0;
-		if (event_add_map_.TryGetValue(event_type, out num))
+		int current_add_value = 0;
+		if (event_add_map_.TryGetValue(event_type, out current_add_value))
 		{
 			event_add_map_[event_type] = Mathf.Max(0, event_add_map_[event_type] + add_value);
 		}
@@ -642,40 +640,40 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	public int GetAutoRepairTime(BreakdownType type)
 	{
-		int num = 0;
+		int repair_time = 0;
 		switch (type)
 		{
 		case BreakdownType.Module_Failure:
-			num = 180;
+			repair_time = 180;
 			break;
 		case BreakdownType.Module_Heating:
-			num = 600;
+			repair_time = 600;
 			break;
 		case BreakdownType.Module_Delay:
-			num = 300;
+			repair_time = 300;
 			break;
 		case BreakdownType.Battery_Heating:
-			num = 300;
+			repair_time = 300;
 			break;
 		case BreakdownType.Battery_Discharge:
-			num = 600;
+			repair_time = 600;
 			break;
 		case BreakdownType.Battery_Delay:
-			num = 180;
+			repair_time = 180;
 			break;
 		case BreakdownType.Board_Flooding:
-			num = 600;
+			repair_time = 600;
 			break;
 		case BreakdownType.Board_Screen_Breakage:
-			num = 300;
+			repair_time = 300;
 			break;
 		}
 		if (MonoSingleton<Board_Manager>.Instance.main_board_.level_data_ != null && MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.repair_buff_ > 0)
 		{
-			int num2 = (int)((float)num * (float)MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.repair_buff_ / 100.0f);
-			num -= num2;
+			int buff_time = (int)((float)repair_time * MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.repair_buff_ / 100.0f);
+			repair_time -= buff_time;
 		}
-		return num;
+		return repair_time;
 	}
 
 	/// <summary>
@@ -724,69 +722,69 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 		{
 			return;
 		}
-		Buff_Data value = null;
-		if (!buff_data_map_.TryGetValue(buffkey, out value))
+		Buff_Data buff_data = null;
+		if (!buff_data_map_.TryGetValue(buffkey, out buff_data))
 		{
 			return;
 		}
-		Buff_Type buff_Type = (Buff_Type)value.type_;
+		Buff_Type buff_type = (Buff_Type)buff_data.type_;
 		// A random booster is chosen uniformly from gold, signal and battery.
-		if (buff_Type == Buff_Type.booster_random)
+		if (buff_type == Buff_Type.booster_random)
 		{
-			int num = UnityEngine.Random.Range(0, 3);
-			if (num == 0)
+			int pick = UnityEngine.Random.Range(0, 3);
+			if (pick == 0)
 			{
-				buff_Type = Buff_Type.booster_gold;
+				buff_type = Buff_Type.booster_gold;
 			}
-			else if (num == 1)
+			else if (pick == 1)
 			{
-				buff_Type = Buff_Type.booster_signal;
+				buff_type = Buff_Type.booster_signal;
 			}
 			else
 			{
-				buff_Type = Buff_Type.booster_battery;
+				buff_type = Buff_Type.booster_battery;
 			}
 		}
 		if (Singleton<CommonValue>.Instance.my_stringbuilder_.Length != 0)
 		{
 			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendLine();
 		}
-		switch (buff_Type)
+		switch (buff_type)
 		{
 		case Buff_Type.add_gold:
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text01"), value.value_);
-			if (bonus_switch_buff_map_.ContainsKey(buff_Type))
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text01"), buff_data.value_);
+			if (bonus_switch_buff_map_.ContainsKey(buff_type))
 			{
-				bonus_switch_buff_map_[buff_Type] = value.value_;
+				bonus_switch_buff_map_[buff_type] = buff_data.value_;
 			}
 			else
 			{
-				bonus_switch_buff_map_.Add(buff_Type, value.value_);
+				bonus_switch_buff_map_.Add(buff_type, buff_data.value_);
 			}
 			break;
 		case Buff_Type.signal_output:
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text02"), value.value_);
-			if (bonus_switch_buff_map_.ContainsKey(buff_Type))
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text02"), buff_data.value_);
+			if (bonus_switch_buff_map_.ContainsKey(buff_type))
 			{
-				bonus_switch_buff_map_[buff_Type] = value.value_;
+				bonus_switch_buff_map_[buff_type] = buff_data.value_;
 			}
 			else
 			{
-				bonus_switch_buff_map_.Add(buff_Type, value.value_);
+				bonus_switch_buff_map_.Add(buff_type, buff_data.value_);
 			}
 			break;
 		case Buff_Type.break_down:
 		{
 			// The stored value is kept as-is, and divided by 100 only for the popup text.
-			float num2 = (float)value.value_ / 100f;
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text03"), num2);
-			if (bonus_switch_buff_map_.ContainsKey(buff_Type))
+			float shown_value = buff_data.value_ / 100f;
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text03"), shown_value);
+			if (bonus_switch_buff_map_.ContainsKey(buff_type))
 			{
-				bonus_switch_buff_map_[buff_Type] = value.value_;
+				bonus_switch_buff_map_[buff_type] = buff_data.value_;
 			}
 			else
 			{
-				bonus_switch_buff_map_.Add(buff_Type, value.value_);
+				bonus_switch_buff_map_.Add(buff_type, buff_data.value_);
 			}
 			break;
 		}
@@ -795,35 +793,35 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 			// A booster buff moves the booster's saved time earlier by a random number of seconds
 			// between value-1800 (floored at 0) and value+1800. Example: a value of 3600 gives
 			// 1800 to 5400 seconds.
-			float num3 = Mathf.Max(value.value_ - 1800, 0);
-			float f = value.value_ + 1800;
-			float num4 = UnityEngine.Random.Range(num3, f);
-			string localizedValue = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_gold");
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), localizedValue, (int)num4);
-			DateTime new_datetime2 = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_reward_gold_.AddSeconds(0f - num4);
-			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Gold, new_datetime2);
+			float min_seconds = Mathf.Max(buff_data.value_ - 1800, 0);
+			float max_seconds = buff_data.value_ + 1800;
+			float seconds = UnityEngine.Random.Range(min_seconds, max_seconds);
+			string booster_name = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_gold");
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), booster_name, (int)seconds);
+			DateTime boost_time = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_reward_gold_.AddSeconds(0f - seconds);
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Gold, boost_time);
 			break;
 		}
 		case Buff_Type.booster_signal:
 		{
-			float num5 = Mathf.Max(value.value_ - 1800, 0);
-			float f2 = value.value_ + 1800;
-			float num6 = UnityEngine.Random.Range(num5, f2);
-			string localizedValue2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_signal");
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), localizedValue2, (int)num6);
-			DateTime new_datetime = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_multi_elec_.AddSeconds(0f - num6);
-			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Elec, new_datetime);
+			float min_seconds = Mathf.Max(buff_data.value_ - 1800, 0);
+			float max_seconds = buff_data.value_ + 1800;
+			float seconds = UnityEngine.Random.Range(min_seconds, max_seconds);
+			string booster_name = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_signal");
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), booster_name, (int)seconds);
+			DateTime boost_time = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_multi_elec_.AddSeconds(0f - seconds);
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Elec, boost_time);
 			break;
 		}
 		case Buff_Type.booster_battery:
 		{
-			float num7 = Mathf.Max(value.value_ - 1800, 0);
-			float f3 = value.value_ + 1800;
-			float num8 = UnityEngine.Random.Range(num7, f3);
-			string localizedValue3 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_battery");
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), localizedValue3, (int)num8);
-			DateTime new_datetime3 = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_double_battery_.AddSeconds(0f - num8);
-			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Battery, new_datetime3);
+			float min_seconds = Mathf.Max(buff_data.value_ - 1800, 0);
+			float max_seconds = buff_data.value_ + 1800;
+			float seconds = UnityEngine.Random.Range(min_seconds, max_seconds);
+			string booster_name = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("boosting_battery");
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("bonus_switch_popup_text"), booster_name, (int)seconds);
+			DateTime boost_time = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_time_double_battery_.AddSeconds(0f - seconds);
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.SetBoostTime(AD_BOOSTER_EVENT.Ad_Booster_Battery, boost_time);
 			break;
 		}
 		}
@@ -845,17 +843,17 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 	/// </summary>
 	public int[] HappyHourPushMessage()
 	{
-		List<int> list = new List<int>();
+		List<int> message_ids = new List<int>();
 		DateTime localTime = MonoSingleton<Time_Manager>.Instance.GetLocalTime();
-		string text = string.Empty;
-		string text2 = string.Empty;
-		int num = 0;
+		string title = string.Empty;
+		string message = string.Empty;
+		int hour = 0;
 		int message_id = 4;
 		Dictionary<int, Happy_Hour_Event>.Enumerator enumerator = happyhour_map_.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			num = enumerator.Current.Key;
-			DateTime dateTime = new DateTime(localTime.Year, localTime.Month, localTime.Day, num, 0, 0);
+			hour = enumerator.Current.Key;
+			DateTime dateTime = new DateTime(localTime.Year, localTime.Month, localTime.Day, hour, 0, 0);
 			// An hour that has already started today is scheduled for tomorrow. Example: at 10:30
 			// the 12:00 notice fires in 5,400,000 ms, and the 8:00 notice fires tomorrow, 21.5
 			// hours ahead.
@@ -866,24 +864,24 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 			TimeSpan timeSpan = dateTime - localTime;
 			if (enumerator.Current.Value == Happy_Hour_Event.Hour_8)
 			{
-				text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_04");
-				text2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_04");
+				title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_04");
+				message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_04");
 			}
 			if (enumerator.Current.Value == Happy_Hour_Event.Hour_12)
 			{
-				text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_05");
-				text2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_05");
+				title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_05");
+				message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_05");
 			}
 			if (enumerator.Current.Value == Happy_Hour_Event.Hour_19)
 			{
-				text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_06");
-				text2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_06");
+				title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_title_06");
+				message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("notification_msg_06");
 			}
-			LocalNotification.SendNotification(message_id, (long)timeSpan.TotalMilliseconds, text, text2, new Color32(255, 68, 68, byte.MaxValue), true, true, true, string.Empty);
-			list.Add(message_id);
+			LocalNotification.SendNotification(message_id, (long)timeSpan.TotalMilliseconds, title, message, new Color32(255, 68, 68, byte.MaxValue), true, true, true, string.Empty);
+			message_ids.Add(message_id);
 			message_id++;
 		}
-		return list.ToArray();
+		return message_ids.ToArray();
 	}
 
 	/// <summary>
