@@ -6,16 +6,16 @@ using DG.Tweening;
 
 public class Battery : MonoBehaviour, AD_VideoInterface
 {
-	private Battery_Info static_init_battery_ = (Battery_Info)null;
-	private Button upgrade_button_ = (Button)null;
-	private Button charge_button_ = (Button)null;
-    private Button repair_button_ = (Button)null;
-    private GameObject repair_effect_ = (GameObject)null;
+	private Battery_Info static_init_battery_ = null;
+	private Button upgrade_button_ = null;
+	private Button charge_button_ = null;
+    private Button repair_button_ = null;
+    private GameObject repair_effect_ = null;
 	
 	private float last_signal_output_time_ = 0f;
 	private float last_signal_discharge_output_time_ = 0f;
-    private Breakdown breakdown_ = (Breakdown)null;
-	private Repairer repairer_ = (Repairer)null;
+    private Breakdown breakdown_ = null;
+	private Repairer repairer_ = null;
 	private float remain_charge_time_ = 0f;
 	private float last_handcharge_time_ = 0f;
 	private Coroutine charge_coroutine_ = null;
@@ -90,7 +90,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 			// Event bonuses are all worked out from the base capacity, not from each other. For
 			// example, a base of 1000 during Hour_12 gives 1000 + 500 = 1500.
 			if(MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Battery))
-				add_max_capacity += (int)((float)static_init_battery_.battery_capacity_ * Singleton<CommonValue>.Instance.ad_booster_battery_add_capacity_);
+				add_max_capacity += (int)(static_init_battery_.battery_capacity_ * Singleton<CommonValue>.Instance.ad_booster_battery_add_capacity_);
 
 			if(MonoSingleton<Event_Manager>.Instance.IsHappyHour(Happy_Hour_Event.Hour_8) || MonoSingleton<Event_Manager>.Instance.IsHappyHour(Happy_Hour_Event.Hour_19)) 
 				add_max_capacity += static_init_battery_.battery_capacity_;
@@ -181,7 +181,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
                     MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.charge_buff_ > 0)
 				{
 					int add_charge = (int)((float)Singleton<CommonValue>.Instance.fixed_battery_charge_value_ *
-                                           (float)MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.charge_buff_ / 100f);
+                                           MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.charge_buff_ / 100f);
 
 					charge_value += add_charge;
 				}
@@ -221,7 +221,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 				// OnOutputSignal on its own and pays the signal cost on its own, so a discharge
 				// partway through stops the rest.
 				for(int i = 0; i < magnet_count; i++)
-					Invoke("OnOutputSignal", (float)i * 0.15f);
+					Invoke("OnOutputSignal", i * 0.15f);
 
 				last_signal_output_time_ = Time.time;
 			}
@@ -281,7 +281,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 			return;
 		}
 
-		Rect rect = new Rect(0f, 0f, (float)tex2d.width, (float)tex2d.height);
+		Rect rect = new Rect(0f, 0f, tex2d.width, tex2d.height);
 		img_.sprite = Sprite.Create(tex2d, rect, new Vector2(0.5f, 0.5f));
 		RectTransform img_rect = img_.transform.GetComponent<RectTransform>();
 		img_rect.localScale = battery_scale;
@@ -334,7 +334,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 
     public void UpdateBatteryCapacity()
     {
-        float current_value = (float)Current_Capacity / (float)Battery_Max_Capacity * 100.0f;
+        float current_value = (float)Current_Capacity / Battery_Max_Capacity * 100.0f;
         capacity_slider_.DOValue(current_value, 0.5f, false);
 
         // Charging completes at the smaller of the base maximum and the current maximum. Event
@@ -633,7 +633,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 		
 		// The third argument is the reward when an ad is watched: the gold scaled by
 		// ad_reward_increase_value_.
-		breakdown_.SetBreakdown(type, reward_gold, (long)(reward_gold * Singleton<CommonValue>.Instance.ad_reward_increase_value_));
+		breakdown_.SetBreakdown(type, reward_gold, reward_gold * Singleton<CommonValue>.Instance.ad_reward_increase_value_);
 		repairer_.SetRepairComplete(OnCompleteRepair);
 
 		repairer_.OpenRepairTimeClearPopup(breakdown_);
@@ -804,22 +804,22 @@ public class Battery : MonoBehaviour, AD_VideoInterface
         // TickCount is in milliseconds, so this gives the seconds since the boost started. For
         // example, with max_boost_time_ at 5, after 2.5 s the factor is 0.5 and the interval is
         // halfway from the boost maximum to the boost minimum. The factor is capped at 1.
-        float TickCount = (float)(System.Environment.TickCount - Singleton<CommonValue>.Instance.start_boost_time_) / 1000.0f;
-        float factor = Mathf.Min(TickCount / Singleton<CommonValue>.Instance.max_boost_time_, 1f);
+        float boost_seconds = (System.Environment.TickCount - Singleton<CommonValue>.Instance.start_boost_time_) / 1000.0f;
+        float factor = Mathf.Min(boost_seconds / Singleton<CommonValue>.Instance.max_boost_time_, 1f);
         Singleton<CommonValue>.Instance.Signal_Interval = Mathf.Lerp(Singleton<CommonValue>.Instance.Booster_Signal_Interval_Max, 
                                                    Singleton<CommonValue>.Instance.Booster_Signal_Interval_Min, factor);
     }
 
     public void BatteryBoostOff()
     {
-        float TickCount = (float)(System.Environment.TickCount - Singleton<CommonValue>.Instance.start_boost_time_) / 1000.0f;
+        float boost_seconds = (System.Environment.TickCount - Singleton<CommonValue>.Instance.start_boost_time_) / 1000.0f;
         // Exp is paid only for boosts of at least 10 s: 2 exp per full 10 s. For example, 25 s
         // gives 4.
-        if(TickCount >= 10.0f && Singleton<CommonValue>.Instance.electric_boost_state)
+        if(boost_seconds >= 10.0f && Singleton<CommonValue>.Instance.electric_boost_state)
         {
             MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_signal_++;
             MonoSingleton<AchievementsMgr>.Instance.IncAchievement(AchievementType.Booster_Battery, MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_signal_);
-            MonoSingleton<Board_Manager>.Instance.main_board_.Current_Exp += 2 * (int)(TickCount/10f);
+            MonoSingleton<Board_Manager>.Instance.main_board_.Current_Exp += 2 * (int)(boost_seconds/10f);
         }
 
         if(effect_booster_key_ > 0)
@@ -1083,7 +1083,7 @@ public class Battery : MonoBehaviour, AD_VideoInterface
         if(type == BreakdownType.None_Type)
             return false;
         
-        breakdown_.SetBreakdown(type, reward_gold, (long)(reward_gold * Singleton<CommonValue>.Instance.ad_reward_increase_value_));
+        breakdown_.SetBreakdown(type, reward_gold, reward_gold * Singleton<CommonValue>.Instance.ad_reward_increase_value_);
         repairer_.SetRepairComplete(OnCompleteRepair);
 		// Unlike the repair-time-clear path, this one also registers OnStartRepair, which locks
 		// the battery into the Repair state.
