@@ -21,7 +21,7 @@ public class BatteryCapacityViwer : MonoBehaviour
     public void UpdateCapacity(int cur_capacity, int max_capacity)
     {
         int target_image_index = 0;
-        int progress = (int)((float)cur_capacity / (float)max_capacity * 100f);
+        int progress = (int)((float)cur_capacity / max_capacity * 100f);
         
         if (progress >= 75)
         {

@@ -92,13 +92,13 @@ public class BoosterButton : MonoBehaviour, AD_VideoInterface {
             return;
         }
 
-        double tempCoolTime = (float)MonoSingleton<Event_Manager>.Instance.GetBoostCoolTime(event_type_);
+        float cool_time = (float)MonoSingleton<Event_Manager>.Instance.GetBoostCoolTime(event_type_);
         DateTime boost_time = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.GetBoostTime( event_type_ );
         DateTime curDateTime = MonoSingleton<Time_Manager>.Instance.GetRealTime();
         // Once the saved boost time has passed, the booster is free: start the cooldown and apply
         // at once.
         if (curDateTime > boost_time) {
-            SetCoolTime((float)tempCoolTime, (float)tempCoolTime);
+            SetCoolTime(cool_time, cool_time);
             // 쿨타임
             ApplyBoost();
             return;
@@ -148,18 +148,18 @@ public class BoosterButton : MonoBehaviour, AD_VideoInterface {
 			return;
 		}
 
-        double tempCoolTime = (float)MonoSingleton<Event_Manager>.Instance.GetBoostCoolTime(event_type_);
+        float cool_time = (float)MonoSingleton<Event_Manager>.Instance.GetBoostCoolTime(event_type_);
 		DateTime boost_time = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.GetBoostTime( event_type_ );
 		DateTime curDateTime = MonoSingleton<Time_Manager>.Instance.GetRealTime();
 		if( curDateTime > boost_time ) {
-			SetCoolTime((float)tempCoolTime, (float)tempCoolTime);
+			SetCoolTime(cool_time, cool_time);
 			// 쿨타임
 			ApplyBoost();
 			return;
 		}
 
 		// Seconds left until the booster is free again, shown in the popup text.
-		double spendTime = ( boost_time - curDateTime ).TotalSeconds;
+		double remain_seconds = ( boost_time - curDateTime ).TotalSeconds;
 		System.String tempMsg = System.String.Empty;
 
 		// The shared string builder is reused by many callers, so it is cleared before each
@@ -187,10 +187,10 @@ public class BoosterButton : MonoBehaviour, AD_VideoInterface {
 
 		Singleton<CommonValue>.Instance.my_stringbuilder_.AppendLine();
 
-		System.String Remain_String = Welrevan.ConvertTime( spendTime );
+		System.String remain_text = Welrevan.ConvertTime( remain_seconds );
 		Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(
 		          MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "boosting_common_notice" ),
-				  Remain_String.ToString() );
+				  remain_text.ToString() );
 
 		System.String tempContent = Singleton<CommonValue>.Instance.my_stringbuilder_.ToString();
         Popup_Button_Type popType = Popup_Button_Type.Button_Two_Ad;
