@@ -178,7 +178,7 @@ public class MainBoard : MonoBehaviour {
 		// The percent is computed before the zero checks, so a zero need can divide here. The
 		// result is thrown away by the guard on the next line, which rejects zero or negative
 		// values.
-		float now_tp_percent = ((float) Current_Have_Tp / (float) next_board_need_tp_) * 100f;
+		float now_tp_percent = ((float) Current_Have_Tp / next_board_need_tp_) * 100f;
 		if (Current_Have_Tp <= 0 || next_board_need_tp_ <= 0 || now_tp_percent < 100f) {
 			return false;
 		}
@@ -311,8 +311,8 @@ public class MainBoard : MonoBehaviour {
 			return;
 		}
 
-		Vector3 m_position = new Vector3();
-		Vector3 m_scale = new Vector3();
+		Vector3 slot_position = new Vector3();
+		Vector3 slot_scale = new Vector3();
 
 		Game_Data current_data = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_;
 		Board_Manager board_manager = game_manager_.GetComponentInChildren<Board_Manager>();
@@ -342,12 +342,12 @@ public class MainBoard : MonoBehaviour {
 			} else {
 				GameObject module_gameobject = GameObject.Instantiate(common_module_prefab_);
 
-				m_position.Set(current_board_slot.position_x_, current_board_slot.position_y_, 0f);
-				m_scale.Set(current_board_slot.module_scale_x_, current_board_slot.module_scale_y_, 1f);
+				slot_position.Set(current_board_slot.position_x_, current_board_slot.position_y_, 0f);
+				slot_scale.Set(current_board_slot.module_scale_x_, current_board_slot.module_scale_y_, 1f);
 
 				module_gameobject.name = current_board_slot.module_slot_name_ + "_" + save_module_key;
 				module_gameobject.transform.SetParent(game_modules_.transform);
-				module_gameobject.transform.localPosition = m_position;
+				module_gameobject.transform.localPosition = slot_position;
 				// The outer object keeps unit scale at the slot position. The slot scale, the
 				// module offset and the combined angle go on the inner Module, so slot and module
 				// values combine. For example, a slot angle of 90 plus a module angle of 15 gives
@@ -361,10 +361,10 @@ public class MainBoard : MonoBehaviour {
 					angle = save_module_info.angle_ + current_board_slot.angle_;
 					quaternion.eulerAngles = new Vector3(0f, 0f, angle);
 
-					current_module.transform.localScale = m_scale;
+					current_module.transform.localScale = slot_scale;
 					current_module.transform.localPosition = new Vector3(save_module_info.position_offset_x_, save_module_info.position_offset_y_, 0f);
 					current_module.transform.localRotation = quaternion;
-					current_module.Save_module_Data = (Save_Module_Data) item.Value;
+					current_module.Save_module_Data = item.Value;
 					// Dictionary.Add throws on a duplicate key. ClearModules must run before
 					// modules are loaded again.
 					active_module_data_map_.Add(save_module_key, current_module);
@@ -435,21 +435,21 @@ public class MainBoard : MonoBehaviour {
 
 		// restart booster
 		if (!MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Gold) && MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_gold_remain_time_ > 0) {
-			BoosterButton obj = ui_hud_.toggle_button_gold_.GetComponent<BoosterButton>();
-			if (obj) {
-				obj.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_gold_remain_time_);
+			BoosterButton booster_button = ui_hud_.toggle_button_gold_.GetComponent<BoosterButton>();
+			if (booster_button) {
+				booster_button.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_gold_remain_time_);
 			}
 		}
 		if (!MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Elec) && MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_signal_remain_time_ > 0) {
-			BoosterButton obj = ui_hud_.toggle_button_elec_.GetComponent<BoosterButton>();
-			if (obj) {
-				obj.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_signal_remain_time_);
+			BoosterButton booster_button = ui_hud_.toggle_button_elec_.GetComponent<BoosterButton>();
+			if (booster_button) {
+				booster_button.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_signal_remain_time_);
 			}
 		}
 		if (!MonoSingleton<Event_Manager>.Instance.IsAdEvent(AD_BOOSTER_EVENT.Ad_Booster_Battery) && MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_battery_remain_time_ > 0) {
-			BoosterButton obj = ui_hud_.toggle_button_battery_.GetComponent<BoosterButton>();
-			if (obj) {
-				obj.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_battery_remain_time_);
+			BoosterButton booster_button = ui_hud_.toggle_button_battery_.GetComponent<BoosterButton>();
+			if (booster_button) {
+				booster_button.RestoreBoost(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.boost_battery_remain_time_);
 			}
 		}
 	}
@@ -501,7 +501,7 @@ public class MainBoard : MonoBehaviour {
 		// The gauge goes from 0 to 1. It is 0 when TP or the requirement is not positive, and it
 		// is capped at full once TP reaches the requirement. For example, 150 TP against a need of
 		// 500 gives 0.3.
-		float now_tp_percent = ((float) Current_Have_Tp / (float) next_board_need_tp_) * 100f;
+		float now_tp_percent = ((float) Current_Have_Tp / next_board_need_tp_) * 100f;
 		if (Current_Have_Tp <= 0 || next_board_need_tp_ <= 0) {
 			now_tp_percent = 0;
 		} else {
@@ -534,21 +534,21 @@ public class MainBoard : MonoBehaviour {
 	}
 
 	public void OuputElectirc(bool light_signal = false) {
-		GameObject obj = null;
+		GameObject signal_obj = null;
 		if (light_signal) {
-			obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Effect_Signal_Light);
+			signal_obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Effect_Signal_Light);
 		} else {
-			obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Effect_Signal);
+			signal_obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Effect_Signal);
 		}
-		if (null == obj) {
+		if (null == signal_obj) {
 			return;
 		}
-		AutoPathElectricFx fx_script = obj.GetComponent<AutoPathElectricFx>();
+		AutoPathElectricFx fx_script = signal_obj.GetComponent<AutoPathElectricFx>();
 		if (null == fx_script) {
 			return;
 		}
 
-		obj.transform.SetParent(game_eletrics_.transform);
+		signal_obj.transform.SetParent(game_eletrics_.transform);
 		fx_script.generation_ = init_static_board_info_.generation_;
 		fx_script.OnLoad();
 		fx_script.OnStart();
@@ -786,16 +786,16 @@ public class MainBoard : MonoBehaviour {
 
 		// make reward gold message
 		if (breakdown_.reward_repair_gold_ > 0) {
-			GameObject obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_MoveText);
-			if (obj) {
-				Vector3 original = ui_hud_.repair_obj_.transform.localPosition;
-				obj.transform.SetParent(ui_hud_.transform);
-				obj.transform.localPosition = original;
-				obj.transform.localScale = new Vector3(1f, 1f, 1f);
-				MoveText move_text = obj.GetComponent<MoveText>();
+			GameObject move_text_obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_MoveText);
+			if (move_text_obj) {
+				Vector3 repair_pos = ui_hud_.repair_obj_.transform.localPosition;
+				move_text_obj.transform.SetParent(ui_hud_.transform);
+				move_text_obj.transform.localPosition = repair_pos;
+				move_text_obj.transform.localScale = new Vector3(1f, 1f, 1f);
+				MoveText move_text = move_text_obj.GetComponent<MoveText>();
 				if (move_text) {
-					string text = Welrevan.ConvertGold(breakdown_.reward_repair_gold_);
-					move_text.ActiveText(text, MoveTextDirection.Move_Text_Up, 0.5f, Color.yellow, MoveTextEffectType.Coin);
+					string gold_text = Welrevan.ConvertGold(breakdown_.reward_repair_gold_);
+					move_text.ActiveText(gold_text, MoveTextDirection.Move_Text_Up, 0.5f, Color.yellow, MoveTextEffectType.Coin);
 				}
 			}
 		}
@@ -914,7 +914,7 @@ public class MainBoard : MonoBehaviour {
 		if (Current_Exp <= level_data_.exp_) {
 			return;
 		}
-		Level_Data record = level_data_;
+		Level_Data prev_level_data = level_data_;
 		level_data_ = MonoSingleton<Game_Data_Manager>.Instance.GetLevelData(level_data_.key_ + 1);
 		if (null == level_data_) {
 			return;
@@ -926,7 +926,7 @@ public class MainBoard : MonoBehaviour {
 		Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(level_format, level_data_.key_, level_words);
 		UpdateLevelText(Singleton<CommonValue>.Instance.my_stringbuilder_.ToString());
 
-		MonoSingleton<UI_Manager>.Instance.popup_levelup_.OpenPopup(record, level_data_);
+		MonoSingleton<UI_Manager>.Instance.popup_levelup_.OpenPopup(prev_level_data, level_data_);
 		if (level_data_.gem_reward_ > 0) {
 			// Adding the gem reward goes through the Current_Have_Gem setter, which logs the
 			// change to the purchaser.
