@@ -56,8 +56,8 @@ public class Module : MonoBehaviour {
 	public bool IsState(ModuleStateValue state) {
 	    // Non-zero when at least one bit of the given mask is set, so passing several flags ORed
 	    // together means "any of these".
-	    uint iResult = ( uint )current_state_ & ( uint )state;
-		return (iResult != 0) ? true : false;
+	    uint shared_bits = ( uint )current_state_ & ( uint )state;
+		return (shared_bits != 0) ? true : false;
 	}
 
 	public bool IsBreakdown() {
@@ -152,8 +152,8 @@ public class Module : MonoBehaviour {
 	}
 
 	public void OnDelete() {
-		GameObject obj = this.gameObject.transform.parent.gameObject;
-		Destroy( obj );
+		GameObject module_holder = this.gameObject.transform.parent.gameObject;
+		Destroy( module_holder );
 	}
 
 	void FixedUpdate() {
@@ -181,8 +181,8 @@ public class Module : MonoBehaviour {
 
         // Average side length over 120 sets the flash scale; a 120x120 texture gives 1.0, a
         // 240x120 texture gives 1.5.
-        float size = (rect.width + rect.height) / 2.0f / 120.0f;
-		flash_back_img_.transform.localScale = new Vector3( size, size, 1.0f );
+        float flash_scale = (rect.width + rect.height) / 2.0f / 120.0f;
+		flash_back_img_.transform.localScale = new Vector3( flash_scale, flash_scale, 1.0f );
 
         // An unbought slot keeps its sprite loaded but fully transparent, with no gauge or level
         // label.
@@ -197,16 +197,16 @@ public class Module : MonoBehaviour {
             this.img_.color = Color.white;
             // Puts the gauge at the bottom edge of the image; the texture height is halved in
             // integer math before the float conversion.
-            supply_gauge_bar_.gameObject.transform.localPosition = new Vector2(0,-(float)(texture2d.height/2));
+            supply_gauge_bar_.gameObject.transform.localPosition = new Vector2(0,-(texture2d.height/2));
             level_.SetActive( true );
 
             // Negative x with positive y places the level label at the upper-left corner, scaled
             // by the parent's scale; each half-size factor of 0.5 turns the full size into an
             // offset from the center.
-            var size2 = new Vector2( -img_.sprite.textureRect.size.x, img_.sprite.textureRect.size.y );
-            size2.x = size2.x * img_.transform.parent.localScale.x * 0.5f;
-            size2.y = size2.y * img_.transform.parent.localScale.y * 0.5f;
-            level_.transform.localPosition = size2;
+            var level_position = new Vector2( -img_.sprite.textureRect.size.x, img_.sprite.textureRect.size.y );
+            level_position.x = level_position.x * img_.transform.parent.localScale.x * 0.5f;
+            level_position.y = level_position.y * img_.transform.parent.localScale.y * 0.5f;
+            level_.transform.localPosition = level_position;
         }
 
         UpdateGageUI();
@@ -220,8 +220,8 @@ public class Module : MonoBehaviour {
 		// The reduced-reward flag follows the battery: it is set by a weak pulse while discharging
 		// and cleared by any pulse otherwise.
 		if( MonoSingleton<Board_Manager>.Instance.main_board_.battery_.IsState( Battery_State.Battery_State_Discharge ) ) {
-			AutoPathElectricFx path = col.gameObject.GetComponent<AutoPathElectricFx>();
-			if( path && path.Weak_Signal ) {
+			AutoPathElectricFx signal_fx = col.gameObject.GetComponent<AutoPathElectricFx>();
+			if( signal_fx && signal_fx.Weak_Signal ) {
 				this.AddState( ModuleStateValue.Demisemi_Reward );
 			}
 		} else {
@@ -241,9 +241,9 @@ public class Module : MonoBehaviour {
 			if( this.IsBreakdown() || this.IsRepair() ) {
 				// 지연 상태라면 시간을 지연시킴.
 				if( this.IsState( ModuleStateValue.Delay ) ) {
-					var path = col.gameObject.GetComponent<AutoPathElectricFx>();
-					if( path ) {
-						path.Pause( Singleton<CommonValue>.Instance.module_error_delay_time );
+					var signal_fx = col.gameObject.GetComponent<AutoPathElectricFx>();
+					if( signal_fx ) {
+						signal_fx.Pause( Singleton<CommonValue>.Instance.module_error_delay_time );
 					}
 				}
 
@@ -302,7 +302,7 @@ public class Module : MonoBehaviour {
 
 			// The fill is the share of the limit reached; for example 3 of 10 pulses tweens the
 			// bar to 0.3.
-			float rate = (float)this.Save_module_Data.current_supply_gauge_ / (float)init_module_info_.supply_gauge_;
+			float rate = (float)this.Save_module_Data.current_supply_gauge_ / init_module_info_.supply_gauge_;
 			supply_gauge_bar_.DOValue( rate, 0.3f, false );
 
 		}
@@ -312,8 +312,8 @@ public class Module : MonoBehaviour {
 		// 100% 게이지 채우고 지연
 		supply_gauge_bar_.DOValue( 1, 0.3f, false );
 
-		long lost_gold = 0;
-		long reward_gold = MonoSingleton<Module_Manager>.Instance.GetRewardGold( this.Save_module_Data.module_key_, this.Save_module_Data.current_level_, out lost_gold );
+		long extra_gold = 0;
+		long reward_gold = MonoSingleton<Module_Manager>.Instance.GetRewardGold( this.Save_module_Data.module_key_, this.Save_module_Data.current_level_, out extra_gold );
 		// Overheating scales the payout by module_error_heating_reward_gold_value_, and the result
 		// is cast back to long, which truncates it.
 		if( this.IsBreakdown() && this.IsState( ModuleStateValue.Heating ) ) {
@@ -360,8 +360,7 @@ public class Module : MonoBehaviour {
 		}
 
 		// Shows the gauge after the reset, normally 0, once the coin text has started.
-		float slider_value = (float)this.Save_module_Data.current_supply_gauge_ / (float)init_module_info_.supply_gauge_;
-		supply_gauge_bar_.value = slider_value;
+		supply_gauge_bar_.value = (float)this.Save_module_Data.current_supply_gauge_ / init_module_info_.supply_gauge_;
 	}
 
 	public void UpdateModuleState(ModuleStateValue changed_state) {
@@ -487,29 +486,29 @@ public class Module : MonoBehaviour {
 		} else if( this.IsModuleActiveLevelUp() != this.icon_levelup_.activeSelf ) {
 			this.icon_levelup_.SetActive( !this.icon_levelup_.activeSelf );
 			// level up icon 이 처음으로 출력될 때 도움말 팝업
-			if( this.icon_levelup_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 1 ) ) {
+			if( this.icon_levelup_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.upgrade ) ) {
 				var title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_title_01" );
 				var text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_text_01" );
 				MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData( title, text, HelpViewType.upgrade );
-				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  1 );
+				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  (int)HelpViewType.upgrade );
 			}
 		} else if( this.IsModuleActiveUpgrade() != this.icon_upgrade_.activeSelf ) {
 			this.icon_upgrade_.SetActive( !this.icon_upgrade_.activeSelf );
 			// icon_upgrade_ 처음 출력할 때 도움말 팝업
-			if( this.icon_upgrade_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 2 ) ) {
+			if( this.icon_upgrade_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.change ) ) {
 				var title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_title_02" );
 				var text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_text_02" );
 				MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData( title, text, HelpViewType.change );
-				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  2 );
+				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  (int)HelpViewType.change );
 			}
 		} else if( this.IsModuleActiveBuy() != this.icon_buy_.activeSelf ){
 			this.icon_buy_.SetActive( !this.icon_buy_.activeSelf );
 			// icon_buy_ 처음 출력할 때 도움말 팝업
-			if( this.icon_buy_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 4 ) ) {
+			if( this.icon_buy_.activeSelf && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.add ) ) {
 				var title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_title_03" );
 				var text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_text_03" );
 				MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData( title, text, HelpViewType.add );
-				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 4 );
+				MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.add );
 			}
 		}
 	}
@@ -531,11 +530,11 @@ public class Module : MonoBehaviour {
 		this.Save_module_Data.current_level_++;
 
 		// level이 5 이상이면 도움말 팝업  
-		if( this.Save_module_Data.current_level_ >= 5 && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 512 ) ) {
+		if( this.Save_module_Data.current_level_ >= 5 && !Welrevan.IsState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.moudle_info ) ) {
 			var title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_title_05" );
 			var text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( "tutorial_tip_text_05" );
 			MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData( title, text, HelpViewType.moudle_info );
-			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  512 );
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState( MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_,  (int)HelpViewType.moudle_info );
 		}
 			
 		MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold = MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold - need_money;
@@ -554,18 +553,18 @@ public class Module : MonoBehaviour {
         MonoSingleton<AchievementsMgr>.Instance.UpdateMoudle(this.save_module_data_.module_key_, this.save_module_data_.current_level_);
 
         // Object 업데이트
-        var obj = MonoSingleton<Object_Manager>.Instance.Create( Phone_Object_Type.Object_Levelup );
-		if( null == obj ) return;
+        var levelup_obj = MonoSingleton<Object_Manager>.Instance.Create( Phone_Object_Type.Object_Levelup );
+		if( null == levelup_obj ) return;
 
 		var pos = this.transform.parent.localPosition;
 
-		obj.transform.SetParent( MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform );
-		obj.transform.localPosition = pos;
-		obj.transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
+		levelup_obj.transform.SetParent( MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform );
+		levelup_obj.transform.localPosition = pos;
+		levelup_obj.transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
 
-		var ef = obj.GetComponent<LevelupEffect>();
-		if( null == ef ) return;
-		ef.DrawLevelup( init_module_info_.generation_ );
+		var levelup_effect = levelup_obj.GetComponent<LevelupEffect>();
+		if( null == levelup_effect ) return;
+		levelup_effect.DrawLevelup( init_module_info_.generation_ );
 		MonoSingleton<SoundManager>.Instance.PlaySound( AudioType.module_upgrade, distortion: 0.3f );
 	}
 
@@ -794,17 +793,17 @@ public class Module : MonoBehaviour {
 	}
 
 	IEnumerator DrawMoveText(string msg, MoveTextDirection move_type, float delay, Color text_color, MoveTextEffectType effect = MoveTextEffectType.None, float offset_y = 0.0f) {
-		var obj = MonoSingleton<Object_Manager>.Instance.Create( Phone_Object_Type.Object_MoveText );
-		if( null == obj ) yield break;
+		var move_text_obj = MonoSingleton<Object_Manager>.Instance.Create( Phone_Object_Type.Object_MoveText );
+		if( null == move_text_obj ) yield break;
 
 		var pos = this.transform.parent.localPosition;
 		pos.y += offset_y;
 
-		obj.transform.SetParent( MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform );
-		obj.transform.localPosition = pos;
-		obj.transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
+		move_text_obj.transform.SetParent( MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform );
+		move_text_obj.transform.localPosition = pos;
+		move_text_obj.transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
 
-		var move_text = obj.GetComponent<MoveText>();
+		var move_text = move_text_obj.GetComponent<MoveText>();
 		if( null == move_text ) yield break;
 
 		move_text.ActiveText( msg, move_type, delay, text_color, effect );
@@ -892,23 +891,23 @@ public class Module : MonoBehaviour {
 			if( smoke_id > 0 ) {
 				var smoke_obj = MonoSingleton<Object_Manager>.Instance.FindObject( smoke_id );
 				if( smoke_obj ) {
-					var test_pos = Vector3.zero;
+					var corner_pos = Vector3.zero;
 					// The smoke goes to a random one of the image's four corners.
-					var test_value = Random.Range( 0, 2 );
-					if( test_value == 0 ) {
-						test_pos.x = img_.rectTransform.rect.min.x;
-					} else if( test_value == 1 ){
-						test_pos.x = img_.rectTransform.rect.max.x;
+					var random_side = Random.Range( 0, 2 );
+					if( random_side == 0 ) {
+						corner_pos.x = img_.rectTransform.rect.min.x;
+					} else if( random_side == 1 ){
+						corner_pos.x = img_.rectTransform.rect.max.x;
 					}
 
-					test_value = Random.Range( 0, 2 );
-					if( test_value == 0 ) {
-						test_pos.y = img_.rectTransform.rect.min.y;
-					} else if( test_value == 1 ){
-						test_pos.y = img_.rectTransform.rect.max.y;
+					random_side = Random.Range( 0, 2 );
+					if( random_side == 0 ) {
+						corner_pos.y = img_.rectTransform.rect.min.y;
+					} else if( random_side == 1 ){
+						corner_pos.y = img_.rectTransform.rect.max.y;
 					}
 
-					smoke_obj.transform.localPosition = test_pos;
+					smoke_obj.transform.localPosition = corner_pos;
 				}
 				effect_list.Add( smoke_id );
 			}
