@@ -44,10 +44,10 @@ public class BoardInfoPopup : SubPopupMenu
         generation_img_.DrawImage(board_info.generation_ - 1);
 
         string gold_text = string.Empty;
-        string name = string.Empty;
+        string texture_path = string.Empty;
 
         // Receives GetRewardGold's out value, which this popup does not display.
-        long gold = 0;
+        long extra_gold = 0;
 
         // Inactive modules are listed too, with a disabled label and a grey dash instead of
         // income.
@@ -57,11 +57,11 @@ public class BoardInfoPopup : SubPopupMenu
             if (MonoSingleton<Module_Manager>.Instance.GetModuleInfo(module_data.module_key_, out module_info) == false)
                 continue;           
 
-            gold_text = Welrevan.ConvertGold(MonoSingleton<Module_Manager>.Instance.GetRewardGold(module_data.module_key_, module_data.current_level_, out gold));
+            gold_text = Welrevan.ConvertGold(MonoSingleton<Module_Manager>.Instance.GetRewardGold(module_data.module_key_, module_data.current_level_, out extra_gold));
 
             Singleton<CommonValue>.Instance.ClearString();
             Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat("Texture/Modules/{0}", module_info.texture_name_);
-            name = Singleton<CommonValue>.Instance.my_stringbuilder_.ToString();
+            texture_path = Singleton<CommonValue>.Instance.my_stringbuilder_.ToString();
 
             Singleton<CommonValue>.Instance.ClearString();
             if(module_data.active_module_slot_ == 0)
@@ -71,11 +71,11 @@ public class BoardInfoPopup : SubPopupMenu
             }
             else
             {
-                int total_level = (int)MonoSingleton<Module_Manager>.Instance.TotalLevel(module_data.module_key_, module_data.current_level_);
+                int total_level = MonoSingleton<Module_Manager>.Instance.TotalLevel(module_data.module_key_, module_data.current_level_);
                 Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("popup_module_info"), module_info.name_, module_info.generation_.ToString(), total_level.ToString());
             }
 
-            list_view_.AddData(name, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), gold_text);
+            list_view_.AddData(texture_path, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), gold_text);
         }
     }
 }

@@ -81,13 +81,13 @@ public class BoardPopup : MonoBehaviour
 
             if (gold < cost_gold)
             {
-                string new_string = "<color=red>";
-                new_string += Welrevan.ConvertGold(cost_gold);
-                new_string += "</color>";
+                string red_cost_text = "<color=red>";
+                red_cost_text += Welrevan.ConvertGold(cost_gold);
+                red_cost_text += "</color>";
 
                 Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(
                MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("board_change_text04"),
-               new_string);
+               red_cost_text);
             }
             else
             {

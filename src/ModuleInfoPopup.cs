@@ -59,12 +59,12 @@ public class ModuleInfoPopup : MonoBehaviour
 		
 		gameObject.SetActive (true);
 
-		string overlapping_scales_sprite_name2 = "Texture/Modules/" + module.init_module_info_.texture_name_;
-		Texture2D overlapping_scales_texture2 = Resources.Load(overlapping_scales_sprite_name2, typeof(Texture2D)) as Texture2D;
+		string texture_path = "Texture/Modules/" + module.init_module_info_.texture_name_;
+		Texture2D module_texture = Resources.Load(texture_path, typeof(Texture2D)) as Texture2D;
 
 		// A missing texture or image returns with the popup already active but its texts and
 		// buttons left as they were for the previous module.
-		if ( null == overlapping_scales_texture2 )
+		if ( null == module_texture )
 		{
 			Debug.LogError ("module texture null " );	
 			return;
@@ -76,7 +76,7 @@ public class ModuleInfoPopup : MonoBehaviour
 			return;
 		}
 
-		module_image_.sprite = Sprite.Create (overlapping_scales_texture2, new Rect (0f, 0f, overlapping_scales_texture2.width, overlapping_scales_texture2.height)
+		module_image_.sprite = Sprite.Create (module_texture, new Rect (0f, 0f, module_texture.width, module_texture.height)
 			, new Vector2 (0.5f, 0.5f));
 
 		// 업그레이드에 필요한 정보를 설정한다.

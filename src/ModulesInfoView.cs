@@ -30,11 +30,11 @@ public class ModulesInfoView : MonoBehaviour
             if (MonoSingleton<Board_Manager>.Instance.main_board_.GetModuleComponent(module_data.module_key_, out module) == false)
                 continue;
 
-            long supply_gold = 0;
-            long return_gold = MonoSingleton<Module_Manager>.Instance.GetRewardGold(module_data.module_key_, module_data.current_level_, out supply_gold);
+            long extra_gold = 0;
+            long reward_gold = MonoSingleton<Module_Manager>.Instance.GetRewardGold(module_data.module_key_, module_data.current_level_, out extra_gold);
             // Shown value is reward per gauge unit, e.g. a reward of 1000 with supply_gauge_ 4
             // shows 250; integer division drops the remainder, and a gauge of 0 would throw.
-            return_gold = return_gold / module.init_module_info_.supply_gauge_;
+            reward_gold = reward_gold / module.init_module_info_.supply_gauge_;
             
             int key = MonoSingleton<Object_Manager>.Instance.AttachEffect(Phone_Object_Type.Object_Simple_Module_Info, gameObject);
             if (key <= 0)
@@ -52,7 +52,7 @@ public class ModulesInfoView : MonoBehaviour
             if (null == info)
                 continue;            
 
-            info.gold_.text = Welrevan.ConvertGold(return_gold);
+            info.gold_.text = Welrevan.ConvertGold(reward_gold);
             Vector3 pos = module.transform.parent.localPosition;
             // Raises the label 30 units above the module's parent so it does not cover the module.
             pos.y += 30f;
@@ -64,8 +64,8 @@ public class ModulesInfoView : MonoBehaviour
 
     public void Close()
     {
-        foreach (var v in make_object_keys_)
-            MonoSingleton<Object_Manager>.Instance.DeleteObject(v);
+        foreach (var key in make_object_keys_)
+            MonoSingleton<Object_Manager>.Instance.DeleteObject(key);
         make_object_keys_.Clear();
 
         gameObject.SetActive(false);
