@@ -105,10 +105,10 @@ public class MoveText : Phone_Object
         }
         
         Color temp_color = new Color();
-        for (float i = 1; i >= 0; i -= 0.05f)
+        for (float alpha = 1; alpha >= 0; alpha -= 0.05f)
         {
             temp_color = this.text_.color;
-            temp_color.a = i;
+            temp_color.a = alpha;
             this.text_.color = temp_color;
             yield return new WaitForFixedUpdate();
         }

@@ -18,18 +18,18 @@ public class TestCode : MonoBehaviour
         {
             yield return new WaitForSeconds(1f);
 
-            GameObject obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Levelup);
+            GameObject levelup_obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_Levelup);
 
-            if (null == obj)
+            if (null == levelup_obj)
             {
                 continue;
             }
 
             Vector3 pos = this.transform.localPosition;
-            obj.transform.SetParent(this.transform);
-            obj.transform.localPosition = pos;
-            obj.transform.localScale = new Vector3(1f, 1f, 1f);
-            LevelupEffect lv_fx = obj.GetComponent<LevelupEffect>();
+            levelup_obj.transform.SetParent(this.transform);
+            levelup_obj.transform.localPosition = pos;
+            levelup_obj.transform.localScale = new Vector3(1f, 1f, 1f);
+            LevelupEffect lv_fx = levelup_obj.GetComponent<LevelupEffect>();
             if (lv_fx)
             {
                 lv_fx.DrawLevelup(Random.Range(0, 4));
