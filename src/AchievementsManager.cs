@@ -122,10 +122,10 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
         Social.LoadAchievements(achievements => {
             if (achievements == null) return;
             if (achievements.Length <= 0) return;
-            string text = "My achievements:\n";
+            string achievements_log = "My achievements:\n";
             foreach (IAchievement achievement in achievements)
             {
-                text += "\t" + achievement.id + " "
+                achievements_log += "\t" + achievement.id + " "
                     + achievement.percentCompleted + " " + achievement.completed + " " 
                     + achievement.lastReportedDate + "\n";
 
@@ -137,7 +137,7 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
                 GooglePlayGames.BasicApi.Achievement gpg_achievement = null;
                 gpg_achievement = PlayGamesPlatform.Instance.GetAchievement(achievement.id);
 
-                Achievement ac = new Achievement()
+                Achievement uncompleted_achievement = new Achievement()
                 {
                     Completed = false,
                     UpdateFail = false,
@@ -148,7 +148,7 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
 
                 // Add throws on a duplicate id; if this method runs again before the first
                 // callback finishes, ids already present will collide.
-                uncompleted_achievements.Add(achievement.id, ac);
+                uncompleted_achievements.Add(achievement.id, uncompleted_achievement);
             }
 
             achievements_loaded_ = true;
@@ -389,32 +389,32 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
             UpdateScore("LEADERBOARD_ID_PLAYTIME", last_update_playtime_);
         }
 
-        long current_booster = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_count_;
-        if (last_update_booster_ != current_booster)
+        long current_score = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_count_;
+        if (last_update_booster_ != current_score)
         {
-            last_update_booster_ = current_booster;
-            UpdateScore("LEADERBOARD_ID_BOOSTER", current_booster);
+            last_update_booster_ = current_score;
+            UpdateScore("LEADERBOARD_ID_BOOSTER", current_score);
         }
 
-        current_booster = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_repair_count_;
-        if (last_update_repair_ != current_booster)
+        current_score = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_repair_count_;
+        if (last_update_repair_ != current_score)
         {
-            last_update_repair_ = current_booster;
-            UpdateScore("LEADERBOARD_ID_REPAIR", current_booster);
+            last_update_repair_ = current_score;
+            UpdateScore("LEADERBOARD_ID_REPAIR", current_score);
         }
 
-        current_booster = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_signal_;
-        if (last_update_booster_signal_ != current_booster)
+        current_score = MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.active_booster_signal_;
+        if (last_update_booster_signal_ != current_score)
         {
-            last_update_booster_signal_ = current_booster;
-            UpdateScore("LEADERBOARD_ID_ACTION_SIGNAL", current_booster);
+            last_update_booster_signal_ = current_score;
+            UpdateScore("LEADERBOARD_ID_ACTION_SIGNAL", current_score);
         }
 
-        current_booster = MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.key_;
-        if (last_update_level_ != current_booster)
+        current_score = MonoSingleton<Board_Manager>.Instance.main_board_.level_data_.key_;
+        if (last_update_level_ != current_score)
         {
-            last_update_level_ = current_booster;
-            UpdateScore("LEADERBOARD_ID_MAPID", current_booster);
+            last_update_level_ = current_score;
+            UpdateScore("LEADERBOARD_ID_MAPID", current_score);
         }
     }
 
@@ -606,8 +606,8 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
             return;
         }
 
-        long tp = MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold;
-        long value = 0;
+        long have_gold = MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold;
+        long target_gold = 0;
         AchievementData data = null;
         var enumer = uncompleted_achievements.GetEnumerator();
         while (enumer.MoveNext())
@@ -640,14 +640,14 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
                 continue;
             }
 
-            value = data.value001_;
+            target_gold = data.value001_;
             if (data.type_ == AchievementType.Have_Same_Gold)
             {
-                AchivementCompare(enumer.Current.Key, tp, value);
+                AchivementCompare(enumer.Current.Key, have_gold, target_gold);
             }
             else
             {
-                AchivementProgress(enumer.Current.Key, tp, value);
+                AchivementProgress(enumer.Current.Key, have_gold, target_gold);
             }
         }
     }
@@ -774,9 +774,9 @@ public class AchievementsMgr : MonoSingleton<AchievementsMgr>
             // Works back to a count from the stored percent, then adds one. With a target of 50 at
             // 40%, that gives 20 + 1 = 21, which is 42%. The float factor can shift the count a
             // little.
-            current_progress = (double)(data.value001_ * enumer.Current.Value.Current_Percent * 0.01f);
+            current_progress = data.value001_ * enumer.Current.Value.Current_Percent * 0.01f;
             current_progress += 1;
-            AchivementProgress(enumer.Current.Key, (double)current_progress, data.value001_);
+            AchivementProgress(enumer.Current.Key, current_progress, data.value001_);
         }
     }
 
