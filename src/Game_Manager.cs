@@ -121,10 +121,10 @@ public class Game_Manager : MonoSingleton<Game_Manager> {
 				MonoSingleton<Board_Manager>.instance.main_board_.ui_hud_.UpdateBoosterCoolTime(false);
 			}
 
-            double val = elapse_second / check_time_value_;
-            if (val >= 4 && MonoSingleton<Board_Manager>.instance.main_board_ && MonoSingleton<Board_Manager>.instance.main_board_.bonus_switch_)
+            double elapse_minute = elapse_second / check_time_value_;
+            if (elapse_minute >= 4 && MonoSingleton<Board_Manager>.instance.main_board_ && MonoSingleton<Board_Manager>.instance.main_board_.bonus_switch_)
             {
-                MonoSingleton<Board_Manager>.instance.main_board_.bonus_switch_.MinusStep((int)(val - 3));
+                MonoSingleton<Board_Manager>.instance.main_board_.bonus_switch_.MinusStep((int)(elapse_minute - 3));
             }
             
 			MonoSingleton<Notification_Manager>.Instance.AllStop();
@@ -157,14 +157,14 @@ public class Game_Manager : MonoSingleton<Game_Manager> {
 		{
 			if (MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.battery_discharge_state_)
 			{
-				int needEnergy = battery_info.battery_capacity_ -MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity;
-				if(needEnergy <= 0)
+				int need_energy = battery_info.battery_capacity_ -MonoSingleton<Board_Manager>.Instance.main_board_.battery_.Current_Capacity;
+				if(need_energy <= 0)
 				{
 					// not need change state
 					MonoSingleton<Game_Data_Manager>.Instance.current_game_data_.battery_discharge_state_ = false;
 					continue; 
 				}
-				int elapsed_time = (int)Math.Ceiling((double)needEnergy / (double)Singleton<CommonValue>.Instance.fixed_battery_charge_value_);
+				int elapsed_time = (int)Math.Ceiling((double)need_energy / Singleton<CommonValue>.Instance.fixed_battery_charge_value_);
 
 				if (elapsed_time > battery_cycle)
 				{
@@ -253,8 +253,7 @@ public class Game_Manager : MonoSingleton<Game_Manager> {
 				string localized_str = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("idle_level_bonus_");
 
 				add_reward_gold_ = (long)(rest_reward_gold_ * (double)(level_data.gold_ / 100f));
-				string str = Welrevan.ConvertGold(add_reward_gold_);
-				Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(localized_str, str);
+				Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(localized_str, Welrevan.ConvertGold(add_reward_gold_));
 			}
 		}
 
@@ -353,16 +352,16 @@ public class Game_Manager : MonoSingleton<Game_Manager> {
 
 	public void UpdateGameQulity()
 	{
-		string[] qualitySettingsnames = QualitySettings.names;
+		string[] quality_names = QualitySettings.names;
 		bool need_to_high = MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.qulity_high_;
-		for (int count = 0; count < qualitySettingsnames.Length; ++count)
+		for (int count = 0; count < quality_names.Length; ++count)
 		{
-			if (need_to_high && string.Compare("High", qualitySettingsnames[count]) == 0)
+			if (need_to_high && string.Compare("High", quality_names[count]) == 0)
 			{
 				QualitySettings.SetQualityLevel(count, true);
 				break;
 			}
-			else if (need_to_high == false && string.Compare("Low", qualitySettingsnames[count]) == 0)
+			else if (need_to_high == false && string.Compare("Low", quality_names[count]) == 0)
 			{
 				QualitySettings.SetQualityLevel(count, true);
 				break;
