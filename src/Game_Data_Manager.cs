@@ -78,13 +78,13 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 
 	bool LoadDefaultGameData()
 	{
-		TextAsset Json_data = Resources.Load("Data/SaveData") as TextAsset;
-		if( null == Json_data)
+		TextAsset json_file = Resources.Load("Data/SaveData") as TextAsset;
+		if( null == json_file)
 		{
 			return false;
 		}
 
-		default_game_data_ = JsonUtility.FromJson<Default_Game_Data>(Json_data.text);
+		default_game_data_ = JsonUtility.FromJson<Default_Game_Data>(json_file.text);
 		
 		if(default_game_data_ == null)
 		{
@@ -176,8 +176,7 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 					continue;
 				}
 
-				Save_Module_Data temp = default_game_data_.modules_[loop_i];
-				current_game_data_.save_module_map_.Add(temp_info.module_type_, temp);
+				current_game_data_.save_module_map_.Add(temp_info.module_type_, default_game_data_.modules_[loop_i]);
 			}
 		}
 
@@ -395,13 +394,13 @@ public class Game_Data_Manager : MonoSingleton<Game_Data_Manager>
 
 	public void LoadLevelUpData()
 	{
-		TextAsset Json_data = Resources.Load("Data/LevelData") as TextAsset;
-		if( null == Json_data)
+		TextAsset json_file = Resources.Load("Data/LevelData") as TextAsset;
+		if( null == json_file)
 		{
 			return;
 		}
 
-		Level_Datas level_data = JsonUtility.FromJson<Level_Datas>(Json_data.text);
+		Level_Datas level_data = JsonUtility.FromJson<Level_Datas>(json_file.text);
 		if(null == level_data || null == level_data.level_)
 		{
 			return;
