@@ -114,15 +114,15 @@ public class GPGSMgr :MonoSingleton<GPGSMgr>
             }
 
 
-            string date_json = MonoSingleton<Game_Data_Manager>.Instance.GameDataToJoson();
-            if (string.IsNullOrEmpty(date_json)) {
+            string info_json = MonoSingleton<Game_Data_Manager>.Instance.GameDataToJoson();
+            if (string.IsNullOrEmpty(info_json)) {
                 //saved data fail
                 MonoSingleton<Game_Data_Manager>.Instance.saved_data_fail_ = true;
                 MonoSingleton<Game_Data_Manager>.Instance.saved_info_data_ = true;
                 return;
             }
 
-            byte[] date_data = Encoding.UTF8.GetBytes(date_json);
+            byte[] info_data = Encoding.UTF8.GetBytes(info_json);
             ISavedGameClient gameClient = PlayGamesPlatform.Instance.SavedGame;
             SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
             builder = builder
@@ -130,7 +130,7 @@ public class GPGSMgr :MonoSingleton<GPGSMgr>
                 .WithUpdatedDescription("Saved game at " + DateTime.Now);
             SavedGameMetadataUpdate updatedMetadata = builder.Build();
 
-            gameClient.CommitUpdate(game, updatedMetadata, date_data,
+            gameClient.CommitUpdate(game, updatedMetadata, info_data,
             (SavedGameRequestStatus st, ISavedGameMetadata g) => {
                 MonoSingleton<Game_Data_Manager>.Instance.saved_info_data_ = true;
                 if(st == SavedGameRequestStatus.Success) {
