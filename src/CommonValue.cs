@@ -90,7 +90,7 @@ public class CommonValue : Singleton<CommonValue>
     {
         set
         {
-            battery_failure_add_signal_cost_ = (int)value;
+            battery_failure_add_signal_cost_ = value;
             UpdateDischargeValue();
         }
     }
