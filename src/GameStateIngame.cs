@@ -150,21 +150,21 @@ public class GameStateIngame : GameState
 
         time_check_ = Time.time;
         
-        Transform lobby_tr = transform.Find( "LoadingPanel" );
+        Transform load_tr = transform.Find( "LoadingPanel" );
 
-        if( lobby_tr && lobby_tr.gameObject )
+        if( load_tr && load_tr.gameObject )
         {
-            lobby_tr.gameObject.SetActive( true );
+            load_tr.gameObject.SetActive( true );
 
-            Text text = lobby_tr.GetComponentInChildren<Text>();
+            Text tip_text = load_tr.GetComponentInChildren<Text>();
 
-            if( text )
+            if( tip_text )
             {
                 Singleton<CommonValue>.Instance.ClearString();
                 // Picks one of four loading tips, numbered 0 to 3. The upper bound of the integer
                 // Range is exclusive.
                 Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat("save_info_loading_{0}", UnityEngine.Random.Range(0,4) );
-                text.text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( Singleton<CommonValue>.Instance.my_stringbuilder_.ToString() );
+                tip_text.text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( Singleton<CommonValue>.Instance.my_stringbuilder_.ToString() );
             }            
         }
 
@@ -346,12 +346,12 @@ public class GameStateIngame : GameState
 
         Singleton<CommonValue>.Instance.ClearString();
 
-        Text text = tip.GetComponentInChildren<Text>();
+        Text tip_text = tip.GetComponentInChildren<Text>();
         
-        if( text )
+        if( tip_text )
         {
             Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat("cartoon_change_{0}" , gen.ToString("D2") );
-            text.text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( Singleton<CommonValue>.Instance.my_stringbuilder_.ToString() );
+            tip_text.text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue( Singleton<CommonValue>.Instance.my_stringbuilder_.ToString() );
         }
 
         GenerationImage gen_Image = tip.GetComponentInChildren<GenerationImage>();
