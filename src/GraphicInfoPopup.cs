@@ -29,9 +29,9 @@ public class GraphicInfoPopup : SubPopupMenu
         if (graphics_.Length < 2)
             return;
 
-        foreach(var v in graphics_)
+        foreach(var toggle in graphics_)
         {
-            v.isOn = false;
+            toggle.isOn = false;
         }
 
         if (MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.qulity_high_)

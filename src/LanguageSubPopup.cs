@@ -25,8 +25,8 @@ public class LanguageSubPopup : SubPopupMenu
         if (languages.Length < 3)
             return;
 
-        foreach (var v in languages)
-            v.isOn = false;
+        foreach (var toggle in languages)
+            toggle.isOn = false;
 
         // Any other saved language leaves every toggle off.
         if (MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.selected_language_ == (int)_eLanguageKind.eLanguageKind_Ko)

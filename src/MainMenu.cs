@@ -98,15 +98,15 @@ public class MainMenu : MonoSingleton<MainMenu>
 	public void OnPointerUp (UnityEngine.EventSystems.PointerEventData eventData)
 	{
 		down_ = false;
-		var pos = eventData.position - picking_point_;
+		var drag = eventData.position - picking_point_;
 
 		// A drag of more than 10 pixels opens the menu if rightward or closes it if leftward;
 		// shorter drags change nothing here.
-		if (!opened && pos.x > 10)
+		if (!opened && drag.x > 10)
 		{
 			Open ();
 		}
-		else if (opened && pos.x < -10)
+		else if (opened && drag.x < -10)
 		{
 			Close ();
 		}

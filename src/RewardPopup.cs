@@ -32,8 +32,8 @@ public class RewardPopup : MonoBehaviour, AD_VideoInterface
         add_gold_text_.text = add_gold;
 
         // Blocks input on the listed panels while the popup is open; HidePopup restores it.
-        foreach (var v in blocks_raycast_tragets_)
-            v.GetComponent<CanvasGroup>().blocksRaycasts = false;
+        foreach (var target in blocks_raycast_tragets_)
+            target.GetComponent<CanvasGroup>().blocksRaycasts = false;
 
         Singleton<CommonValue>.Instance.ClearString();
         
@@ -62,8 +62,8 @@ public class RewardPopup : MonoBehaviour, AD_VideoInterface
 
     public void HidePopup()
     {
-        foreach (var v in blocks_raycast_tragets_)
-            v.GetComponent<CanvasGroup>().blocksRaycasts = true;
+        foreach (var target in blocks_raycast_tragets_)
+            target.GetComponent<CanvasGroup>().blocksRaycasts = true;
 
         CanvasGroup cg = GetComponent<CanvasGroup>();
         if (cg)
