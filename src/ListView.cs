@@ -38,7 +38,7 @@ public class ListView : MonoBehaviour {
             return false;
         }
 
-        GameObject item = Instantiate(item_prefab_) as GameObject;
+        GameObject item = Instantiate(item_prefab_);
 		if( null == item ) {
 			return false;
 		}
@@ -66,7 +66,7 @@ public class ListView : MonoBehaviour {
             return false;
         }
 
-        GameObject item = Instantiate(item_prefab_) as GameObject;
+        GameObject item = Instantiate(item_prefab_);
         if (null == item)
         {
             return false;
@@ -95,7 +95,7 @@ public class ListView : MonoBehaviour {
             return false;
         }
 
-        GameObject item = Instantiate(item_prefab_) as GameObject;
+        GameObject item = Instantiate(item_prefab_);
         if (null == item)
         {
             return false;

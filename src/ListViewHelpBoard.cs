@@ -34,7 +34,7 @@ public class ListViewHelpBoard : ListView {
             return false;
         }
 
-        GameObject item = Instantiate(item_prefab_) as GameObject;
+        GameObject item = Instantiate(item_prefab_);
         if (null == item)
         {
             return false;
