@@ -275,8 +275,8 @@ public class UiHud : MonoBehaviour
 
         // Integer division truncates. A 500,000 loan gives a 50,000 fee, raises the debt by
         // 550,000 and the gold by 500,000.
-        long adjustedLoanRepayment = loanableGold / 10; // 첫 대출 상환료  = 대출금의 10%
-        MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_LoanGold += (loanableGold + adjustedLoanRepayment);
+        long loan_fee = loanableGold / 10; // 첫 대출 상환료  = 대출금의 10%
+        MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_LoanGold += (loanableGold + loan_fee);
         MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gold += loanableGold;
     }
 
