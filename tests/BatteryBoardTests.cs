@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 9-12, 15 and 16: the battery, its charge, upgrade and boost, the board change, the level-up.</summary>
+/// <summary>The battery, its charge, upgrade and boost, the board change, the level-up.</summary>
 public class BatteryBoardTests
 {
     static int Capacity(GameRun run)

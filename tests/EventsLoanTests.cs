@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 18-23: happy hours, the event banner, the gold loan, help tips, auto play, the offline reward.</summary>
+/// <summary>Happy hours, the event banner, the gold loan, help tips, auto play, the offline reward.</summary>
 public class EventsLoanTests
 {
     /// <summary>The clock offset that puts the wall clock ten minutes past the given hour today.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>The rules under the jobs: costs and rewards, formats, signal timing, the saved game, breakdown chances.</summary>
+/// <summary>The rules the game rests on: costs and rewards, formats, signal timing, the saved game, breakdown chances.</summary>
 public class RulesTests
 {
     [Fact]

@@ -7,8 +7,8 @@ using UnityEngine.Purchasing;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 30-34: the gem shop, the gem log and restore, the back key, pause and resume, the local save.</summary>
-public class SystemJobsTests
+/// <summary>The gem shop, the gem log and restore, the back key, pause and resume, the local save.</summary>
+public class SystemTests
 {
     static long SavedGold()
     {

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 24-29: the main menu, its Status, Setting, Etc and History groups, cloud save and load.</summary>
-public class MenuJobsTests
+/// <summary>The main menu, its Status, Setting, Etc and History groups, cloud save and load.</summary>
+public class MenuTests
 {
     [Fact]
     public void MainMenu_TapOrSwipeOpensAndCloses_BackClosesSubPopupThenPanel()

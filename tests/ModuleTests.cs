@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 2-8: tutorial window, idle income and the modules (level-up, change, buy, info popup, income overlay).</summary>
-public class ModuleJobsTests
+/// <summary>The tutorial window, idle income and the modules (level-up, change, buy, info popup, income overlay).</summary>
+public class ModuleTests
 {
     static Module Mod(int key) { return Board.active_module_data_map_[key]; }
 

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-/// <summary>Jobs 13, 14 and 17: the ad boosters, breakdowns and repairs, the bonus switch.</summary>
-public class EventJobsTests
+/// <summary>The ad boosters, breakdowns and repairs, the bonus switch.</summary>
+public class BoosterBreakdownTests
 {
     /// <summary>The size of a scrollbar (a booster's bar) as `show` prints it.</summary>
     static float Size(GameRun run, string bar)
