@@ -14,9 +14,9 @@ public static partial class SceneSetup
 	// MenuButtonType adds its own click listener in Start.
 	static Button MenuPress( string name, Transform parent, MainMenu_Button_Value menu, SubMenu_Button_Value sub, string key )
 	{
-		Button b = Press( name, parent, null );
-		MenuType( b.gameObject, menu, sub, key );
-		return b;
+		Button button = Press( name, parent, null );
+		MenuType( button.gameObject, menu, sub, key );
+		return button;
 	}
 
 	static Toggle MenuToggle( string name, Transform parent, SubMenu_Button_Value sub, string key )

@@ -5,9 +5,9 @@ public static partial class SceneSetup
 {
 	static LocalizedText Caption( string name, Transform parent, string key )
 	{
-		LocalizedText l = Label( name, parent ).gameObject.AddComponent<LocalizedText>();
-		l.key = key;
-		return l;
+		LocalizedText caption = Label( name, parent ).gameObject.AddComponent<LocalizedText>();
+		caption.key = key;
+		return caption;
 	}
 
 	static T Popup<T>( string name, Transform parent ) where T : Component
@@ -61,10 +61,9 @@ public static partial class SceneSetup
 	static UI_Manager BuildPopups( Transform parent )
 	{
 		UI_Manager ui = parent.gameObject.AddComponent<UI_Manager>();
-		Transform r = parent;
 
 		// tutorial: the window stays active, its pages and buttons wait for OpenTutorial
-		GameObject tutorial = Node( "TutorialWindow", r );
+		GameObject tutorial = Node( "TutorialWindow", parent );
 		TutorialWindow tw = ui.tutorial_ = tutorial.AddComponent<TutorialWindow>();
 		tw.pages = new GameObject[3];
 		for( int i = 0; i < tw.pages.Length; ++i )
@@ -77,17 +76,17 @@ public static partial class SceneSetup
 		tw.next = Press( "Next", tutorial.transform, tw.OnNext, false );
 		Caption( "Text", tw.next.transform, "tutorial_next" );
 
-		ui.help_board_ = ListOf<ListViewHelpBoard>( "HelpBoard", r, "ListViewTextHelpItem", false );
+		ui.help_board_ = ListOf<ListViewHelpBoard>( "HelpBoard", parent, "ListViewTextHelpItem", false );
 
 		// level up
-		LevelUpPopup lv = ui.popup_levelup_ = Popup<LevelUpPopup>( "LevelUpPopup", r );
+		LevelUpPopup lv = ui.popup_levelup_ = Popup<LevelUpPopup>( "LevelUpPopup", parent );
 		lv.popup_guide_ = Node( "Guide", lv.transform ).transform as RectTransform;
 		lv.text_level_ = Label( "Level", lv.popup_guide_ );
 		lv.list_view_ = ListOf<ListView>( "List", lv.popup_guide_, "ListViewTextItem" );
 
 		// module info, found by name under popup_canvas
-		Image back = Picture( "ModuleInfoBack", r, false );
-		ModuleInfoPopup mi = ui.popup_module_info = Popup<ModuleInfoPopup>( "Module_Info_Popup", r );
+		Image back = Picture( "ModuleInfoBack", parent, false );
+		ModuleInfoPopup mi = ui.popup_module_info = Popup<ModuleInfoPopup>( "Module_Info_Popup", parent );
 		Transform t = mi.transform;
 		mi.popup_back_ = back;
 		mi.imgs_ = Generations( "Generation", t );
@@ -106,8 +105,8 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Close", t, mi.HidePopup ).transform, "popup_close" );
 
 		// battery info
-		back = Picture( "BatteryInfoBack", r, false );
-		BatteryInfoPopup bi = ui.popup_battery_ = Popup<BatteryInfoPopup>( "BatteryInfoPopup", r );
+		back = Picture( "BatteryInfoBack", parent, false );
+		BatteryInfoPopup bi = ui.popup_battery_ = Popup<BatteryInfoPopup>( "BatteryInfoPopup", parent );
 		t = bi.transform;
 		bi.popup_back_ = back;
 		bi.imgs_ = Generations( "Generation", t );
@@ -123,8 +122,8 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Close", t, bi.HidePopup ).transform, "popup_close" );
 
 		// board change
-		back = Picture( "BoardPopupBack", r, false );
-		BoardPopup bp = ui.popup_board = Popup<BoardPopup>( "BoardPopup", r );
+		back = Picture( "BoardPopupBack", parent, false );
+		BoardPopup bp = ui.popup_board = Popup<BoardPopup>( "BoardPopup", parent );
 		t = bp.transform;
 		bp.popup_back_ = back;
 		bp.img_ = Generations( "Generation", t );
@@ -136,8 +135,8 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Close", t, bp.HidePopup ).transform, "popup_close" );
 
 		// repair warning
-		GameObject warning_back = Node( "WarningPopupBack", r, false );
-		WarningPopup wp = ui.popup_warning = Popup<WarningPopup>( "WarningPopup", r );
+		GameObject warning_back = Node( "WarningPopupBack", parent, false );
+		WarningPopup wp = ui.popup_warning = Popup<WarningPopup>( "WarningPopup", parent );
 		t = wp.transform;
 		wp.popup_back_ = warning_back;
 		wp.text_title_ = Label( "Title", t );
@@ -149,8 +148,8 @@ public static partial class SceneSetup
 		wp.text_cancel_ = Caption( "Text", Press( "Cancel", t, wp.OnClickNormal ).transform, "popup_repair_normal" );
 
 		// offline reward
-		back = Picture( "RewardPopupBack", r, false );
-		RewardPopup rp = ui.popup_reward_ = Popup<RewardPopup>( "RewardPopup", r );
+		back = Picture( "RewardPopupBack", parent, false );
+		RewardPopup rp = ui.popup_reward_ = Popup<RewardPopup>( "RewardPopup", parent );
 		t = rp.transform;
 		rp.popup_back_ = back;
 		rp.content_text_ = Label( "Content", t );
@@ -161,8 +160,8 @@ public static partial class SceneSetup
 		Caption( "Text", Press( "Normal", t, rp.OnClickNormalReward ).transform, "popup_ok" );
 
 		// shared confirm popup
-		back = Picture( "NormalPopupBack", r, false );
-		NormalPopup np = ui.popup_normal = Popup<NormalPopup>( "NormalPopup", r );
+		back = Picture( "NormalPopupBack", parent, false );
+		NormalPopup np = ui.popup_normal = Popup<NormalPopup>( "NormalPopup", parent );
 		t = np.transform;
 		np.popup_back_ = back;
 		np.text_title_ = Label( "Title", t );
@@ -176,7 +175,7 @@ public static partial class SceneSetup
 		np.text_no_blue_ = Caption( "Text", Press( "NoBlue", t, np.OnClickNormal ).transform, "popup_no" );
 		np.text_ok_ = Caption( "Text", Press( "Ok", t, np.OnOk ).transform, "popup_ok" );
 
-		NoticeAutoHidePopup notice = ui.popup_notice_ = Popup<NoticeAutoHidePopup>( "NoticeAutoHidePopup", r );
+		NoticeAutoHidePopup notice = ui.popup_notice_ = Popup<NoticeAutoHidePopup>( "NoticeAutoHidePopup", parent );
 		notice.text_content_ = Label( "Content", notice.transform );
 
 		return ui;

@@ -36,10 +36,10 @@ public static partial class SceneSetup
 
 	static Button Press( string name, Transform parent, UnityEngine.Events.UnityAction onClick, bool active = true )
 	{
-		Button b = Node( name, parent, active ).AddComponent<Button>();
+		Button button = Node( name, parent, active ).AddComponent<Button>();
 		if( onClick != null )
-			b.onClick.AddListener( onClick );
-		return b;
+			button.onClick.AddListener( onClick );
+		return button;
 	}
 
 	static RectTransform SetSize( Component c, float w, float h )
