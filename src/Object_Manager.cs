@@ -37,11 +37,11 @@ public class Object_Manager : MonoSingleton<Object_Manager>
                 return null;
             }
 
-            GameObject obj = Instantiate( prefab );
-            phone_object = obj.GetComponent<Phone_Object>();
+            GameObject instance = Instantiate( prefab );
+            phone_object = instance.GetComponent<Phone_Object>();
             if( null == phone_object )
             {
-                Destroy( obj );
+                Destroy( instance );
                 return null;
             }
             phone_object.type_ = type;
@@ -59,17 +59,17 @@ public class Object_Manager : MonoSingleton<Object_Manager>
     /// </summary>
     public int AttachEffect(Phone_Object_Type type, GameObject parent, float life_time = -1f, bool force_destroy = false)
     {
-        GameObject obj = Create( type );
-        if( null == obj )
+        GameObject effect = Create( type );
+        if( null == effect )
         {
             return 0;
         }
 
-        obj.transform.SetParent( parent.transform );
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
+        effect.transform.SetParent( parent.transform );
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localScale = Vector3.one;
 
-        Phone_Object phone_object = obj.GetComponent<Phone_Object>();
+        Phone_Object phone_object = effect.GetComponent<Phone_Object>();
         phone_object.life_time_ = life_time;
         phone_object.force_destory_ = force_destroy;
         phone_object.ActiveObject();
