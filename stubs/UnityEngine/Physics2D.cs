@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics triggers (Collider2D, BoxCollider2D, Rigidbody2D; engine), for the console player.
+// Stand-in for Unity's 2D physics triggers (Collider2D, BoxCollider2D; engine), for the console player.
 using System;
 using System.Collections.Generic;
 
@@ -27,11 +27,6 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1f, 1f);
 
         internal override Vector2 BoxSize { get { return size; } }
-    }
-
-    public sealed class Rigidbody2D : Component
-    {
-        public bool isKinematic;
     }
 
     internal static partial class Engine
