@@ -350,13 +350,13 @@ public class Battery : MonoBehaviour, AD_VideoInterface
             MonoSingleton<Board_Manager>.Instance.main_board_.Current_Exp += 2;
 
             // The bit-flag check makes this tip show only once per save.
-            if( ! Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 2048))
+            if( ! Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.chargecomplete))
             {
                 string message_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_title_07");
                 string message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_text_07");
 
                 MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData(message_title, message, HelpViewType.chargecomplete);
-                MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 2048); 
+                MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.chargecomplete); 
             }
         }
 
@@ -381,13 +381,13 @@ public class Battery : MonoBehaviour, AD_VideoInterface
         MonoSingleton<SoundManager>.Instance.PlaySound(AudioType.battery_empty, false, 0.2f);
 
         // The bit-flag check makes this tip show only once per save.
-        if( ! Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 1024))
+        if( ! Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.discharge))
         {
             string message_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_title_06");
             string message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_text_06");
 
             MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData(message_title, message, HelpViewType.discharge);
-            MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 1024);
+            MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.discharge);
         }
 	}
 	
@@ -423,13 +423,13 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 
         MainBoard main_board = base.gameObject.GetComponentInParent<MainBoard>();
 
-        bool sig = false;
+        bool light_signal = false;
         // The boosted signal flag is set only once the interval has reached the boost minimum,
         // that is, when the boost is at full ramp.
         if(Singleton<CommonValue>.Instance.Signal_Interval <= Singleton<CommonValue>.Instance.Booster_Signal_Interval_Min)
-            sig = true;
+            light_signal = true;
 
-        main_board.OuputElectirc(sig);
+        main_board.OuputElectirc(light_signal);
 	}
 	
 	public bool DecreaseCapacity(int value)
@@ -717,17 +717,17 @@ public class Battery : MonoBehaviour, AD_VideoInterface
 		// positive reward.
 		if(breakdown_.reward_repair_gold_ > 0)
 		{
-			GameObject move_text = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_MoveText);
-			if(move_text)
+			GameObject move_text_obj = MonoSingleton<Object_Manager>.Instance.Create(Phone_Object_Type.Object_MoveText);
+			if(move_text_obj)
 			{
 				Vector3 move_pos = repair_button_.transform.localPosition;
-				move_text.transform.SetParent(MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform);
-				move_text.transform.localPosition = move_pos;
-				MoveText move_text_ = move_text.GetComponent<MoveText>();
-				if(move_text_)
+				move_text_obj.transform.SetParent(MonoSingleton<Board_Manager>.Instance.main_board_.game_modules_.transform);
+				move_text_obj.transform.localPosition = move_pos;
+				MoveText move_text = move_text_obj.GetComponent<MoveText>();
+				if(move_text)
 				{
 					string gold_format = Welrevan.ConvertGold(breakdown_.reward_repair_gold_);
-					move_text_.ActiveText(gold_format, MoveTextDirection.Move_Text_Up, 0.5f, Color.yellow, MoveTextEffectType.Coin);
+					move_text.ActiveText(gold_format, MoveTextDirection.Move_Text_Up, 0.5f, Color.yellow, MoveTextEffectType.Coin);
 				}
 			}
 		}

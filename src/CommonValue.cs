@@ -12,7 +12,7 @@ public class CommonValue : Singleton<CommonValue>
     public bool electric_boost_state;
     public int start_boost_time_;
     /// <summary>
-    /// Holds a whole percent; the setter below truncates to int.
+    /// Holds a whole percent, set from an int by the setter below.
     /// </summary>
     private float battery_failure_add_signal_cost_;
     public int battery_failure_max_decrease_percent_;

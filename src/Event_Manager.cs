@@ -385,13 +385,13 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 		{
 			return;
 		}
-		// Bit 8 of help_view_ marks the breakdown tip as shown, so the tip is queued only once.
-		if (!Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 8))
+		// The breakdown bit of help_view_ marks the tip as shown, so the tip is queued only once.
+		if (!Welrevan.IsState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.breakdown))
 		{
 			string tip_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_title_04");
 			string tip_text = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("tutorial_tip_text_04");
 			MonoSingleton<UI_Manager>.Instance.help_board_.AddHelpData(tip_title, tip_text, HelpViewType.breakdown);
-			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, 8);
+			MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_ = Welrevan.AddState(MonoSingleton<Game_Data_Manager>.Instance.local_save_data_.help_view_, (int)HelpViewType.breakdown);
 		}
 		switch (breakdownType)
 		{

@@ -1,5 +1,5 @@
 /// <summary>
-/// Happy hours, kept together as a bit set (Event_Manager.EndHappyHour clears 1, 2 and 4).
+/// Happy hours, kept together as a bit set.
 /// </summary>
 public enum Happy_Hour_Event
 {

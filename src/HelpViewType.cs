@@ -1,5 +1,5 @@
 /// <summary>
-/// Help tips; each is one bit of Game_Local_Save_Data.help_view_ (some callers use the numbers).
+/// Help tips; each is one bit of Game_Local_Save_Data.help_view_.
 /// </summary>
 public enum HelpViewType
 {

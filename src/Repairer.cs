@@ -240,11 +240,11 @@ public class Repairer : MonoBehaviour, AD_InterstitialInterface
     public void OpenRepairTimeClearPopup(Breakdown breakdown)
     {
         string repair_type = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("breakdown_module_type_002");
-        string repair_reward = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("repair_time_remove");
+        string repair_message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("repair_time_remove");
         MonoSingleton<UI_Manager>.Instance.popup_warning.ad_onclicked_ = this.OnClickTimeClearPopup;
         MonoSingleton<UI_Manager>.Instance.popup_warning.OpenPopup(
             repair_type,
-            repair_reward,
+            repair_message,
             breakdown.breakdown_type_,
             string.Empty,
             "popup_button_close");
