@@ -904,11 +904,11 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 				MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gem += gem_count;
 				MonoSingleton<Game_Data_Manager>.Instance.SaveGameDataAll(false, false);
 				MonoSingleton<UI_Manager>.Instance.popup_normal.ad_onclicked_ = null;
-				string localizedValue = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("reward_gem_title");
-				string localizedValue2 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("reward_gem_msg");
+				string reward_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("reward_gem_title");
+				string reward_message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("reward_gem_msg");
 				Singleton<CommonValue>.Instance.ClearString();
-				Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(localizedValue2, gem_count.ToString("#,#"));
-				MonoSingleton<UI_Manager>.Instance.popup_normal.OpenPopup(localizedValue, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), Popup_Button_Type.Button_One, "popup_ok", string.Empty, string.Empty);
+				Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(reward_message, gem_count.ToString("#,#"));
+				MonoSingleton<UI_Manager>.Instance.popup_normal.OpenPopup(reward_title, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), Popup_Button_Type.Button_One, "popup_ok", string.Empty, string.Empty);
 			}
 			break;
 		// A restore has no once-only flag, so every call adds gems.
@@ -916,11 +916,11 @@ public class Event_Manager : MonoSingleton<Event_Manager>
 			MonoSingleton<Board_Manager>.Instance.main_board_.Current_Have_Gem += gem_count;
 			MonoSingleton<Game_Data_Manager>.Instance.SaveGameDataAll(false, false);
 			MonoSingleton<UI_Manager>.Instance.popup_normal.ad_onclicked_ = null;
-			string localizedValue3 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("restore_gem_title");
-			string localizedValue4 = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("restore_gem_msg");
+			string restore_title = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("restore_gem_title");
+			string restore_message = MonoSingleton<LocalizationManager>.Instance.GetLocalizedValue("restore_gem_msg");
 			Singleton<CommonValue>.Instance.ClearString();
-			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(localizedValue4, gem_count.ToString("#,#"));
-			MonoSingleton<UI_Manager>.Instance.popup_normal.OpenPopup(localizedValue3, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), Popup_Button_Type.Button_One, "popup_ok", string.Empty, string.Empty);
+			Singleton<CommonValue>.Instance.my_stringbuilder_.AppendFormat(restore_message, gem_count.ToString("#,#"));
+			MonoSingleton<UI_Manager>.Instance.popup_normal.OpenPopup(restore_title, Singleton<CommonValue>.Instance.my_stringbuilder_.ToString(), Popup_Button_Type.Button_One, "popup_ok", string.Empty, string.Empty);
 			break;
 		}
 	}
